@@ -1,0 +1,217 @@
+using System;
+using System.Xml;
+using System.Data;
+using System.Collections;
+using System.Runtime.InteropServices;
+using IBM.Data.Tools.Utilities.Common;
+using IBM.Data.Tools.db2vcmui.nongui.utilities;
+
+namespace IBM.Data.Tools.BravoZa
+{
+	// <summary>
+	// Identifying objects.
+	// </summary>
+	[Guid("879ABABE-9A3A-41e4-8370-CFD247474FC5")]
+	public class TableObject : DatabaseObject
+	{
+		// <summary>
+		// Columns in the order they were added.
+		// </summary>
+		public ArrayList PositionalColumns;
+
+		// <summary>
+		// Columns by name.
+		// </summary>
+		public SortedList ColumnsByName;
+
+		// <summary>
+		// Columns ordered by position.
+		// </summary>
+		public ArrayList Columns;
+
+		// <summary>
+		// Columns ordered by key sequence.
+		// </summary>
+		public ArrayList OrderedColumns;
+
+        private SortedList _nameCounts = new SortedList();
+
+
+		public TableObject(XmlNode xmlTable, XmlNode xmlCorrelationName) : base(xmlTable, xmlCorrelationName) { }
+
+		// <summary>
+		// Used when we want the default table.
+		// </summary>
+		public TableObject( DataRow dr )
+		{
+			Name = dr["BaseTableName"].ToString();
+			SchemaName = dr["BaseSchemaName"].ToString();
+		}
+
+        // <summary>
+        // Adds a column built from the given row and makes its name unique.
+        // </summary>
+        public TableColumn AddColumn(DataRow someColumn)
+		{
+            TableColumn c = new TableColumn(someColumn);
+
+            try
+            {
+                // A purely numeric name from 1 to 8 is replaced with a localized default name plus
+                // the suffix 1. A non-numeric name throws in the conversion, the exception is
+                // swallowed, and the name is kept.
+                if (System.Convert.ToInt32(c.Name) > 0 && System.Convert.ToInt32(c.Name) < 9)
+                {
+                    c.Name = CNLS.loadString("UDF_DEFAULT_RTNTYPE_NAME") + 1;
+                }
+            }
+            catch
+            {
+            }
+
+            // Repeated names get a running suffix: the first "A" stays "A", and later ones become
+            // "A1", then "A2". The suffixed name is not itself counted, so a real column named
+            // "A1" can still collide in ColumnsByName.Add, which throws on a duplicate key.
+            if (_nameCounts.Contains(c.Name))
+            {
+                int j = (int)_nameCounts[c.Name];
+                j++;
+                _nameCounts.Remove(c.Name);
+                _nameCounts.Add(c.Name, j);
+                c.Name = c.Name + j.ToString();
+            }
+            else
+            {
+                _nameCounts.Add(c.Name, 0);
+            }
+
+            c.SchemaName = SchemaName;
+            // The position is taken before the add, so positions are zero-based and follow the
+            // order of insertion.
+            c.OrdinalPosition = PositionalColumns.Count;
+            PositionalColumns.Add(c);
+            ColumnsByName.Add(c.Name, c);
+            Columns.Add(c);
+            c.ParentTable = this;
+            return c;
+		}
+
+        protected override void _initToEmpty_()
+		{
+            Kind = ObjectKind.Table;
+            // Kind and the generated name follow the shared static counter. The four column lists
+            // are created here because the base constructor runs this before any field is used.
+            Name = DatabaseObject.TableNameKey + DatabaseObject.NameCounter++;
+            AliasName = null;
+            SchemaName = null;
+            Columns = new ArrayList();
+            ColumnsByName = new SortedList();
+            OrderedColumns = new ArrayList();
+            PositionalColumns = new ArrayList();
+		}
+
+        public override string FullName
+		{ 
+		
+			get
+			{
+                string returnFullName;
+                returnFullName = null;
+                // Without a schema the full name is just Name; with one it is SCHEMA.NAME.
+                if (this.SchemaName != null)
+                {
+                    returnFullName = SchemaName + ".";
+                }
+                returnFullName += Name;
+                return returnFullName;
+			}
+		}
+
+        public override void ClearText()
+		{
+            AliasName = Name;
+            // Only PositionalColumns is emptied; Columns and ColumnsByName keep their entries, and
+            // each of them has its text cleared.
+            PositionalColumns.Clear();
+            this.LocalizedText = null;
+            foreach (TableColumn columnInThisTable in Columns)
+			{
+                columnInThisTable.ClearText();
+			}
+		}
+
+        public override void ReadNames()
+		{
+            XmlNodeList tablecolumns;
+
+            if (SourceNode == null)
+                return;
+
+            Name = TextUtilities.b(TextUtilities.a(SourceNode, "TABNAME"));
+            // A blank table name makes the name null and skips loading the columns.
+            if (Name == null || Name.Trim().Length == 0)
+            {
+                Name = null;
+                return;
+            }
+
+            AliasName = Name;
+            SchemaName = TextUtilities.b(TextUtilities.a(SourceNode, "TABSCHEMA"));
+            tablecolumns = SourceNode.SelectNodes("COLUMNS/COLUMN");
+            LoadColumns(tablecolumns);
+        }
+
+        public override void _reBaseView()
+		{
+            if (CorrelationNode == null) return;
+            Name = TextUtilities.b(TextUtilities.a(TextUtilities.a(CorrelationNode, "NAME")));
+            AliasName = TextUtilities.b(TextUtilities.a(TextUtilities.a(CorrelationNode, "CORRELATION_NAME")));
+            SchemaName = TextUtilities.b(TextUtilities.a(TextUtilities.a(CorrelationNode, "SCHEMA")));
+		}
+
+        public void LoadColumns(XmlNodeList tablecolumns)
+		{
+			TableColumn newColumn;
+            string theColumnPos;
+            SortedList newlist = new SortedList();
+            SortedList newlist2 = new SortedList();
+
+            int pos = -1;
+            foreach( XmlNode column in tablecolumns )
+			{
+				newColumn = new TableColumn(column, null);
+                pos++;
+
+				newColumn.ParentTable = this;
+				// Reads COLNO from the table node and not from the column node, so the fallback
+				// position is used only when the table itself has no COLNO.
+				theColumnPos = TextUtilities.a(SourceNode, "COLNO" );
+
+				if( theColumnPos == null || theColumnPos.Trim().Length == 0 )
+					newColumn.OrdinalPosition = pos;
+
+				// SortedList throws on duplicate keys, so two columns with the same position, or a
+				// repeated name in ColumnsByName, stop the load.
+				newlist2.Add( newColumn.OrdinalPosition, newColumn );
+				ColumnsByName.Add( newColumn.Name, newColumn );
+
+				// A key sequence of 0 means the column is not part of the key. Sequences are
+				// one-based and are stored from 0 so they can be read back by index.
+				if( newColumn.KeySequence != 0 )
+					newlist.Add( newColumn.KeySequence - 1, newColumn );
+			}
+			
+			foreach( object somekey in newlist2.Keys )
+			{
+				Columns.Add( newlist2[somekey] );
+			}
+
+			// Looks up by key 0 through Count-1, so the key sequences must be 1..n with no gaps; a
+			// gap makes that index return null.
+			for(int i = 0; i < newlist.Count; i++ )
+			{
+				OrderedColumns.Add( newlist[ i ] );
+			}
+		}
+	}
+}
