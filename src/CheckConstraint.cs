@@ -86,36 +86,36 @@ namespace IBM.Data.Tools.BravoZa
 		
 		#region "Core Object Inherited and defined Functions"
 
-		public override int CreateConstraint(string statement)
+		public override int Create(string statement)
 		{
-			return Parent.VsConnInst.ConstraintsObjectProvider.ExecuteCreateObject(this, statement);
+			return ((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.ExecuteCreateObject(this, statement);
 		}
 		
-		public override int AlterConstraint(IServerCore original, string statement)
+		public override int Alter(IServerCore original, string statement)
 		{
-			return Parent.VsConnInst.ConstraintsObjectProvider.ExecuteAlterObject(this, (IConstraint)original, statement);
+			return ((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.ExecuteAlterObject(this, (IConstraint)original, statement);
 		}
 
-		public override int DropConstraint(string statement)
+		public override int Drop(string statement)
 		{
-			return Parent.VsConnInst.ConstraintsObjectProvider.ExecuteDropObject(this, statement);
+			return ((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.ExecuteDropObject(this, statement);
 		}
 		
 		public override UIPropertyClass GetUIParamProperties()
 		{
-			return Parent.VsConnInst.ConstraintsObjectProvider.UIParamPropertiesInst;
+			return ((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.UIParamPropertiesInst;
 		}
 
-		public override UIPropertyClass GetRoleList()
+		public override UIPropertyClass CreateUIParamPropertyInst()
 		{
-			Parent.VsConnInst.ConstraintsObjectProvider.CreateUIParamPropertyInst();
-			return Parent.VsConnInst.ConstraintsObjectProvider.UIParamPropertiesInst;
+			((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.CreateUIParamPropertyInst();
+			return ((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.UIParamPropertiesInst;
 		}
 
 		public override UIPropertyClass InitializeUIParamProperties()
 		{
-			Parent.VsConnInst.ConstraintsObjectProvider.InitializeUIParamPropertyInst(this as IServerCore);
-			return Parent.VsConnInst.ConstraintsObjectProvider.UIParamPropertiesInst;
+			((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.InitializeUIParamPropertyInst(this as IServerCore);
+			return ((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.UIParamPropertiesInst;
 		}
 
 		public override Core Copy()

@@ -48,7 +48,7 @@ namespace IBM.Data.Tools.BravoZa
         #region IColumn Members
         
         [System.Xml.Serialization.XmlElement(DataType = "string")]
-        string IColumn.ActionFlag
+        public string ActionFlag
         {
             set { ActionFlagText = value; }
             get { return ActionFlagText; }

@@ -66,7 +66,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[XmlElement(DataType = "bool")]
-		bool ITableColumn.IsPersisted
+		public bool IsPersisted
 		{
 			get
 			{
@@ -92,7 +92,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[XmlElement(DataType = "bool")]
-		bool ITableColumn.IsIdentity
+		public bool IsIdentity
 		{
 			get
 			{
@@ -105,7 +105,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[XmlElement(DataType = "int")]
-		int ITableColumn.NumRowsToPersist
+		public int NumRowsToPersist
 		{
 			get
 			{
@@ -118,7 +118,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[XmlElement(DataType = "string")]
-		string ITableColumn.Formula
+		public string Formula
 		{
 			get
 			{
@@ -139,7 +139,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 		}
 
-		public override string Clone()
+		public override string GetName()
 		{
 			return storedName;
 		}
@@ -158,7 +158,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[XmlElement(DataType = "int")]
-		int ITableColumn.IdentityIncrement
+		public int IdentityIncrement
 		{
 			get
 			{
@@ -171,7 +171,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[XmlElement(DataType = "int")]
-		int ITableColumn.IdentitySeed
+		public int IdentitySeed
 		{
 			get
 			{
@@ -183,7 +183,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 		}
 
-		string ITableColumn.DataType
+		public string DataType
 		{
 			get
 			{
@@ -318,7 +318,7 @@ namespace IBM.Data.Tools.BravoZa
 			return text;
 		}
 
-		string ITableColumn.Order
+		public string Order
 		{
 			get
 			{

@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.Xml;
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.Management;
-using IBM.Data.Tools.IBMTools;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Property;
-using IBM.Data.Tools.BravoZa.Design;
 
 namespace IBM.Data.Tools.BravoZa
 {
@@ -494,7 +491,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Returns a copy of this trigger together with copies of its columns.
         /// </summary>
-        public override Core GetRoleList()
+        public override Core Clone()
         {
             Core newCore = null;
             DB2Trigger clnTrigger = null;
@@ -576,7 +573,7 @@ namespace IBM.Data.Tools.BravoZa
         /// objects in description panes.
         /// </summary>
         /// <returns></returns>
-        public override UIPropertyClass GetDetailPropertiesInst()
+        public override UIPropertyClass CreateUIParamPropertyInst()
         {
             ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.TriggerObjectProvider).CreateUIParamPropertyInst();
             // CreateUIParamPropertyInst is called first so the detail pane reads a freshly built

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 
-using IBM.Data.Tools.Class.ModelBuilder;
-using IBM.Data.Tools.UDTExceptions;
 using IBM.Data.Tools.Utilities.Common;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Property;
@@ -179,7 +177,7 @@ namespace IBM.Data.Tools.BravoZa
             VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.VSCOMPONENTDATACONNECTION).TraceInfo);
         }
 
-        public override void LoadFromText(string A_0)
+        public override void SetXml(string A_0)
         {
             if (A_0 != null)
                 LoadFromXml(A_0, Core.DesignerOpenMode.VIEW);
@@ -655,7 +653,7 @@ namespace IBM.Data.Tools.BravoZa
         ///<summary>
         ///<param name="Get the view param property instance">Returns a UIPropertyClass for views.</param>
         ///</summary>
-        public override UIPropertyClass ResolveTriggerText()
+        public override UIPropertyClass GetUIParamProperties()
         {
             return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.UIParamPropertiesInst;
         }
@@ -672,7 +670,7 @@ namespace IBM.Data.Tools.BravoZa
         ///<param name="Create property for params object">Creates a UIPropertyClass for params and 
         ///returns it for the view</param>
         ///</summary>
-        public virtual UIPropertyClass CreateUIParamPropertyInst()
+        public override UIPropertyClass CreateUIParamPropertyInst()
         {
             ((DataConn)Parent).VsConnInst.ViewsFolderProvider.CreateUIParamPropertyInst();
             return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.UIParamPropertiesInst;

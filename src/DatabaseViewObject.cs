@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Collections;
 using System.Runtime.InteropServices;
-using IBM.Data.Tools.db2vcmui.db2;
 using IBM.Data.Tools.Utilities.Common;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
 using IBM.Data.Tools.Property;
@@ -97,7 +96,7 @@ namespace IBM.Data.Tools.BravoZa
         #endregion
 
         #region preparation
-        public override void OpenView(string source)
+        public override void SetXml(string source)
         {
             this.ParseXmlSource(source, Core.DesignerOpenMode.Normal);
         }
@@ -354,17 +353,17 @@ namespace IBM.Data.Tools.BravoZa
         #endregion
 
         #region common interfaces
-        public override int ValidateName(string type)
+        public override int Create(string type)
         {
             return 0;
         }
 
-        public override int Initialize(IServerCore A_0, string type)
+        public override int Alter(IServerCore A_0, string type)
         {
             return 0;
         }
 
-        public override int ValidateSchema(string type)
+        public override int Drop(string type)
         {
             return 0;
         }
@@ -372,14 +371,14 @@ namespace IBM.Data.Tools.BravoZa
         #endregion
 
         #region IXmlSchemaComponent Interface Implementation
-        public override UIPropertyClass ResolveTriggerText()
+        public override UIPropertyClass GetUIParamProperties()
         {
             // Parameter properties are taken from the XmlSchemaFolderProvider, not from the views
             // provider.
             return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.XmlSchemaFolderProvider).UIParamPropertiesInst;
         }
 
-        public override UIPropertyClass GetProperties()
+        public override UIPropertyClass GetUIProperties()
         {
             return ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.XmlSchemaFolderProvider).UIPropertiesInst;
         }
@@ -388,7 +387,7 @@ namespace IBM.Data.Tools.BravoZa
         /// The parameter property instance is created on the views provider, but the one returned
         /// comes from the XmlSchemaFolderProvider. The two calls must stay in this order.
         /// </summary>
-        public virtual UIPropertyClass CreateUIParamPropertyInst()
+        public override UIPropertyClass CreateUIParamPropertyInst()
         {
             ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.ViewsFolderProvider).CreateUIParamPropertyInst();
             return ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.XmlSchemaFolderProvider).UIParamPropertiesInst;

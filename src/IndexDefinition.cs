@@ -6,14 +6,9 @@ namespace IBM.Data.Tools.BravoZa
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
 
-    using IBM.Data.Tools.Common;
-    using IBM.Data.Tools.Design.Core;
     using IBM.Data.Tools.Provider.Common;
-    using IBM.Data.Tools.Metadata.Core;
-    using IBM.Data.Tools.Metadata.Core.Schema;
     using IBM.Data.Tools.Property;
     using IBM.Data.Tools.db2vcmui.nongui.utilities;
-    using IBM.Data.Tools.db2vcmui.Constants;
 
     /// <summary>
     /// The fixed GUID gives this class a stable identity for COM interop. Changing it breaks any
@@ -705,7 +700,7 @@ namespace IBM.Data.Tools.BravoZa
         /// Returns -1 without calling the provider when the statement is blank. Parent must be a
         /// DataConn, otherwise the cast throws. A null sSQL throws on Trim.
         /// </summary>
-        public override int CreateObject(string sSQL)
+        public override int Create(string sSQL)
         {
             if (sSQL.Trim().Length == 0)
             {
@@ -719,7 +714,7 @@ namespace IBM.Data.Tools.BravoZa
         /// Returns -1 when the object to alter is null or the statement is blank. The object must
         /// also implement IIndex, otherwise the cast throws.
         /// </summary>
-        public override int AlterObject(IServerCore oObject, string sSQL)
+        public override int Alter(IServerCore oObject, string sSQL)
         {
             if (oObject != null)
             {
@@ -737,7 +732,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Same rule as create: a blank statement gives -1 and the provider is not called.
         /// </summary>
-        public override int DropObject(string sSQL)
+        public override int Drop(string sSQL)
         {
             if (sSQL.Trim().Length == 0)
             {
@@ -747,7 +742,7 @@ namespace IBM.Data.Tools.BravoZa
             return ((DataConn)Parent).VsConnInst.IndexObjectProvider.ExecuteDropObject(this, sSQL);
         }
 
-        public override UIPropertyClass ResolveTriggerText()
+        public override UIPropertyClass GetUIParamProperties()
         {
             return ((DataConn)Parent).VsConnInst.IndexObjectProvider.UIParamPropertiesInst;
         }
@@ -756,7 +751,7 @@ namespace IBM.Data.Tools.BravoZa
         /// Asks the index provider to create its property instance, but returns the instance held
         /// by the views folder provider, not the index provider.
         /// </summary>
-        public virtual UIPropertyClass CreateUIParamPropertyInst()
+        public override UIPropertyClass CreateUIParamPropertyInst()
         {
             ((DataConn)Parent).VsConnInst.IndexObjectProvider.CreateUIParamPropertyInst();
             return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.UIParamPropertiesInst;

@@ -6,12 +6,8 @@ using System.Collections;
 
 using IBM.Data.Tools.Utilities;
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.db2vmdlui.common;
 using DBVC=IBM.Data.Tools.db2vcxml;
-using IBM.Data.Tools.db2vcctrls.utilities;
-using IBM.Data.Tools.db2vcmsg.utilities;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
-using vcc=IBM.Data.Tools.db2vcctrls;
 
 
 namespace IBM.Data.Tools.BravoZa
@@ -222,7 +218,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// the clone of Os390Options
 		/// </summary>
 		/// <returns>the clone</returns>
-		public override Core Duplicate()
+		public override Core Clone()
 		{
 			// base.Clone gives the copy; the settings are then set again through the properties.
 			// The build utility list is cloned so that the copy and the original do not share one
@@ -527,7 +523,7 @@ namespace IBM.Data.Tools.BravoZa
 
 	    
 	/// Loads the Os390Options from an xml string
-	public override void ParseOptions(String pXml)
+	public override void SetXml(String pXml)
 		{
 		XmlNode os390Option = null;
 		if (pXml != null)

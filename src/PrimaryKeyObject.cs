@@ -37,19 +37,19 @@ namespace IBM.Data.Tools.BravoZa
 
         #region IServerObject Members
 
-        public override int CreateObject(string pSQL)
+        public override int Create(string pSQL)
         {
             return ((VSProviderObjectBase<IPrimaryKey>)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).ExecuteCreateObject(this, pSQL);
         }
 
-        public override int AlterObject(IServerCore OriginalObj, string pSQL)
+        public override int Alter(IServerCore OriginalObj, string pSQL)
         {
             // OriginalObj must implement IPrimaryKey, so the provider can compare old and new
             // definitions.
             return ((VSProviderObjectBase<IPrimaryKey>)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).ExecuteAlterObject(this, (IPrimaryKey)OriginalObj, pSQL);
         }
 
-        public override int DropObject(string pSQL)
+        public override int Drop(string pSQL)
         {
             return ((VSProviderObjectBase<IPrimaryKey>)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).ExecuteDropObject(this, pSQL);
         }
@@ -60,7 +60,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Returns the provider's current property set as is, without rebuilding it.
         /// </summary>
-        public override UIPropertyClass ResolveTriggerText()
+        public override UIPropertyClass GetUIParamProperties()
         {
             return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).UIParamPropertiesInst;
         }
@@ -69,7 +69,7 @@ namespace IBM.Data.Tools.BravoZa
         /// Rebuilds the provider's property set before returning it, replacing the one
         /// ResolveTriggerText would return.
         /// </summary>
-        public override UIPropertyClass GetRoleList()
+        public override UIPropertyClass CreateUIParamPropertyInst()
         {
             ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).CreateUIParamPropertyInst();
             return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).UIParamPropertiesInst;
@@ -78,7 +78,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Fills the provider's property set from this key before returning it.
         /// </summary>
-        public override UIPropertyClass InitializeUIParamProperty()
+        public override UIPropertyClass InitializeUIParamProperties()
         {
             ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).InitializeUIParamPropertyInst(this);
             return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).UIParamPropertiesInst;

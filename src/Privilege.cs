@@ -315,7 +315,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 
-		public override void Initialize(string newXmlValue)
+		public override void SetXml(string newXmlValue)
 		{
 			this.SetObjectName(newXmlValue);
 		}
@@ -323,7 +323,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// Returns a clone from the base class whose rights map is a new SortedList; RoleList is
 		/// not rebuilt here.
 		/// </summary>
-		public override Core GetRoleList()
+		public override Core Clone()
 		{
 			IBM.Data.Tools.Utilities.Common.VSTrace.EnterIf(IBM.Data.Tools.Utilities.Common.VSTrace.GetTraceSwitch(IBM.Data.Tools.Utilities.Common.VSComponent.CLIImp_Syntax_Validation).TraceInfo);
 			IBM.Data.Tools.Utilities.Common.VsaiDB2Trace.FncEntry((int)IBM.Data.Tools.Utilities.Common.VsaiDB2Trace.FunctionDefinition.Privileges_Clone_);

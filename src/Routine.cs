@@ -4,7 +4,6 @@ namespace IBM.Data.Tools.BravoZa
 using System;
 using System.Collections ;
 using System.Xml.Serialization;
-using IBM.Data.Tools.Extension.Common;
 using IBM.Data.Tools.db2vcxml;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common ;
@@ -459,7 +458,7 @@ public class Routine : ServerObject
    /// Returns a copy whose parameter map and privilege list are rebuilt from per-item clones, so
    /// editing them does not alter this routine. Return types are not re-cloned here.
    /// </summary>
-   public override Core GetRoleList()
+   public override Core Copy()
     {
         Routine newObj = Clone() as Routine;
         try

@@ -4,14 +4,8 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Diagnostics;
 
-using IBM.Data.Tools.Common;
-using IBM.Data.Tools.VSAIExtension.Common;
-using IBM.Data.Tools.VSAI.Data.Design;
-using IBM.Data.Tools.Connections.Common;
-using IBM.Data.Tools.Improvements.Core;
 
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.VSAI.Data.Design.Catalog;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Property;
 using IBM.Data.Tools.db2vcmui.nongui;
@@ -618,12 +612,12 @@ namespace IBM.Data.Tools.BravoZa
             return ((VSProviderObjectBase<IForeignKey>)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider).ExecuteDropObject(this, sqlText);
         }
 
-        public override UIPropertyClass ResolveTriggerText()
+        public override UIPropertyClass GetUIParamProperties()
         {
             return ((VSDbProviderObjectBase)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider).UIParamPropertiesInst;
         }
 
-        public override UIPropertyClass GetRoleList()
+        public override UIPropertyClass CreateUIParamPropertyInst()
         {
             VSDbProviderObjectBase provider = (VSDbProviderObjectBase)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider;
             // The property set is created new before it is returned, unlike ResolveTriggerText,
@@ -632,7 +626,7 @@ namespace IBM.Data.Tools.BravoZa
             return provider.UIParamPropertiesInst;
         }
 
-        public override UIPropertyClass InitializeUIProperties()
+        public override UIPropertyClass InitializeUIParamProperties()
         {
             VSDbProviderObjectBase provider = (VSDbProviderObjectBase)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider;
             provider.InitializeUIParamPropertyInst(this);

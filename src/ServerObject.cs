@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using IBM.Data.Tools.Utilities;
-using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Property;
 using IBM.Data.Tools.Utilities.Common;
 
@@ -51,10 +49,9 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		/// <summary>
-		/// These lists are reachable only through the interface. The setter replaces the list
-		/// outright, and a null list is tolerated by CleanupPrivileges.
+		/// The setter replaces the list outright, and a null list is tolerated by CleanupPrivileges.
 		/// </summary>
-		List<IPrivilege> IServerCore.ListOfPrivileges
+		public List<IPrivilege> ListOfPrivileges
 		{
 			set { this.privileges = value; }
 			get { return this.privileges; }
@@ -67,7 +64,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[System.Xml.Serialization.XmlElement(DataType="string")]
-		string IServerCore.SchemaName
+		public string SchemaName
 		{
 			set { this.schemaName = value; }
 			get { return this.schemaName; }
@@ -76,10 +73,9 @@ namespace IBM.Data.Tools.BravoZa
 		public override bool IsSameObject(Core other)
 		{
 			// This returns true when the objects differ: either the base dirty check fires or the
-			// schema names differ. A non-ServerObject argument leaves serverObject null, and the
-			// SchemaName call then throws.
+			// schema names differ. A non-ServerObject argument counts as not differing.
 			IServerCore serverObject = other as ServerObject;
-			if (other != null) {
+			if (serverObject != null) {
 				if (base.IsDirty(other)) {
 					return true;
 				}
@@ -96,10 +92,63 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[System.Xml.Serialization.XmlElement(DataType="string")]
-		string IServerCore.ActionFlag
+		public string ActionFlag
 		{
 			set { this.actionFlag = value; }
 			get { return this.actionFlag; }
+		}
+
+		public virtual void OpenDesigner(string xml, Core.DesignerOpenMode mode)
+		{
+		}
+
+		/// <summary>The privilege names the grants grid offers for this kind of object.</summary>
+		public virtual ArrayList GetRoleList()
+		{
+			return null;
+		}
+
+		public virtual void SetObjectName(string privilegesXml)
+		{
+		}
+
+		public virtual int Create(string script)
+		{
+			return 0;
+		}
+
+		public virtual int Alter(IServerCore original, string script)
+		{
+			return 0;
+		}
+
+		public virtual int Drop(string script)
+		{
+			return 0;
+		}
+
+		/// <summary>The provider's current parameter sheet.</summary>
+		public virtual UIPropertyClass GetUIParamProperties()
+		{
+			return null;
+		}
+
+		/// <summary>The provider's main sheet.</summary>
+		public virtual UIPropertyClass GetUIProperties()
+		{
+			return null;
+		}
+
+		/// <summary>A new parameter sheet.</summary>
+		public virtual UIPropertyClass CreateUIParamPropertyInst()
+		{
+			return null;
+		}
+
+		/// <summary>The parameter sheet bound to this object.</summary>
+		public virtual UIPropertyClass InitializeUIParamProperties()
+		{
+			return null;
 		}
 
 		public void CleanupPrivileges()

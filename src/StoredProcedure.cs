@@ -1235,7 +1235,7 @@ namespace IBM.Data.Tools.BravoZa
         /// Routine Identification, If UDB doesnt alllow update on ID column, we need to set the values
         /// </summary>
         [System.Xml.Serialization.XmlElement(DataType = "string")]
-        string IProcedure.SpecificName
+        public string SpecificName
         {
             set
             {
@@ -1294,7 +1294,7 @@ namespace IBM.Data.Tools.BravoZa
         }//eof RoutineModifier
 
         [System.Xml.Serialization.XmlElement(DataType = "string")]
-        string IProcedure.ModuleName
+        public string ModuleName
         {
             get
             {
@@ -1484,32 +1484,32 @@ namespace IBM.Data.Tools.BravoZa
             return retVal.ToUpper();
         }//eof ComputeDefaultVersion()
 
-        public override int CreateObject( string aTargetVS )
+        public override int Create( string aTargetVS )
         {
             return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteCreateObject(this, aTargetVS);
         }//eof CreateObject()
 
-        public override int AlterObject( IServerCore aTargetVS, string aDefText )
+        public override int Alter( IServerCore aTargetVS, string aDefText )
         {
             return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteAlterObject( this, (IProcedure)aTargetVS, aDefText );
         }//eof AlterObject()
 
-        public override int DropObject( string aTargetVS )
+        public override int Drop( string aTargetVS )
         {
             return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteDropObject( this, aTargetVS );
         }//eof DropObject()
 
-        public override UIPropertyClass GetUiParamProperties()
+        public override UIPropertyClass GetUIParamProperties()
         {
             return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.UIParamPropertiesInst;
         }
 
-        public override UIPropertyClass getUIProperties()
+        public override UIPropertyClass GetUIProperties()
         {
             return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.UIPropertiesInst;
         }//eof getUIProperties()
 
-        public override UIPropertyClass getUIUpdProperties()
+        public override UIPropertyClass CreateUIParamPropertyInst()
         {
             ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.CreateUIParamPropertyInst();
 
@@ -1523,7 +1523,7 @@ namespace IBM.Data.Tools.BravoZa
             return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.UIParamPropertiesInst;
         }//eof
 
-        public override UIPropertyClass getUICreateRtnProperties()
+        public override UIPropertyClass InitializeUIParamProperties()
         {
             ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.InitializeUIParamPropertyInst( this );
 
@@ -1816,7 +1816,7 @@ namespace IBM.Data.Tools.BravoZa
             }//eif
         }
 
-        public override string GetXml()
+        public override string GetXML()
         {
             string      returnVal   = "";
             XmlDocument doc         = new XmlDocument();

@@ -710,7 +710,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// Copies the table together with its columns and triggers
 		/// </summary>
 		/// <returns>returns a table object</returns>
-		public override Core GetRoleList()
+		public override Core Clone()
 		{
 			// Returns a copy of the table whose columns and triggers are cloned rather than
 			// shared. Other fields come from base.Clone as it copies them.

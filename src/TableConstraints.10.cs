@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.Interfaces.MetadataModels;
-using IBM.Data.Tools.Common;
-using IBM.Data.Tools.Interfaces.Provider;
 
 
 namespace IBM.Data.Tools.BravoZa

@@ -4,9 +4,6 @@ using System      .Text;
 using System.Xml;
 using System.Windows.Forms;
 
-using Core;
-using Socket;
-using GUIControls;
 using IBM.Data.Tools.Utilities.Common;
 
 using DW = System.Diagnostics.Debug;

@@ -3,9 +3,7 @@ using System.Data;
 using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
-using IBM.Data.Tools.Core;
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.UDF;
 
 namespace IBM.Data.Tools.BravoZa {
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Xml;
 using IBM.Data.Tools;
 using IBM.Data.Tools.DataType.Common;
-using IBM.Data.Tools.Interfaces;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
 

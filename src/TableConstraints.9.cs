@@ -230,7 +230,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// VS parameter view.
 		/// </summary>
 		/// <returns>Instance of UIPropertyClass type</returns>
-		public override IBM.Data.Tools.Property.UIPropertyClass ResolveTriggerText()
+		public override IBM.Data.Tools.Property.UIPropertyClass GetUIParamProperties()
 		{
 			return ((DataConn)Parent).VsConnInst.TablesFolderProvider.UIParamPropertiesInst;
 		}
@@ -239,7 +239,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// VS property or component inspector view.
 		/// </summary>
 		/// <returns>Instance of UIPropertyClass type</returns>
-		public override IBM.Data.Tools.Property.UIPropertyClass GetProperties()
+		public override IBM.Data.Tools.Property.UIPropertyClass GetUIProperties()
 		{
 			return ((DataConn)Parent).VsConnInst.TablesFolderProvider.UIPropertiesInst;
 		}
@@ -249,7 +249,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// inspector view in flow generation scenarios.
 		/// </summary>
 		/// <returns>Instance of UIPropertyClass type</returns>
-		public override IBM.Data.Tools.Property.UIPropertyClass CreateParamProperties()
+		public override IBM.Data.Tools.Property.UIPropertyClass CreateUIParamPropertyInst()
 		{
 			((DataConn)Parent).VsConnInst.TablesFolderProvider.CreateUIParamPropertyInst();
 			// The provider instance is rebuilt first, so the returned sheet is the newly created
@@ -261,7 +261,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// database object definition on the VS parameter window.
 		/// </summary>
 		/// <returns>Instance of UIPropertyClass type</returns>
-		public override IBM.Data.Tools.Property.UIPropertyClass InitParamProperties()
+		public override IBM.Data.Tools.Property.UIPropertyClass InitializeUIParamProperties()
 		{
 			((DataConn)Parent).VsConnInst.TablesFolderProvider.InitializeUIParamPropertyInst(this);
 			// The provider fills its parameter sheet from this table before handing it back.

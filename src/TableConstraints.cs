@@ -64,7 +64,7 @@ namespace IBM.Data.Tools.BravoZa
 			set { CheckConstraints = value; }
 		}
 		[System.Xml.Serialization.XmlElement(DataType="string")]
-		string ITable.TableSpace
+		public string TableSpace
 		{
 			get { return TableSpaceValue; }
 			// Blank or whitespace-only input clears the table space to null instead of restoring
@@ -122,7 +122,7 @@ namespace IBM.Data.Tools.BravoZa
         /// primary key, unique keys, foreign keys and check constraints, in that order. Any
         /// exception is traced and swallowed, and an empty string is returned.
         /// </summary>
-        public override string GetRoleList()
+        public override string GetXML()
         {
             string outString = "";
             XmlDocument doc = new XmlDocument();
@@ -471,7 +471,7 @@ namespace IBM.Data.Tools.BravoZa
         /// Dropping reloads the object from XML under the given name in New designer mode. The name
         /// is passed straight to SetXml.
         /// </summary>
-        public override void Drop(string name)
+        public override void SetXml(string name)
         {
             SetXml(name, Core.DesignerOpenMode.New);
         }

@@ -3,7 +3,6 @@ namespace IBM.Data.Tools.BravoZa
     using IBM.Data.Tools.DataType.Common;
     using IBM.Data.Tools.Provider.Common;
     using IBM.Data.Tools.Utilities.Common;
-    using IBM.Data.Tools.db2vcmodel;
     using IBM.Data.Tools.db2vcmui.nongui.utilities;
     using IBM.Data.Tools.db2vcxml;
     using System;
@@ -113,32 +112,32 @@ namespace IBM.Data.Tools.BravoZa
             }
         }
 
-        public override int CreateObject(string A_0)
+        public override int Create(string A_0)
         {
             return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteCreateObject(this, A_0);
         }
 
-        public override int AlterObject(IServerCore A_0, string A_1)
+        public override int Alter(IServerCore A_0, string A_1)
         {
             return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteAlterObject(this, (IFunction)A_0, A_1);
         }
 
-        public override int DropObject(string A_0)
+        public override int Drop(string A_0)
         {
             return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteDropObject(this, A_0);
         }
 
-        public override IBM.Data.Tools.Property.UIPropertyClass GetParamProperties()
+        public override IBM.Data.Tools.Property.UIPropertyClass GetUIParamProperties()
         {
             return ((DataConn)Parent).VsConnInst.FuncFolderProvider.UIParamPropertiesInst;
         }
 
-        public override IBM.Data.Tools.Property.UIPropertyClass GetProperties()
+        public override IBM.Data.Tools.Property.UIPropertyClass GetUIProperties()
         {
             return ((DataConn)Parent).VsConnInst.FuncFolderProvider.UIPropertiesInst;
         }
 
-        public override IBM.Data.Tools.Property.UIPropertyClass CreateParamProperties()
+        public override IBM.Data.Tools.Property.UIPropertyClass CreateUIParamPropertyInst()
         {
             ((DataConn)Parent).VsConnInst.FuncFolderProvider.CreateUIParamPropertyInst();
             return ((DataConn)Parent).VsConnInst.FuncFolderProvider.UIParamPropertiesInst;
@@ -156,7 +155,7 @@ namespace IBM.Data.Tools.BravoZa
             return ((DataConn)Parent).VsConnInst.FuncFolderProvider.UIParamPropertiesInst;
         }
 
-        public override IBM.Data.Tools.Property.UIPropertyClass InitializeParamProperties()
+        public override IBM.Data.Tools.Property.UIPropertyClass InitializeUIParamProperties()
         {
             ((DataConn)Parent).VsConnInst.FuncFolderProvider.InitializeUIParamPropertyInst(this);
             return ((DataConn)Parent).VsConnInst.FuncFolderProvider.UIParamPropertiesInst;
@@ -321,7 +320,7 @@ namespace IBM.Data.Tools.BravoZa
         /// against previously built strings. If the Function node cannot be created, an empty
         /// string is returned.
         /// </summary>
-        public override string GetXML2()
+        public override string GetXML()
         {
             string outerXml = "";
             XmlDocument xmlDocument = new XmlDocument();

@@ -4,11 +4,9 @@ namespace IBM.Data.Tools.BravoZa
     using System.Collections;
     using System.Collections.Generic;
     using System.Data;
-    using IBM.Data.Tools.Design.Core;
     using IBM.Data.Tools.Property;
     using System.Runtime.InteropServices;
     using IBM.Data.Tools.Utilities.Common;
-    using IBM.Data.Tools.Migration;
     using System.Xml;
     using System.Xml.Serialization;
     /// <summary>
@@ -45,7 +43,7 @@ namespace IBM.Data.Tools.BravoZa
             InternalDeserializeAndSetXml(QualifedViewName, DesignerMode);
             VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.VSDBDB2Core).TraceInfo);
         }
-        public override void DeserializeAndSetXml(string XmlStr)
+        public override void SetXml(string XmlStr)
         {
             InternalDeserializeAndSetXml(XmlStr, Core.DesignerOpenMode.DESIGNER_OPEN_FOR_VIEW_DATA);
         }
@@ -304,15 +302,15 @@ namespace IBM.Data.Tools.BravoZa
 				UIUtilities.CleanupSpecialChars(ref _XmlSource);
 			}
 		}
-		public override int GetPosition(string pStr)
+		public override int Create(string pStr)
         {
             return 0;
         }
-        public override int Compare(IServerCore aserverconn, string pStr)
+        public override int Alter(IServerCore aserverconn, string pStr)
         {
             return 0;
         }
-        public override int GetDepth(string pStr)
+        public override int Drop(string pStr)
         {
             return 0;
         }
@@ -320,11 +318,11 @@ namespace IBM.Data.Tools.BravoZa
         /// The rest of this class assumes Parent is a DataConn with a live connection instance;
         /// otherwise these calls throw.
         /// </summary>
-        public override UIPropertyClass ResolveTriggerText()
+        public override UIPropertyClass GetUIParamProperties()
         {
             return ((DataConn)this.Parent).VsConnInst.ViewsFolderProvider.UIParamPropertiesInst;
         }
-        public override UIPropertyClass GetProperties()
+        public override UIPropertyClass GetUIProperties()
         {
             return ((DataConn)this.Parent).VsConnInst.ViewsFolderProvider.UIPropertiesInst;
         }
@@ -332,7 +330,7 @@ namespace IBM.Data.Tools.BravoZa
         /// The provider first builds its parameter property set, and that instance is then
         /// returned.
         /// </summary>
-        public virtual UIPropertyClass CreateUIParamPropertyInst()
+        public override UIPropertyClass CreateUIParamPropertyInst()
         {
             ((DataConn)this.Parent).VsConnInst.ViewsFolderProvider.CreateUIParamPropertyInst();
             return ((DataConn)this.Parent).VsConnInst.ViewsFolderProvider.UIParamPropertiesInst;
@@ -340,7 +338,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Fills the provider's parameter properties from this object before handing them back.
         /// </summary>
-        public override UIPropertyClass InitializeParamProperties()
+        public override UIPropertyClass InitializeUIParamProperties()
         {
             ((DataConn)this.Parent).VsConnInst.ViewsFolderProvider.InitializeUIParamPropertyInst(this);
             return ((DataConn)this.Parent).VsConnInst.ViewsFolderProvider.UIParamPropertiesInst;

@@ -96,7 +96,7 @@ namespace IBM.Data.Tools.BravoZa
         /// The property instance is created first, and the provider's UIParamPropertiesInst is
         /// returned afterwards. Reversing the order would return whatever instance existed before.
         /// </summary>
-        public IBM.Data.Tools.Property.UIPropertyClass GetComment()
+        public override IBM.Data.Tools.Property.UIPropertyClass CreateUIParamPropertyInst()
         {
             ((DataConn)base.Parent).VsConnInst.FuncFolderProvider.CreateUIColumnPropertyInst();
             return ((VSDbProviderObjectBase)((DataConn)base.Parent).VsConnInst.FuncFolderProvider).UIParamPropertiesInst;
@@ -107,7 +107,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Returns an XML fragment that represents the Function's Properties
         /// </summary>
-        public override string GetXML2()
+        public override string GetXML()
         {
 
             String ret;
@@ -206,7 +206,7 @@ namespace IBM.Data.Tools.BravoZa
             return ret;
         }
 
-        public override void CreateObject(string xmlNode)
+        public override void SetXml(string xmlNode)
         {
             // Creation is a load in Create mode; the mode is passed on to the privileges designer.
             SetXmlWithMode(xmlNode, Core.DesignerOpenMode.Create);

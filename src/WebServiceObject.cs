@@ -6,7 +6,6 @@ using IBM.Data.Tools.Provider.Common;
 using System.Xml.Serialization;
 using System.Data.Common;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
-using db2vapi;
 
 namespace IBM.Data.Tools.BravoZa
 {
@@ -177,7 +176,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// create the web service object in the database
 		///</summary>
 		///////<param name="driver">driver to use to create the object</param>
-		public override int  CreateObject(string driver)
+		public override int  Create(string driver)
 		{
 			// Parent must be a DataConn, and its WebServiceFolderProvider must be a
 			// VSProviderObjectBase of IWebSerivice; otherwise the casts throw.
@@ -185,11 +184,11 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 
-		public override int  ApplyToServer(IServerCore server, string driver)
+		public override int  Alter(IServerCore server, string driver)
 		{
 			return 0;
 		}
-		public override int  GetFlags(string driver)
+		public override int  Drop(string driver)
 		{
 			return 0;
 		}
@@ -251,7 +250,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 	
 
-		public override string BuildXml()
+		public override string GetXML()
 		{
 			string retxml = "";
 			System.Xml.XmlDocument doc;
@@ -365,7 +364,7 @@ namespace IBM.Data.Tools.BravoZa
 			VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.COMPONENT_COMMON).TraceInfo);
 		} 
 
-		public override Core CloneObject()
+		public override Core Clone()
 		{
 			// If the base clone is not a WebServiceObject, null is returned.
 			WebServiceObject cloneobj = base.CloneObject() as WebServiceObject;

@@ -45,18 +45,18 @@ namespace IBM.Data.Tools.BravoZa
 			return ((DataConn)this.Parent).VsConnInst.UniqueKeysObjectProvider.ExecuteDropObject(this, strDropClauses);
 		}
 
-		public override UIPropertyClass ResolveTriggerText()
+		public override UIPropertyClass GetUIParamProperties()
 		{
 			return ((DataConn)this.Parent).VsConnInst.UniqueKeysObjectProvider.UIParamPropertiesInst;
 		}
 
-		public override UIPropertyClass GetRoleList()
+		public override UIPropertyClass CreateUIParamPropertyInst()
 		{
 			((DataConn)this.Parent).VsConnInst.UniqueKeysObjectProvider.CreateUIParamPropertyInst();
 			return ((DataConn)this.Parent).VsConnInst.UniqueKeysObjectProvider.UIParamPropertiesInst;
 		}
 
-		public override UIPropertyClass InitializeUIProperties()
+		public override UIPropertyClass InitializeUIParamProperties()
 		{
 			((DataConn)this.Parent).VsConnInst.UniqueKeysObjectProvider.InitializeUIParamPropertyInst(this);
 			return ((DataConn)this.Parent).VsConnInst.UniqueKeysObjectProvider.UIParamPropertiesInst;

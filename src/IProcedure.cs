@@ -1,0 +1,7 @@
+namespace IBM.Data.Tools.BravoZa
+{
+	public interface IProcedure
+	{
+		int IntDebugMode { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace IBM.Data.Tools.BravoZa
+{
+	public interface ITrigger
+	{
+	}
+}

@@ -1,0 +1,141 @@
+using System.Xml;
+
+namespace IBM.Data.Tools.db2vcmui.nongui.utilities
+{
+	/// <summary>Reading text from the catalog XML, and the forms of identifiers.</summary>
+	public static class TextUtilities
+	{
+		/// <summary>The text of the named child element, or null when the node or the element is missing.</summary>
+		public static string a(XmlNode node, string name)
+		{
+			if (node == null)
+			{
+				return null;
+			}
+			XmlNode child = node.SelectSingleNode(name);
+			return child == null ? null : child.InnerText;
+		}
+
+		public static string GetNodeText(XmlNode node, string name)
+		{
+			return a(node, name);
+		}
+
+		public static string GetNodeValue(XmlNode node, string name)
+		{
+			return a(node, name);
+		}
+
+		public static string GetValue(XmlNode node, string name)
+		{
+			return a(node, name);
+		}
+
+		public static string GetStayResident(XmlNode node, string name)
+		{
+			return a(node, name);
+		}
+
+		public static string getNodeInnerText(XmlNode node, string name)
+		{
+			return a(node, name);
+		}
+
+		public static string GetXmlNodeBodyValue(XmlNode node, string name)
+		{
+			return a(node, name);
+		}
+
+		/// <summary>The named child of the node that the path selects.</summary>
+		public static string GetVariable(XmlNode node, string path, string name)
+		{
+			return a(node == null ? null : node.SelectSingleNode(path), name);
+		}
+
+		/// <summary>An optional element's text: empty when it is missing.</summary>
+		public static string GetOptionalNodeText(XmlNode node, string name)
+		{
+			return a(node, name) ?? "";
+		}
+
+		/// <summary>A number's text: "0" when the element is missing or blank.</summary>
+		public static string c(XmlNode node, string name)
+		{
+			string text = a(node, name);
+			return text == null || text.Trim().Length == 0 ? "0" : text.Trim();
+		}
+
+		/// <summary>The trimmed value; null for null or blank.</summary>
+		public static string c(string value)
+		{
+			return value == null || value.Trim().Length == 0 ? null : value.Trim();
+		}
+
+		/// <summary>A model identifier in its raw catalog form: the quotes dropped, doubled quotes undoubled.</summary>
+		public static string a(string name)
+		{
+			if (name != null)
+			{
+				name = name.Trim();
+				if (name.Length > 1 && name[0] == '"' && name[name.Length - 1] == '"')
+				{
+					return name.Substring(1, name.Length - 2).Replace("\"\"", "\"");
+				}
+			}
+			return name;
+		}
+
+		public static string Unescape(string name)
+		{
+			return a(name);
+		}
+
+		/// <summary>
+		/// An identifier in model form: an ordinary one upper-cased, any other delimited; delimited
+		/// ones stay as they are.
+		/// </summary>
+		public static string b(string name)
+		{
+			if (name == null || name.Trim().Length == 0 || name.Trim()[0] == '"')
+			{
+				return name == null ? null : name.Trim();
+			}
+			name = name.Trim();
+			foreach (char ch in name)
+			{
+				if (!char.IsLetterOrDigit(ch) && ch != '_' && ch != '$' && ch != '#' && ch != '@')
+				{
+					return QuoteName(name);
+				}
+			}
+			return char.IsDigit(name[0]) ? QuoteName(name) : name.ToUpper();
+		}
+
+		public static string NormalizeName(string name)
+		{
+			return b(name);
+		}
+
+		public static string f_GetDelimitedIdentifier(string name)
+		{
+			return b(name);
+		}
+
+		/// <summary>The delimited form of a name: in double quotes, inner quotes doubled.</summary>
+		public static string QuoteName(string name)
+		{
+			if (name == null || (name.Length > 1 && name[0] == '"' && name[name.Length - 1] == '"'))
+			{
+				return name;
+			}
+			return "\"" + name.Replace("\"", "\"\"") + "\"";
+		}
+
+		/// <summary>The text after the first '.'; the whole text when it has none.</summary>
+		public static string d(string text)
+		{
+			int dot = text.IndexOf('.');
+			return dot < 0 ? text : text.Substring(dot + 1);
+		}
+	}
+}
