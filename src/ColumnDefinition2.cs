@@ -202,7 +202,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 
 		[XmlElement(DataType = "bool")]
-		bool ITableColumn.GenValues
+		public bool GenValues
 		{
 			get
 			{

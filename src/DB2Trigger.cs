@@ -56,7 +56,7 @@ namespace IBM.Data.Tools.BravoZa
  
 
         /// <summary>
-        /// Columns are keyed, and GetRoleList relies on the keys when copying them. A SortedList
+        /// Columns are keyed, and Clone relies on the keys when copying them. A SortedList
         /// needs keys that compare with one another and are unique.
         /// </summary>
         protected SortedList columnsValue;
@@ -500,6 +500,7 @@ namespace IBM.Data.Tools.BravoZa
                 // The base clone is expected to yield a DB2Trigger; if it does not, clnTrigger is
                 // null and the loop below throws, landing in the catch block.
                 clnTrigger = base.Clone() as DB2Trigger;
+                clnTrigger.TriggerColumns = new SortedList();
                 // Deep copy too for the inner collections of this object
                 // Clone columns
                 System.Collections.IEnumerator triggerCols = TriggerColumns.Keys.GetEnumerator();
@@ -509,9 +510,6 @@ namespace IBM.Data.Tools.BravoZa
                     if (mCore != null)
                     {
                         newCore = mCore.Clone();
-                        // This Add is meant to fill an empty list. If the base clone copied the
-                        // same SortedList reference instead of giving the copy its own list, Add
-                        // throws on the first duplicate key.
                         clnTrigger.TriggerColumns.Add(triggerCols.Current, newCore);
                     }
                 }
@@ -531,10 +529,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <returns>>=0 if the Execution was successful, <0 if something goes wrong</returns>
         override public int Create(string syntax)
         {
-            // Create reaches the connection through the parent's parent, while Alter, Drop and the
-            // property methods cast Parent itself to DataConn. The two paths expect different
-            // positions in the object tree.
-            return ((VSProviderObjectBase<ITrigger>)((DataConn)((ServerObject)this.Parent).Parent).VsConnInst.TriggerObjectProvider).ExecuteCreateObject(this, syntax);
+            return ((VSProviderObjectBase<ITrigger>)((DataConn)Parent).VsConnInst.TriggerObjectProvider).ExecuteCreateObject(this, syntax);
         } // Create
 
 

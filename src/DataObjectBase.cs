@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using System.Data.OleDb;
 
 namespace IBM.Data.Tools.BravoZa
 {

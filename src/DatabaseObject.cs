@@ -3,7 +3,6 @@ using System.Xml;
 using System.Runtime.InteropServices;
 
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.DataType.Common;
 using IBM.Data.Tools.db2vcmui.nongui;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
 
@@ -166,10 +165,11 @@ namespace IBM.Data.Tools.BravoZa
         public DatabaseObject()
 		{
 			// The counter is static and shared by every object kind, so each default name gets a
-			// new number, for example SomeUniqueName0 and then SomeUniqueName1.
-			Name = DefaultNamePrefix + NameCounter++;
-
+			// new number, for example SomeUniqueName0 and then SomeUniqueName1. It is given after
+			// the initialisation, and only when the derived defaults left no name.
 			_initStructure(null, null);
+			if (Name == null)
+				Name = DefaultNamePrefix + NameCounter++;
 		}
 
         public virtual string GetFullName()

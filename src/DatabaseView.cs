@@ -206,10 +206,10 @@ namespace IBM.Data.Tools.BravoZa
 			// If the pattern built from schema and name matches, it is removed; otherwise only the
 			// bare view name is removed, so SQL written without the schema qualifier still
 			// compares equal.
-			if (System.Text.RegularExpressions.Regex.Match(SQL, pattern).Length > 0)
+			if (System.Text.RegularExpressions.Regex.Match(SQL, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase).Length > 0)
 				SQL = System.Text.RegularExpressions.Regex.Replace(SQL, pattern, "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 			else
-				SQL = System.Text.RegularExpressions.Regex.Replace(SQL, Name, "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+				SQL = System.Text.RegularExpressions.Regex.Replace(SQL, IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(null, Name, null), "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
 			// Order matters: the name is removed before "create view", and the CASCADED and LOCAL
 			// variants before the plain "WITH CHECK OPTION". Removing the plain phrase first would
@@ -388,7 +388,7 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public void AppendNameCounter()
         {
-            Name = Name + (NameCounter ++);
+            Name = SQLIdentifierFormatter.FormatModelIdentifier(IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(Name) + (NameCounter ++));
         }
 
         public DatabaseView(string A_0)

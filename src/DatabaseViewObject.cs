@@ -16,7 +16,7 @@ namespace IBM.Data.Tools.BravoZa
     /// <summary>
     /// This class declares the representation of a view.
     /// </summary>
-    [GuidAttribute("5FCAAF4B-5D47-4c45-AE3B-A6ADA0312DD2")]
+    [GuidAttribute("98D12071-D643-4c06-B1EF-866BC38BDD14")]
     public class DatabaseViewObject : Table , IXmlSchemaComponent
     {
         // this is used to make view names unique
@@ -40,7 +40,7 @@ namespace IBM.Data.Tools.BravoZa
         /// protected class members are accessed via properties only
         /// </summary>
         [XmlIgnore]
-        string IXmlSchemaComponent.XmlSource
+        public string XmlSource
         {
             get 
             {
@@ -198,7 +198,7 @@ namespace IBM.Data.Tools.BravoZa
         {
             // The counter is static, so all views share it, and it is never reset within the
             // process. For example, copying "V" twice gives "V1" and then "V2".
-            Name = Name + NameSuffixCounter++;
+            Name = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.a(Name) + NameSuffixCounter++);
         }
       
         #endregion

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using IBM.Data.Tools.db2vcmui.nongui;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
 using IBM.Data.Tools.db2vcxml;
-using IBM.Data.Tools.db2vdbax;
 using IBM.Data.Tools.db2vdbtk;
 using IBM.Data.Tools.db2vtask;
 
@@ -125,7 +124,7 @@ namespace IBM.Data.Tools.BravoZa
             }
             // The probe is asked a second time here rather than returning the value used in the
             // switch, so the flags and the returned version come from separate calls.
-            return ((PlatformProbe)odbcInstance).a();
+            return ((PlatformProbe)odbcInstance).b();
         }
 
 
@@ -170,7 +169,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <param name="connODBCinstance">Connection to the database model.</param>
         private void Initialize(string modelSchemaName, ModelConnection connODBCinstance)
         {
-            catalogReader = new DataObjectBase(modelSchemaName);
+            catalogReader = new CatalogReader(this);
             m_PlatformVersion = DbPlatformVersion.VERSION8;
 
             //set the default vendor

@@ -748,13 +748,12 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         /// <summary>
-        /// Asks the index provider to create its property instance, but returns the instance held
-        /// by the views folder provider, not the index provider.
+        /// Asks the index provider to create its property instance and returns it.
         /// </summary>
         public override UIPropertyClass CreateUIParamPropertyInst()
         {
             ((DataConn)Parent).VsConnInst.IndexObjectProvider.CreateUIParamPropertyInst();
-            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.UIParamPropertiesInst;
+            return ((DataConn)Parent).VsConnInst.IndexObjectProvider.UIParamPropertiesInst;
         }
 #endregion
 

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Text;
 using System.Collections;
 
-using IBM.Data.Tools.Utilities;
 using IBM.Data.Tools.Utilities.Common;
 using DBVC=IBM.Data.Tools.db2vcxml;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
@@ -584,9 +583,16 @@ namespace IBM.Data.Tools.BravoZa
 			OS390ColID = TextUtilities.GetValue (a_xmlRoot, "COLLECTION_ID");
 			OS390ExternalName  = TextUtilities.GetValue(a_xmlRoot, "EXTERNAL_NAME");
 			ProcedureType = TextUtilities.GetValue(a_xmlRoot, "PROCEDURE_TYPE");
-			// The value is read from ASU_TIME_LIMIT, but WriteOptions writes ASUTIME.
 			// Convert.ToInt32 returns 0 for null and throws when the text is not numeric.
-			AsuTimeLimit = Convert.ToInt32(TextUtilities.GetValue(a_xmlRoot, "ASU_TIME_LIMIT"));
+			AsuTimeLimit = Convert.ToInt32(TextUtilities.GetValue(a_xmlRoot, "ASUTIME"));
+			try
+			{
+				IsActive = Boolean.Parse(TextUtilities.GetValue(a_xmlRoot, "ACTIVE"));
+			}
+			catch (Exception)
+			{
+				IsActive = false;
+			}
 			SQLDataAccess = TextUtilities.GetValue(a_xmlRoot, "SQL_DATA_ACCESS");
 			String builder = TextUtilities.GetValue(a_xmlRoot, "SELECTED_BUILT_UTILITY");
 			// The build utility list is rebuilt to hold at most the selected utility. A blank
@@ -700,9 +706,9 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			else if ( loaded.IsActive != me.IsActive)
 			{ 
-				return true;
+				return false;
 			}
-			return false;
+			return true;
 		}
 
 		/// <summary>

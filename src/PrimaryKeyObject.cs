@@ -67,7 +67,7 @@ namespace IBM.Data.Tools.BravoZa
 
         /// <summary>
         /// Rebuilds the provider's property set before returning it, replacing the one
-        /// ResolveTriggerText would return.
+        /// GetUIParamProperties would return.
         /// </summary>
         public override UIPropertyClass CreateUIParamPropertyInst()
         {

@@ -359,7 +359,7 @@ namespace IBM.Data.Tools.BravoZa
 			// Registers this statement under its Name on every returned parameter.
 			foreach (ParameterDefinition myParameter in requestedData)
 			{
-				((IOrdinalPosition)myParameter).a().Add(Name, this);
+				((IOrdinalPosition)myParameter).BoundStatements.Add(Name, this);
 			}
 
 			return requestedData;
@@ -382,7 +382,7 @@ namespace IBM.Data.Tools.BravoZa
 			int cursor;
 			int i;
 
-			stmtSQL = this.SQLStatement.Trim();
+			stmtSQL = this.SQLStatement;
 
 			// Keyed by character position, so '?' and ':' markers come out interleaved in the
 			// order they appear in the statement.
@@ -628,9 +628,8 @@ namespace IBM.Data.Tools.BravoZa
 			if (!this.SelectedStatementForReturn)
 				return null;
 
-			string stmtSQL = this.SQLStatement;
-			if (stmtSQL != null)
-				stmtSQL = stmtSQL.Trim();
+			// A null statement is taken as empty text.
+			string stmtSQL = (this.SQLStatement ?? "").Trim();
 
 			if ((stmtSQL == null || stmtSQL == "") && !firstColumnOnly)
 				return null;

@@ -88,7 +88,7 @@ public class Routine : ServerObject
                 return false;
             if ( rtnconn.DbPlatformName.Trim().Length == 0 )
                 return false ;
-            return rtnconn.DbPlatformName.Trim().Equals(DbPlatformName.LUW.ToString()) ;
+            return rtnconn.DbPlatformName.Trim().Equals(DbPlatformName.UW.ToString()) ;
         }
 
     }
@@ -331,6 +331,7 @@ public class Routine : ServerObject
         ps = paramMap.Keys.GetEnumerator();
         paramName = "";
         this.ParamDecl = null;
+        this.ParamDeclForPriv = null;
         // The LIKE flag is recomputed on every build and is set only on the length-semantics path.
         ParamContainsLike = false ;
 
@@ -355,7 +356,7 @@ public class Routine : ServerObject
                 // Each call passes names as an out argument and replaces it, so names ends holding
                 // only the last parameter's reference names with any build names appended after
                 // it.
-                this.ParamDeclForPriv = this.ParamDeclForPriv + thisDataType.BuildReferences(false, connection, out names) + ", ";
+                this.ParamDeclForPriv = this.ParamDeclForPriv + thisDataType.BuildTypeClause(false, connection, out names) + ", ";
             }
             else
                 this.ParamDeclForPriv = this.ParamDeclForPriv + thisDataType.StripTypeLength(connection) + ", ";
@@ -435,7 +436,7 @@ public class Routine : ServerObject
             thisDataType = (RoutineParameter2) paramMap[ps.Current] ;
             // The out names is overwritten on each pass, so only the last parameter's names
             // survive.
-            ParamDeclForIDS += thisDataType.BuildReferences(false, connection, out names) +","; 
+            ParamDeclForIDS += thisDataType.BuildTypeClause(false, connection, out names) +","; 
         }
 
         // Entries here are joined with a bare "," and no space, so only one character is trimmed,

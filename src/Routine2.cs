@@ -186,7 +186,7 @@ namespace IBM.Data.Tools.BravoZa
 			return objectCopy;
 		}
 
-		protected override void Initialize()
+		protected override void _initToEmpty_()
 		{
 			// NameCounter gives each new function a distinct placeholder name, such as FUNCTION_0.
 			this.Name = "FUNCTION_" + NameCounter++;
@@ -282,7 +282,7 @@ namespace IBM.Data.Tools.BravoZa
 			this.AliasName = this.Name;
 			this.LoadParameters();
 		}
-        public override void ReadCorrelationNames()
+        public override void _reBaseView()
         {
             // An alias that is already set means the names have been read, so the correlation node
             // is not read again.

@@ -39,9 +39,9 @@ namespace IBM.Data.Tools.BravoZa
         //	Private Methods 
         // ------------------------------------------------------------
 
-        protected override void Copy()
+        protected override void _initToEmpty_()
         {
-            base.Copy();
+            base._initToEmpty_();
 
             IsTableFunction = false;
             Kind = DatabaseObject.ObjectKind.Trigger;
@@ -82,9 +82,9 @@ namespace IBM.Data.Tools.BravoZa
         //	 Overrides Method
         // ------------------------------------------------------------
 
-        protected override void Copy()
+        protected override void _initToEmpty_()
         {
-            base.Copy();
+            base._initToEmpty_();
 
             IsTableFunction = true;
             Kind = DatabaseObject.ObjectKind.Parameter;
@@ -235,9 +235,9 @@ namespace IBM.Data.Tools.BravoZa
 
         #region Protected Methods
         /// <summary>
-        /// This does not call the base Copy, so only the name and kind are reset here.
+        /// This does not call the base _initToEmpty_, so only the name and kind are reset here.
         /// </summary>
-        protected override void Copy()
+        protected override void _initToEmpty_()
         {
             Name = null;
             Kind = DatabaseObject.ObjectKind.Sequence;
@@ -261,16 +261,16 @@ namespace IBM.Data.Tools.BravoZa
         {
         }
 
-        protected override void Copy()
+        protected override void _initToEmpty_()
         {
             Name = null;
             Kind = DatabaseObject.ObjectKind.Function;
         }
 
-        public override void ReadDetails()
+        public override void _reBaseView()
         {
             // Details are only read when a correlation node exists; otherwise the name and type
-            // keep whatever Copy set.
+            // keep whatever _initToEmpty_ set.
             if ( CorrelationNode == null )
                 return;
 
@@ -292,13 +292,13 @@ namespace IBM.Data.Tools.BravoZa
         {
         }
 
-        protected override void Copy()
+        protected override void _initToEmpty_()
         {
             Name = null;
             Kind = DatabaseObject.ObjectKind.Key;
         }
 
-        public override void ReadDetails()
+        public override void _reBaseView()
         {
             if ( CorrelationNode == null )
                 return;
@@ -363,7 +363,7 @@ namespace IBM.Data.Tools.BravoZa
 
         #endregion Constructor
 
-        protected override void Copy()
+        protected override void _initToEmpty_()
         {
             Name = null;
             NameChangeAllowed = false;
@@ -389,7 +389,7 @@ namespace IBM.Data.Tools.BravoZa
         public void CopyFromColumn(TableColumn column)
         {
             // The name is replaced by the column name plus _Param when it carries a host-variable
-            // prefix or renaming is not allowed; Copy sets NameChangeAllowed to false, so by
+            // prefix or renaming is not allowed; _initToEmpty_ sets NameChangeAllowed to false, so by
             // default the name is always replaced.
             if ( Name.StartsWith(":") || Name.StartsWith("@") || !NameChangeAllowed )
                 Name = column.Name + "_Param";
@@ -407,7 +407,7 @@ namespace IBM.Data.Tools.BravoZa
             Scale = column.Scale;
         }
 
-        public override void ReadDetails()
+        public override void _reBaseView()
         {
             if ( CorrelationNode == null )
                 return;
@@ -428,16 +428,15 @@ namespace IBM.Data.Tools.BravoZa
                 return;
             }
 
-            // This check reads the current Name, not the trimmed node value; an empty or "?" name
-            // becomes PARAM_ followed by the shared counter, so generated names stay unique across
-            // all objects, e.g. PARAM_7 then PARAM_8.
-            if ( Name == null || Name.Trim().Length == 0 || Name.Trim().Equals("?") )
+            // An empty or "?" name becomes PARAM_ followed by the shared counter, so generated
+            // names stay unique across all objects, e.g. PARAM_7 then PARAM_8.
+            if ( paramName.Length == 0 || paramName.Equals("?") )
             {
                 Name = "PARAM_" + DatabaseObject.NameCounter++;
                 return;
             }
 
-            Name = TextUtilities.b( TextUtilities.a( Name ) );
+            Name = TextUtilities.b( TextUtilities.a( paramName ) );
         }
 
     }
@@ -461,9 +460,9 @@ namespace IBM.Data.Tools.BravoZa
             Label = label;
         }
 
-        protected override void Copy()
+        protected override void _initToEmpty_()
         {
-            base.Copy();
+            base._initToEmpty_();
             Kind = DatabaseObject.ObjectKind.Index;
         }
     }
@@ -487,9 +486,9 @@ namespace IBM.Data.Tools.BravoZa
             OwnerObject = null;
         }
 
-        protected override void Copy()
+        protected override void _initToEmpty_()
         {
-            base.Copy();
+            base._initToEmpty_();
             Kind = DatabaseObject.ObjectKind.Unknown;
         }
     }

@@ -1,14 +1,10 @@
-using IBM.Data.Tools.db2vcmui;
 using IBM.Data.Tools.db2vcmui.nongui;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using System.Runtime.InteropServices;
-using System.Xml;
 
 namespace IBM.Data.Tools.BravoZa
 {
@@ -21,13 +17,13 @@ namespace IBM.Data.Tools.BravoZa
     {
         private DataRowVersion sourceDataRowVersion = DataRowVersion.Current;
 
-        public static string InputDirection = IOrdinalPosition.f;
+        public static string InputDirection = ParameterDirection.Input.ToString();
 
-        public static string OutputDirection = IOrdinalPosition.g;
+        public static string OutputDirection = ParameterDirection.Output.ToString();
 
-        public static string InputOutputDirection = IOrdinalPosition.h;
+        public static string InputOutputDirection = ParameterDirection.InputOutput.ToString();
 
-        public static string ReturnValueDirection = IOrdinalPosition.i;
+        public static string ReturnValueDirection = ParameterDirection.ReturnValue.ToString();
 
         private static string defaultParameterName = "Param";
 
@@ -267,7 +263,7 @@ namespace IBM.Data.Tools.BravoZa
         public ParameterDefinition Clone()
         {
             ParameterDefinition copy = new ParameterDefinition();
-            copy.a = this.a.a();
+            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).a = DataType.a();
             copy.c(f());
 
             copy.f(j());
@@ -339,9 +335,10 @@ namespace IBM.Data.Tools.BravoZa
 
             // Scale is set again here for every type, not only the two handled above.
             parameter.c(vsParameter.Scale);
-            // The provider direction enum name is mapped to localized text; unmatched values fall
-            // back to the input text.
+            // The provider direction enum name is mapped to localized text (unmatched values fall
+            // back to the input text) and kept as the direction that ToVSParameter reads.
             parameter.d(GetDirectionText(vsParameter.DbParameterInst.Direction.ToString()));
+            parameter.e(vsParameter.DbParameterInst.Direction.ToString());
 
             return parameter;
         }
@@ -355,15 +352,15 @@ namespace IBM.Data.Tools.BravoZa
             ParameterDefinition parameter = new ParameterDefinition();
             parameter.c(column.Name);
 
-            parameter.a = column.cz;
-            parameter.d(column.cz.d());
+            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)parameter).a = column.Statement;
+            parameter.d(column.Statement.d());
             // AllowNameChange is taken from NoNameChangedAllowed exactly as stored.
             parameter.AllowNameChange = column.NoNameChangedAllowed;
 
             if (parameter.r().Equals(ColumnTypeMapper.w) == true ||
                 parameter.r().Equals(ColumnTypeMapper.v) == true)
             {
-                parameter.e(column.cz.a());
+                parameter.e(column.Statement.GetPrecision());
                 parameter.d(0);
             }
             parameter.SourceColumn = column.SourceName;
@@ -407,7 +404,7 @@ namespace IBM.Data.Tools.BravoZa
         {
             string type = parameter.r();
             int size = parameter.c();
-            int scale = parameter.b();
+            int scale = parameter.GetScale();
             bool nullable = parameter.IsNullable;
             int precision;
             string sourceColumn;
@@ -479,7 +476,7 @@ namespace IBM.Data.Tools.BravoZa
         {
             writer.WriteStartElement("COLUMN");
 
-            b(writer);
+            WriteColumnElements(writer);
 
             writer.WriteElementString("PARAM_SOURCE_COLUMN", TextUtilities.a(SourceColumn));
             writer.WriteElementString("PARAM_IS_NULLABLE", IsNullable.ToString());
@@ -550,7 +547,8 @@ namespace IBM.Data.Tools.BravoZa
         public UniqueNameParameter (System.Xml.XmlNode node) :
             base(node)
         {
-            Initialize();
+            // The size comes from the node, so only the input mode is set.
+            d(CNLS.loadString("PARAM_TYPE_IN"));
         }
 
         /// <summary>

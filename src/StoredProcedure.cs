@@ -169,7 +169,7 @@ namespace IBM.Data.Tools.BravoZa
             procProvider = dataConn.VsConnInst.ProceduresFolderProvider;
             sourceText   = "";
 
-            if (supportsFeature && ProcID == null)
+            if (supportsFeature && string.IsNullOrEmpty(ProcID))
             {
                 sourceText = procProvider.GetRoutineSource(SchemaName, Name);
                 // The cut keeps the ")" itself, unlike the cut in ApplyXml, which skips past it. A
@@ -1203,7 +1203,7 @@ namespace IBM.Data.Tools.BravoZa
 
             try
             {
-                string dbConnName               = TextUtilities.a( connNode, ".", "DBCONNNAME" );
+                string dbConnName               = TextUtilities.GetVariable( connNode, ".", "DBCONNNAME" );
                 ConnectionResolver resolver     = ConnectionResolver.a( (IBM.Data.Tools.db2vmdlx.b)null );
                 string options                  = resolver.a( dbConnName );
 
@@ -1634,11 +1634,11 @@ namespace IBM.Data.Tools.BravoZa
                 return false;
             }//eif
 
-            string tgtXML       = aTarget.GetXml();
-            string srcXML       = GetXml();
+            string tgtXML       = aTarget.GetXML();
+            string srcXML       = GetXML();
 
             // This is an ordinal, case-sensitive comparison of the full xml. Privileges are not
-            // part of GetXml, so they are compared separately by the caller.
+            // part of GetXML, so they are compared separately by the caller.
             return string.Compare( tgtXML, srcXML, false ) != 0;
         }//eof IsXmlChanged
 
@@ -1869,7 +1869,7 @@ namespace IBM.Data.Tools.BravoZa
 
             ExitTrace();
             return returnVal;
-        }//eof GetXml()
+        }//eof GetXML()
 
         /// <summary>
         /// Builds the xml of the procedure, with the parameters only when the advanced options are open.

@@ -37,7 +37,6 @@ namespace IBM.Data.Tools.BravoZa
 		#region constructors
 		public TableColumn() : base()
 		{
-			this.Initialize();
 		}
 
 		/// <summary>
@@ -77,7 +76,7 @@ namespace IBM.Data.Tools.BravoZa
 			// back to 0, so a bad cell never stops the column from being built.
 			try
 			{
-				Statement.SetPrecision(Int32.Parse(row["NumericPrecision"].ToString().Trim()));
+				Statement.SetPrecision(Precision = Int32.Parse(row["NumericPrecision"].ToString().Trim()));
 			}
 			catch (Exception _ex)
 			{
@@ -85,7 +84,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			try
 			{
-				Statement.SetScale(Int32.Parse(row["NumericScale"].ToString().Trim()));
+				Statement.SetScale(Scale = Int32.Parse(row["NumericScale"].ToString().Trim()));
 			}
 			catch (Exception _ex)
 			{
@@ -93,14 +92,14 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			try
 			{
-				Statement.SetSize(Int32.Parse(row["ColumnSize"].ToString().Trim()));
+				Statement.SetSize(Size = Int32.Parse(row["ColumnSize"].ToString().Trim()));
 			}
 			catch (Exception _ex)
 			{
 				Statement.SetSize(0);
 			}
 		}
-		protected override void Initialize()
+		protected override void _initToEmpty_()
 		{
 			// NameCounter gives each new column a distinct placeholder name, such as COLUMN_NAME0,
 			// then COLUMN_NAME1.
@@ -138,7 +137,7 @@ namespace IBM.Data.Tools.BravoZa
 					return;
 				}
 				this.SchemaName = value.SchemaName;
-				this.TableName = value.FullName;
+				this.TableName = value.Name;
 			}
 		}
 		public Routine2 ParentFunction
@@ -260,7 +259,7 @@ namespace IBM.Data.Tools.BravoZa
 			if (this.ParentTable != null)
 			{
 				this.SchemaName = ParentTable.SchemaName;
-				this.TableName = ParentTable.FullName;
+				this.TableName = ParentTable.Name;
 			}
 			else
 			{
@@ -283,7 +282,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 		}
 
-		public override void ReadCorrelationNames()
+		public override void _reBaseView()
 		{
 			// An alias that is already set means the names have been read, so this call changes
 			// nothing.

@@ -18,13 +18,14 @@ namespace IBM.Data.Tools.BravoZa {
         if (indexXml == null || indexXml.Trim().Length == 0) {
           return;
         }
-        IDataModelDesigner idataModeldesigner = Parent;
         XmlDocument xmlDocument = new XmlDocument();
         xmlDocument.LoadXml(indexXml);
         XmlNode doc = xmlDocument.SelectSingleNode("NewDataSet");
         XmlNodeList list = xmlDocument.SelectNodes("INDEXS/INDEX");
         if( list == null || list.Count == 0 )
           return;
+        Constraints.Clear();
+        ListOfIndexes = new List<IIndex>();
 
         IndexDefinition index = null;
         XmlNode node = null;
@@ -99,11 +100,11 @@ namespace IBM.Data.Tools.BravoZa {
           if( node != null )
           {
             reverseScans = node.InnerXml;
-            // An "N" sets AllowReverseScan to true and a "Y" sets it to false. Any other value
+            // A "Y" sets AllowReverseScan to true and an "N" sets it to false. Any other value
             // leaves the property unchanged.
-            if (reverseScans.Trim().ToUpper() == "N" )
+            if (reverseScans.Trim().ToUpper() == "Y" )
               index.AllowReverseScan = true;
-            if( reverseScans.Trim().ToUpper() == "Y" )
+            if( reverseScans.Trim().ToUpper() == "N" )
               index.AllowReverseScan = false;
           }
 
@@ -253,10 +254,9 @@ namespace IBM.Data.Tools.BravoZa {
             nodeList1 = xmlDocument.SelectNodes("INDEXS/INDEX[INDNAME=" + quote + index.Name + quote + "]" );
           else 
             nodeList1 = xmlDocument.SelectNodes("INDEXS/INDEX[INDNAME=" + quote + index.Name.Replace("\"","") + quote + "]" );
-          // Fallback for lowercase element names; here the name goes into the XPath bare, without
-          // quotes.
+          // Fallback for lowercase element names.
           if( nodeList1 == null || nodeList1.Count == 0 )
-            nodeList1 = xmlDocument.SelectNodes("INDEXS/INDEX[indname=" + index.Name + "]" );
+            nodeList1 = xmlDocument.SelectNodes("INDEXS/INDEX[indname=" + quote + index.Name.Replace("\"","") + quote + "]" );
 
           if( index.IndexType != null ) {
             if( index.IndexType.ToUpper() == "XML INDEX" ) {

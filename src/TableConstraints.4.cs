@@ -51,6 +51,7 @@ namespace IBM.Data.Tools.BravoZa
 						VsaiDB2Trace.FncData(419, 1, "vsConn is null");
 						return;
 					}
+					ListOfColumns.Clear();
 					columnIndex = 0;
 					node = null;
 					while (columnEnumerator.MoveNext())

@@ -57,6 +57,8 @@ namespace IBM.Data.Tools.BravoZa
 				// Declared outside the loop on purpose so a later node can inherit the last key
 				// name.
 				string constName = "";
+				// The CONSTNAME the current key was read under, before NEW mode renames it.
+				string keyConstName = null;
 				bool newKey = false;
 				while (ienem.MoveNext())
 				{
@@ -80,19 +82,7 @@ namespace IBM.Data.Tools.BravoZa
 						continue;
 					}
 
-					if (PrimaryKey == null || PrimaryKey.Name == null || PrimaryKey.Name.Length == 0)
-					{
-						newKey = true;
-					}
-					else
-					{
-						// A name with no double quote splits into one part, so parts[1] throws
-						// IndexOutOfRangeException and the catch below ends the whole load;
-						// parts.Length is never 0. For "\"PK1\"" the parts are "", "PK1", "", so
-						// parts[1] is the bare name compared case-insensitively.
-						string[] parts = PrimaryKey.Name.Split('"');
-						newKey = parts.Length == 0 || string.Compare(constName, parts[1], true) != 0;
-					}
+					newKey = PrimaryKey == null || string.Compare(constName, keyConstName, true) != 0;
 
 					string colname = "";
 					// Stays -1 when COLSEQ is missing or empty.
@@ -105,13 +95,12 @@ namespace IBM.Data.Tools.BravoZa
 					}
 
 					node = null;
-					// When this feature is supported every column gets sequence 1 and COLSEQ is
-					// ignored, so a second column of the same key adds key 1 again; if
-					// ListOfColumns is keyed like a Hashtable, that Add throws and the load stops.
+					// When this feature is supported COLSEQ is ignored and the columns are numbered
+					// 1, 2, ... in the order of their rows.
 					bool featureSupported = dc.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DecimalDataType);
 					if (featureSupported)
 					{
-						colseq = defaultSeq;
+						colseq = defaultSeq++;
 					}
 					else
 					{
@@ -165,6 +154,7 @@ namespace IBM.Data.Tools.BravoZa
 					}
 
 					keyModel = new PrimaryKeyObject();
+					keyConstName = constName;
 					if (openmode == DesignerOpenMode.ALTER)
 					{
 						keyModel.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();

@@ -183,13 +183,13 @@ namespace IBM.Data.Tools.BravoZa
                     xmlNode=null;
                     isSupportedVersion = dataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.IS_ALTER_TABLE_IDNTY_DT);
 
-                    // When the provider reports IS_ALTER_TABLE_IDNTY_DT, the column position is
-                    // the fixed value 1 rather than COLSEQ, because count is never incremented.
+                    // When the provider reports IS_ALTER_TABLE_IDNTY_DT, the columns of each key are
+                    // numbered 1, 2, ... in the order of their rows rather than by COLSEQ.
                     // Otherwise a missing or empty COLSEQ leaves the position at -1, and a
                     // non-numeric one throws.
                     if(isSupportedVersion)
                     {
-                        colPosition = count;
+                        colPosition = isPks ? (count = 1) : ++count;
                     }
                     else
                     {
@@ -249,7 +249,7 @@ namespace IBM.Data.Tools.BravoZa
                                 // plus the counter, and the counter advances even when the name is
                                 // kept, so suffixes reflect the key's position among all loaded
                                 // keys.
-                                keyName = UIUtilities.GetANewName(CNLS.loadString("DEFAULT_FKEY_NAME")) + defaultKeyCounter;
+                                keyName = UIUtilities.GetANewName(CNLS.loadString("DEFAULT_UKEY_NAME")) + defaultKeyCounter;
                             }
                             defaultKeyCounter++;
                         }
@@ -264,8 +264,7 @@ namespace IBM.Data.Tools.BravoZa
                         }
 
                         // ListOfColumns is keyed by position, so two columns of one key with the
-                        // same position would collide; with the fixed position of 1 every column
-                        // after the first hits this, and the exception aborts loading through the
+                        // same position would collide, and the exception aborts loading through the
                         // catch below.
                         uk.ListOfColumns.Add(colPosition,column);
                         // Unique keys are stored under sequential integer keys starting at 1, in
@@ -274,9 +273,9 @@ namespace IBM.Data.Tools.BravoZa
                     }
                     else
                     {
-                        // If the name was dropped by the earlier branch, this lookup by name finds
-                        // nothing and the column is silently discarded.
-                        uk = FindByName(UniqueKeys,keyName) as UniqueKeyObject;
+                        // The keys are numbered in the order of pks, so the key is found by the
+                        // name it was read under, even when CreateLikeMode renamed it.
+                        uk = UniqueKeys[pks.IndexOf(keyName) + 1] as UniqueKeyObject;
 
                         if(uk != null)
                         {

@@ -134,12 +134,12 @@ namespace IBM.Data.Tools.BravoZa
 					}
 
 					tmpKey = null;
-					// A repeated name adds its column pair to the key created earlier. If that key
-					// cannot be found, for example because the name was replaced in CreateLike
-					// mode, the row is skipped.
+					// A repeated name adds its column pair to the key created earlier. The keys are
+					// numbered in the order of lahConstNames, so the key is found by the name it was
+					// read under, even when CreateLike mode renamed it.
 					if(!_isPresent)
 					{
-						tmpKey = FindByName(ForeignKeys, lsConstName) as ForeignKey;
+						tmpKey = ForeignKeys[lahConstNames.IndexOf(lsConstName) + 1] as ForeignKey;
 						if(tmpKey == null)
 							continue;
 
@@ -248,28 +248,6 @@ namespace IBM.Data.Tools.BravoZa
 				VsaiDB2Trace.FncData(413, 1, "Error in setting xml for Foreign Keys");
 				VsaiDB2Trace.FncData(413, 2, Exc.Message);
 			}
-		}
-
-		/// <summary>
-		/// Returns the first item whose name matches without regard to case, or null. Entries that
-		/// are not Core objects are ignored.
-		/// </summary>
-		private Core FindByName(SortedList pList, string strConstName)
-		{
-			IEnumerator keys = pList.Keys.GetEnumerator();
-			Core item;
-			while(keys.MoveNext())
-			{
-				item = pList[keys.Current] as Core;
-				if(item != null)
-				{
-					if(string.Compare(item.Name, strConstName, true) == 0)
-					{
-						return item;
-					}
-				}
-			}
-			return null;
 		}
 
 		/// <summary>

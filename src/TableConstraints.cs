@@ -191,7 +191,7 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         /// <summary>
-        /// Writes the same TABLE document as GetRoleList, but each section is gated by a flag. Only
+        /// Writes the same TABLE document as GetXML, but each section is gated by a flag. Only
         /// indices 0, 1 and 4 are read: 0 gates columns, 1 gates primary, unique and foreign keys
         /// together, and 4 gates check constraints. The array needs at least five elements. A
         /// shorter or null array throws inside the try, is only traced, and the method returns an
@@ -468,8 +468,7 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         /// <summary>
-        /// Dropping reloads the object from XML under the given name in New designer mode. The name
-        /// is passed straight to SetXml.
+        /// Loads the object from its XML in New designer mode.
         /// </summary>
         public override void SetXml(string name)
         {

@@ -183,9 +183,8 @@ namespace IBM.Data.Tools.BravoZa
                 pos++;
 
 				newColumn.ParentTable = this;
-				// Reads COLNO from the table node and not from the column node, so the fallback
-				// position is used only when the table itself has no COLNO.
-				theColumnPos = TextUtilities.a(SourceNode, "COLNO" );
+				// A column without COLNO takes its place in the XML as its position.
+				theColumnPos = TextUtilities.a(column, "COLNO" );
 
 				if( theColumnPos == null || theColumnPos.Trim().Length == 0 )
 					newColumn.OrdinalPosition = pos;

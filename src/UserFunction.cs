@@ -621,14 +621,16 @@ namespace IBM.Data.Tools.BravoZa
                     {
                         platformName = ThirdPlatformName;
                     }
-                    // The builder fills str with the platform's default expression. If it fails,
-                    // the default RETURN statement is used, and the next line then prefixes
-                    // "RETURN " a second time. Either way the final text starts with "RETURN ".
+                    // The builder fills str with the platform's default expression, which gets
+                    // "RETURN " in front. If it fails, the default RETURN statement is used.
                     if (!ObjectNameBuilder.a(platformName, FunctionObjectType, out str))
                     {
                         str = GetDefaultReturnStatement();
                     }
-                    str = "RETURN " + str;
+                    else
+                    {
+                        str = "RETURN " + str;
+                    }
                 }
             }
             // This branch dereferences parent. When OS390Platform or AS400Platform is true with a
@@ -1274,6 +1276,7 @@ namespace IBM.Data.Tools.BravoZa
             SpecificName = SpecificName.Replace("\"", "") + num;
             Name = SQLIdentifierFormatter.FormatModelIdentifier(Name);
             SpecificName = SQLIdentifierFormatter.FormatModelIdentifier(SpecificName);
+            FormattedSpecificName = SpecificName;
         }
 
         /// <summary>

@@ -218,7 +218,7 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public void SetXmlWithMode(string xmlNode, Core.DesignerOpenMode DesignerOpenMode)
         {
-            VSProviderObject<IFunction> funcProvider;
+            VSFunc funcProvider;
             try
             {
 #pragma warning disable 219
@@ -252,7 +252,7 @@ namespace IBM.Data.Tools.BravoZa
 
                     // Names are formatted only after all raw values are read. SpecificName keeps
                     // the raw value used to fetch the routine source, while FormattedSpecificName
-                    // is the form GetXML2 writes.
+                    // is the form GetXML writes.
                     this.Name = SQLIdentifierFormatter.FormatModelIdentifier(this.Name);
                     this.FormattedSpecificName = SQLIdentifierFormatter.FormatModelIdentifier(this.SpecificName);
                     this.SchemaName = SQLIdentifierFormatter.FormatModelIdentifier(this.SchemaName);
@@ -268,7 +268,7 @@ namespace IBM.Data.Tools.BravoZa
 
                         string colName, dataType;
                         colName = null; dataType = null;
-                        StringBuilder sBuild = new StringBuilder(200);
+                        StringBuilder sBuild = new StringBuilder("(", 200);
                         foreach (XmlNode columnNode in functionNodeList)
                         {
                             colName = TextUtilities.GetXmlNodeBodyValue(columnNode, "PARMNAME");
@@ -314,8 +314,8 @@ namespace IBM.Data.Tools.BravoZa
                         }
 
                         // Every parameter is followed by ", ", so the last two characters are
-                        // removed. With no COLUMN nodes the builder is empty and nothing is
-                        // removed, leaving only ")".
+                        // removed. With no COLUMN nodes the builder holds only "(" and nothing is
+                        // removed, leaving "()".
                         if (sBuild.Length >= 2)
                         {
                             sBuild.Remove(sBuild.Length - 2, 2);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.Utilities;
 using IBM.Data.Tools.Provider.Common;
 using System.Xml.Serialization;
 using System.Data.Common;
@@ -24,7 +23,7 @@ namespace IBM.Data.Tools.BravoZa
 		/////////////////////////////
 		
 		[XmlIgnoreAttribute()]
-		string BravoZa.IWebSerivice.namespaceURI
+		public string namespaceURI
 		{
 			get
 			{
@@ -62,7 +61,7 @@ namespace IBM.Data.Tools.BravoZa
 				this.DeployServers = value;
 			}
 		}
-		System.Collections.SortedList BravoZa.IWebSerivice.ListOfOperations
+		public System.Collections.SortedList ListOfOperations
 		{
 			get
 			{
@@ -124,7 +123,7 @@ namespace IBM.Data.Tools.BravoZa
 				id = TextUtilities.getNodeInnerText(wsnode, "ID");
 				Name = TextUtilities.getNodeInnerText(wsnode, "SVCNAME");
 				namespaceUri = TextUtilities.getNodeInnerText(wsnode, "NAMESPACEURI");
-				// The single deploy server is stored under key 0, which is the key BuildXml reads
+				// The single deploy server is stored under key 0, which is the key GetXML reads
 				// back.
 				DeployServers.Add(0, TextUtilities.getNodeInnerText(wsnode, "DEPLOYEDSRVR"));
 				
@@ -367,7 +366,7 @@ namespace IBM.Data.Tools.BravoZa
 		public override Core Clone()
 		{
 			// If the base clone is not a WebServiceObject, null is returned.
-			WebServiceObject cloneobj = base.CloneObject() as WebServiceObject;
+			WebServiceObject cloneobj = base.Clone() as WebServiceObject;
 			if (cloneobj == null)
 			{
 				return null;

@@ -1,8 +1,6 @@
 using System;
-using System.Data;
 using System.Collections;
 using System.Xml;
-using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
 using IBM.Data.Tools.Utilities.Common;
@@ -45,7 +43,7 @@ namespace IBM.Data.Tools.BravoZa
 		{
 			base.SQLOrder = 1;
 			base.SelectedStatementForReturn = true;
-			base.SQLReturnType = ReturnTypeNone;
+			base.SQLReturnType = CNLS.loadString("SP_SQL_RETURN_NONE");
 		}//UdfSqlStatement
 
 		public UdfSqlStatement(System.Xml.XmlNode node)
@@ -103,6 +101,7 @@ namespace IBM.Data.Tools.BravoZa
 		public override string LookupStatement(System.Enum pPlatform)
 		{
 			string errMsg = null;
+			DetectCommandType();
 			if(SQLCommandType.Equals(SqlCommandKind.Empty))
 			{
 				errMsg = null;
@@ -210,9 +209,9 @@ namespace IBM.Data.Tools.BravoZa
 
         protected virtual void LoadFromXml(XmlNode pRootNode)
         {
-			// ParamDecl is cleared first because the loop below appends to it, and a second load
-			// would otherwise accumulate declarations.
-			ParamDecl = null;
+			// A new ParamList also clears ParamDecl, which the loop below appends to, so a second
+			// load starts afresh.
+			ParamList = new SortedList();
 			Name = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeValue(pRootNode, "PROCNAME"),mv_formatFlags); 
 			SchemaName = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeValue(pRootNode, "PROCSCHEMA"),mv_formatFlags); 
             SpecificName = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeValue(pRootNode, "SPECIFICNAME"),mv_formatFlags); 
@@ -252,9 +251,11 @@ namespace IBM.Data.Tools.BravoZa
 
 				orderList.Add(sparam.Name,sparam);
 
-				// The ParamList key is zero-based and the ordinal is one-based, because argCount
-				// is post-incremented between the two calls.
-				ParamList.Add(argCount++, sparam);
+				// ParamList holds the routine parameters as the routine builders read them, keyed
+				// by their one-based ordinal.
+				RoutineParameter2 parameter = new RoutineParameter2(m_mdlUtils.VsConnInst);
+				parameter.LoadFromXml(xmlNode);
+				ParamList.Add(++argCount, parameter);
                 ((IOrdinalPosition)sparam).SetOrdinalPosition(argCount);
                 //Populate ParamDecl
                 ParamDecl += (sparam.GetSQL(true,false)) + " , ";                

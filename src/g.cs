@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.db2vcmui.nongui;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
 using IBM.Data.Tools.db2vcxml;
 using VSDataType = IBM.Data.Tools.DataType.Common.VSDataType;
@@ -160,7 +159,7 @@ namespace IBM.Data.Tools.BravoZa
         public string StripTypeLength(VSConnection conn)
         {
             int strtIndex=0, endIndex=0;
-            string fText=Binding.cp.GetFormalDecl(false, false);
+            string fText=Binding.DataType.GetFormalDecl(false, false);
             if(fText!=null && fText.Length!=0)
             {
                 fText = fText.Trim();
@@ -184,8 +183,6 @@ namespace IBM.Data.Tools.BravoZa
 			if (isIn)
 			{
 				ret = Mode.ToString();
-				if (asPredicate)
-					ret = IOrdinalPosition.a(Mode.ToString());
 
 				if (determinism)
 					ret = ret + "\t";
@@ -243,8 +240,6 @@ namespace IBM.Data.Tools.BravoZa
 			if (isIn && string.Compare(Mode.ToString(), CNLS.loadString("PARAM_TYPE_IN"), true) == 1)
 			{
 				ret = Mode.ToString();
-				if (asPredicate)
-					ret = IOrdinalPosition.a(Mode.ToString());
 
 				if (determinism)
 					ret = ret + "\t";
@@ -445,14 +440,14 @@ namespace IBM.Data.Tools.BravoZa
 
 						scaleNode = xmlElement.SelectSingleNode("DATATYPE_LENGTH");
 						if (scaleNode == null)
-							scaleNode = xmlElement.SelectSingleNode("DATATYPE_LENGTH");
+							scaleNode = xmlElement.SelectSingleNode("datatype_length");
 						if (scaleNode != null)
 							Length = Convert.ToInt32(scaleNode.InnerXml);
 
 						scaleNode = null;
 						scaleNode = xmlElement.SelectSingleNode("DATATYPE_SCALE");
 						if (scaleNode == null)
-							scaleNode = xmlElement.SelectSingleNode("DATATYPE_SCALE");
+							scaleNode = xmlElement.SelectSingleNode("datatype_scale");
 						if (scaleNode != null)
 							Scale = Convert.ToInt32(scaleNode.InnerXml);
 					}

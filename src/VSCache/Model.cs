@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Xml;
 
@@ -18,7 +19,7 @@ namespace IBM.Data.Tools.VSCache
 			{
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
-				doc.Load(Path.Combine(Path.GetDirectoryName(typeof(Model).Assembly.Location), "BravoZa.settings.xml"));
+				doc.Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(Model).Assembly.CodeBase).LocalPath), "BravoZa.settings.xml"));
 				settings = doc;
 			}
 			XmlNode node = settings.DocumentElement.SelectSingleNode(key);

@@ -18,6 +18,7 @@ namespace IBM.Data.Tools.db2vcxml
 		DB2LUW = 9,
 		DB2ZOS = 10,
 		DB2I = 11,
-		IDM = 12
+		IDM = 12,
+		UW = 13
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using IBM.Data.Tools.BravoZa;
+using IBM.Data.Tools.DataType.Common;
 
 namespace IBM.Data.Tools.Provider.Common
 {
@@ -36,6 +37,7 @@ namespace IBM.Data.Tools.Provider.Common
 			PrivilegeRoutineObjectProvider = new VSPrivilege(this, null, "Execute");
 			PrivilegeUserObjectProvider = new VSPrivilegeGrantee(this, "U", "PRIVILEGEUSER", "USER");
 			PrivilegeGroupObjectProvider = new VSPrivilegeGrantee(this, "G", "PRIVILEGEGROUP", "GROUP");
+			VsDataTypeInst = new VSDataType(VSDataType.SQL_TYPE_VARCHAR);
 		}
 
 		public DataConn DataConn { get; set; }
@@ -60,10 +62,28 @@ namespace IBM.Data.Tools.Provider.Common
 		public VSPrivilegeGrantee PrivilegeUserObjectProvider { get; private set; }
 		public VSPrivilegeGrantee PrivilegeGroupObjectProvider { get; private set; }
 
+		/// <summary>The data-type factory: _ClassFactory(name) makes the types of this server.</summary>
+		public VSDataType VsDataTypeInst { get; private set; }
+
 		/// <summary>The connection's DATACONNECTION XML.</summary>
 		public string GetXml()
 		{
 			return DataConn.Node.OuterXml;
+		}
+
+		/// <summary>The schema of the server's built-in types, in the model's delimited form.</summary>
+		public string GetBuiltInDataTypeSchema()
+		{
+			return "\"SYSIBM\"";
+		}
+
+		/// <summary>The built-in type names of the servers, as their catalogs write them.</summary>
+		public List<string> GetSupportedDataTypes()
+		{
+			return new List<string> { "SMALLINT", "INTEGER", "INT8", "BIGINT", "DECIMAL", "NUMERIC", "MONEY", "REAL", "SMALLFLOAT", "DOUBLE", "FLOAT", "DECFLOAT",
+				"CHAR", "CHARACTER", "VARCHAR", "LONG VARCHAR", "CLOB", "GRAPHIC", "VARGRAPHIC", "LONG VARGRAPHIC", "DBCLOB", "BINARY", "VARBINARY", "BLOB",
+				"DATE", "TIME", "TIMESTAMP", "TIMESTAMP WITH TIME ZONE", "XML", "ROWID", "BOOLEAN",
+				"NCHAR", "NVARCHAR", "LVARCHAR", "SERIAL", "SERIAL8", "BIGSERIAL", "DATETIME", "INTERVAL", "TEXT", "BYTE" };
 		}
 
 		/// <summary>Identifies this connection for the per-connection name counters.</summary>

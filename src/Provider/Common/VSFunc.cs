@@ -14,5 +14,23 @@ namespace IBM.Data.Tools.Provider.Common
 		{
 			return GetRoutineSource(schema, specificName, name);
 		}
+
+		/// <summary>A new sheet for the function's parameter columns: the parameter sheet.</summary>
+		public void CreateUIColumnPropertyInst()
+		{
+			CreateUIParamPropertyInst();
+		}
+
+		/// <summary>A new sheet for a scalar function's return type.</summary>
+		public void CreateUIScalarRtnTypePropertyInst()
+		{
+			CreateUIParamPropertyInst();
+		}
+
+		/// <summary>A new sheet for a table function's return columns.</summary>
+		public void CreateUITableRtnTypePropertyInst()
+		{
+			CreateUIParamPropertyInst();
+		}
 	}
 }

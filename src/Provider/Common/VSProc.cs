@@ -1,5 +1,4 @@
 using IBM.Data.Tools.BravoZa;
-using IBM.Data.Tools.Property;
 
 namespace IBM.Data.Tools.Provider.Common
 {
@@ -14,6 +13,18 @@ namespace IBM.Data.Tools.Provider.Common
 		public string GetRoutineSource(string schema, string specificName, string name, string versionOrId)
 		{
 			return GetRoutineSource(schema, specificName, name);
+		}
+
+		/// <summary>The version a new procedure starts with; only procedures of z/OS have versions.</summary>
+		public string GetDefaultVersion(IProcedure procedure)
+		{
+			return connection.DataConn.DbPlatformName == "OS390" ? (StoredProcedure.DefaultVersionPrefix + "1").ToUpper() : null;
+		}
+
+		/// <summary>A new sheet for the procedure's return type.</summary>
+		public void CreateUIRtnTypePropertyInst()
+		{
+			CreateUIParamPropertyInst();
 		}
 	}
 }

@@ -15,6 +15,12 @@ namespace IBM.Data.Tools.Utilities.Common
 			return name == null ? null : FormatModelIdentifierNoTrim(name.Trim());
 		}
 
+		/// <summary>The flags ask for nothing beyond the model form yet.</summary>
+		public static string FormatModelIdentifier(string name, FormatFlags flags)
+		{
+			return FormatModelIdentifier(name);
+		}
+
 		public static string FormatModelIdentifierNoTrim(string name)
 		{
 			return Delimit(name, '"');
@@ -41,7 +47,7 @@ namespace IBM.Data.Tools.Utilities.Common
 
 		private static string Delimit(string text, char quote)
 		{
-			if (text == null || (text.Length > 1 && text[0] == quote && text[text.Length - 1] == quote))
+			if (text == null || text.Length == 0 || (text.Length > 1 && text[0] == quote && text[text.Length - 1] == quote))
 			{
 				return text;
 			}

@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace IBM.Data.Tools.db2vcmui.nongui.utilities
@@ -90,6 +92,28 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 			return a(name);
 		}
 
+		public static string g(string name)
+		{
+			return a(name);
+		}
+
+		/// <summary>
+		/// A regular expression for the qualified name schema.name(.x) as SQL text writes it: each
+		/// part escaped, quoted or not, blanks allowed around the dots; null parts are left out.
+		/// </summary>
+		public static string a(string schema, string name, string x)
+		{
+			string pattern = null;
+			foreach (string part in new string[] { schema, name, x })
+			{
+				if (part != null)
+				{
+					pattern = (pattern == null ? "" : pattern + "\\s*\\.\\s*") + "\"?" + System.Text.RegularExpressions.Regex.Escape(a(part)) + "\"?";
+				}
+			}
+			return pattern;
+		}
+
 		/// <summary>
 		/// An identifier in model form: an ordinary one upper-cased, any other delimited; delimited
 		/// ones stay as they are.
@@ -129,6 +153,26 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 				return name;
 			}
 			return "\"" + name.Replace("\"", "\"\"") + "\"";
+		}
+
+		/// <summary>
+		/// The parameter names of a statement, each with its marker's ordinal: a ":NAME" marker
+		/// gives NAME, a "?" the statement's name and the ordinal (STMT_2); null when there is none.
+		/// </summary>
+		public static SortedList a(string sql, string statementName)
+		{
+			SortedList names = new SortedList();
+			int ordinal = 0;
+			foreach (Match marker in Regex.Matches(sql, @"\?|:([A-Za-z_$#@][A-Za-z0-9_$#@]*)"))
+			{
+				ordinal++;
+				string name = marker.Value == "?" ? statementName + "_" + ordinal : marker.Groups[1].Value;
+				if (!names.Contains(name))
+				{
+					names.Add(name, ordinal);
+				}
+			}
+			return names.Count == 0 ? null : names;
 		}
 
 		/// <summary>The text after the first '.'; the whole text when it has none.</summary>

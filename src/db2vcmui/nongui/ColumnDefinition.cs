@@ -1,0 +1,14 @@
+namespace IBM.Data.Tools.db2vcmui.nongui
+{
+	/// <summary>A column or parameter with its data type.</summary>
+	public class ColumnDefinition
+	{
+		/// <summary>The data type.</summary>
+		public ColumnTypeMapper a;
+
+		public ColumnTypeMapper DataType
+		{
+			get { return a; }
+		}
+	}
+}

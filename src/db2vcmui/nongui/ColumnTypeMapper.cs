@@ -1,0 +1,179 @@
+using System.Xml;
+using IBM.Data.Tools.db2vcmui.nongui.utilities;
+
+namespace IBM.Data.Tools.db2vcmui.nongui
+{
+	/// <summary>A data type by name, with its size, precision and scale.</summary>
+	public class ColumnTypeMapper
+	{
+		/// <summary>The default type of a new object.</summary>
+		public const string q = "VARCHAR";
+
+		/// <summary>The two types that take a precision and a scale instead of a length.</summary>
+		public const string w = "DECIMAL";
+		public const string v = "NUMERIC";
+
+		/// <summary>The type of the column reported for a statement whose columns are not found.</summary>
+		public const string b = "VARCHAR";
+
+		/// <summary>The type of the column reported for a statement not described by a server.</summary>
+		public const string ag = "INTEGER";
+
+		/// <summary>The types whose size is part of their text, e.g. VARCHAR(20); INTEGER has none.</summary>
+		private static readonly string[] sizedTypes = { "CHAR", "CHARACTER", "VARCHAR", "GRAPHIC", "VARGRAPHIC", "BINARY", "VARBINARY", "BLOB", "CLOB", "DBCLOB" };
+
+		private string typeName;
+		private int size;
+		private int precision;
+		private int scale;
+
+		public ColumnTypeMapper()
+		{
+		}
+
+		/// <summary>A type of the given name, without size, precision or scale.</summary>
+		public static ColumnTypeMapper a(string typeName)
+		{
+			ColumnTypeMapper type = new ColumnTypeMapper();
+			type.typeName = TextUtilities.c(typeName);
+			return type;
+		}
+
+		public static ColumnTypeMapper Parse(string typeName)
+		{
+			return a(typeName);
+		}
+
+		/// <summary>
+		/// Reads TYPENAME, LENGTH and SCALE of the node into this type and returns it; for the
+		/// precision types LENGTH is the precision. A node without TYPENAME leaves the type as it is.
+		/// </summary>
+		public ColumnTypeMapper a(XmlNode node)
+		{
+			string name = TextUtilities.c(TextUtilities.a(node, "TYPENAME"));
+			if (name == null)
+			{
+				return this;
+			}
+			typeName = name;
+			int length = int.Parse(TextUtilities.c(node, "LENGTH"));
+			if (name.ToUpper().Equals(w) || name.ToUpper().Equals(v))
+			{
+				a(length);
+				c(int.Parse(TextUtilities.c(node, "SCALE")));
+			}
+			else
+			{
+				d(length);
+			}
+			return this;
+		}
+
+		public void d(int size)
+		{
+			this.size = size;
+		}
+
+		public void SetSize(int size)
+		{
+			d(size);
+		}
+
+		/// <summary>The size.</summary>
+		public int d()
+		{
+			return size;
+		}
+
+		/// <summary>The type's name.</summary>
+		public string g()
+		{
+			return typeName;
+		}
+
+		public int GetPrecision()
+		{
+			return precision;
+		}
+
+		public int GetScale()
+		{
+			return scale;
+		}
+
+		/// <summary>Writes what a(XmlNode) reads: TYPENAME, LENGTH (the precision for DECIMAL and NUMERIC) and SCALE.</summary>
+		public void WriteXml(XmlTextWriter writer)
+		{
+			writer.WriteElementString("TYPENAME", typeName);
+			bool precise = typeName != null && (typeName.ToUpper().Equals(w) || typeName.ToUpper().Equals(v));
+			writer.WriteElementString("LENGTH", XmlConvert.ToString(precise ? precision : size));
+			writer.WriteElementString("SCALE", XmlConvert.ToString(scale));
+		}
+
+		public void a(int precision)
+		{
+			this.precision = precision;
+		}
+
+		public void SetPrecision(int precision)
+		{
+			a(precision);
+		}
+
+		public void c(int scale)
+		{
+			this.scale = scale;
+		}
+
+		public void SetScale(int scale)
+		{
+			c(scale);
+		}
+
+		/// <summary>A copy that shares nothing with this type.</summary>
+		public ColumnTypeMapper a()
+		{
+			return (ColumnTypeMapper)MemberwiseClone();
+		}
+
+		public ColumnTypeMapper Clone()
+		{
+			return a();
+		}
+
+		/// <summary>
+		/// The type as shown to the user, e.g. DECIMAL(10,2) or VARCHAR(256) with sizes, or the bare
+		/// name; in lower case when asked.
+		/// </summary>
+		public string a(bool withSize, bool lowerCase)
+		{
+			string text = typeName;
+			string upper = (text ?? "").ToUpper();
+			if (withSize && precision > 0 && (upper.Equals(w) || upper.Equals(v)))
+			{
+				text += "(" + precision + "," + scale + ")";
+			}
+			else if (withSize && size > 0 && System.Array.IndexOf(sizedTypes, upper) >= 0)
+			{
+				text += "(" + size + ")";
+			}
+			return lowerCase && text != null ? text.ToLower() : text;
+		}
+
+		public string GetTypeText(bool withSize, bool lowerCase)
+		{
+			return a(withSize, lowerCase);
+		}
+
+		/// <summary>Same name (in any letter case), size, precision and scale; two nulls are equal.</summary>
+		public static bool AreEqual(ColumnTypeMapper first, ColumnTypeMapper second)
+		{
+			if (first == null || second == null)
+			{
+				return first == second;
+			}
+			return string.Compare(first.typeName, second.typeName, true) == 0 && first.size == second.size
+				&& first.precision == second.precision && first.scale == second.scale;
+		}
+	}
+}

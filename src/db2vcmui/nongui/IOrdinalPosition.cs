@@ -1,0 +1,254 @@
+using System.Collections;
+using System.Xml;
+using IBM.Data.Tools.db2vcmui.nongui.utilities;
+
+namespace IBM.Data.Tools.db2vcmui.nongui
+{
+	/// <summary>A named column or parameter with its place in a list.</summary>
+	public class IOrdinalPosition : ColumnDefinition
+	{
+		private string name;
+
+		/// <summary>A full name stored for the item, or null.</summary>
+		protected string fullName;
+
+		/// <summary>True when the item takes nulls.</summary>
+		public bool b;
+
+		private int ordinalPosition;
+
+		public IOrdinalPosition()
+		{
+		}
+
+		public IOrdinalPosition(string name)
+		{
+			this.name = name;
+			b = true;
+		}
+
+		/// <summary>
+		/// Reads a routine's COLUMN node: PARMNAME, the type (TYPENAME, LENGTH, SCALE) and NULLS
+		/// (only "N" makes it not nullable).
+		/// </summary>
+		public IOrdinalPosition(XmlNode column)
+		{
+			name = TextUtilities.b(TextUtilities.a(column, "PARMNAME"));
+			base.a = new ColumnTypeMapper().a(column);
+			b = !"N".Equals(TextUtilities.a(column, "NULLS"));
+		}
+
+		/// <summary>The name.</summary>
+		public string f()
+		{
+			return name;
+		}
+
+		public string h()
+		{
+			return fullName;
+		}
+
+		public void SetOrdinalPosition(int position)
+		{
+			ordinalPosition = position;
+		}
+
+		private object value;
+
+		private string mode;
+
+		private string direction;
+
+		/// <summary>The statements that bind this item, by statement name.</summary>
+		public IDictionary BoundStatements = new Hashtable();
+
+		public IOrdinalPosition(string name, string type) : this(name)
+		{
+			base.a = ColumnTypeMapper.a(type);
+		}
+
+		/// <summary>The prefix of generated names.</summary>
+		protected virtual string DefaultParameterName
+		{
+			get { return null; }
+		}
+
+		protected virtual string DefaultParameterMode
+		{
+			get { return null; }
+		}
+
+		public virtual string GenerateUniqueName()
+		{
+			return null;
+		}
+
+		public virtual string GetIdentifier()
+		{
+			return f();
+		}
+
+		public virtual void WriteXml(XmlTextWriter writer)
+		{
+		}
+
+		/// <summary>Writes what the XmlNode constructor reads: PARMNAME, the type and NULLS.</summary>
+		public void WriteColumnElements(XmlTextWriter writer)
+		{
+			writer.WriteElementString("PARMNAME", TextUtilities.a(name));
+			if (DataType != null)
+			{
+				DataType.WriteXml(writer);
+			}
+			writer.WriteElementString("NULLS", b ? "Y" : "N");
+		}
+
+		public string Name
+		{
+			get { return f(); }
+		}
+
+		/// <summary>The declaration, e.g. "A INTEGER", with the type as ColumnTypeMapper shows it.</summary>
+		public string GetSQL(bool withSize, bool lowerCase)
+		{
+			return DataType == null ? f() : f() + " " + DataType.a(withSize, lowerCase);
+		}
+
+		/// <summary>The value.</summary>
+		public object a()
+		{
+			return value;
+		}
+
+		public void a(object value)
+		{
+			this.value = value;
+		}
+
+		/// <summary>Sets the one-based position.</summary>
+		public void a(int position)
+		{
+			SetOrdinalPosition(position);
+		}
+
+		public int j()
+		{
+			return ordinalPosition;
+		}
+
+		public void f(int position)
+		{
+			a(position);
+		}
+
+		/// <summary>True when the item takes nulls.</summary>
+		public bool m()
+		{
+			return b;
+		}
+
+		public void f(bool nullable)
+		{
+			b = nullable;
+		}
+
+		/// <summary>Sets the name.</summary>
+		public void c(string name)
+		{
+			this.name = name;
+		}
+
+		public void SetParamName(string name)
+		{
+			c(name);
+		}
+
+		public void g(string fullName)
+		{
+			this.fullName = fullName;
+		}
+
+		/// <summary>The mode as the user reads it (IN, OUT, INOUT).</summary>
+		public string i()
+		{
+			return mode;
+		}
+
+		public void d(string mode)
+		{
+			this.mode = mode;
+		}
+
+		/// <summary>The direction by its ParameterDirection name (Input, Output, ...).</summary>
+		public string k()
+		{
+			return direction;
+		}
+
+		public void e(string direction)
+		{
+			this.direction = direction;
+		}
+
+		/// <summary>The prefix of generated names.</summary>
+		public string d()
+		{
+			return DefaultParameterName;
+		}
+
+		/// <summary>The type's name; null without a type.</summary>
+		public string r()
+		{
+			return DataType == null ? null : DataType.g();
+		}
+
+		/// <summary>Sets the type by its name (upper case, as DB2 names types), without size.</summary>
+		public void l(string typeName)
+		{
+			base.a = ColumnTypeMapper.a(typeName == null ? null : typeName.ToUpper());
+		}
+
+		/// <summary>The size.</summary>
+		public int c()
+		{
+			return DataType == null ? 0 : DataType.d();
+		}
+
+		public void d(int size)
+		{
+			Type().d(size);
+		}
+
+		/// <summary>The precision.</summary>
+		public int e()
+		{
+			return DataType == null ? 0 : DataType.GetPrecision();
+		}
+
+		public void e(int precision)
+		{
+			Type().a(precision);
+		}
+
+		public int GetScale()
+		{
+			return DataType == null ? 0 : DataType.GetScale();
+		}
+
+		public void c(int scale)
+		{
+			Type().c(scale);
+		}
+
+		/// <summary>The type, made empty when there is none yet.</summary>
+		private ColumnTypeMapper Type()
+		{
+			if (DataType == null)
+			{
+				base.a = new ColumnTypeMapper();
+			}
+			return DataType;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace IBM.Data.Tools.db2vtask
+{
+	/// <summary>The task a server request runs for.</summary>
+	public class TaskContext
+	{
+		public static TaskContext a()
+		{
+			return new TaskContext();
+		}
+	}
+}
