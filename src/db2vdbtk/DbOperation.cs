@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data.Common;
+using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.db2vcmui.nongui;
 using IBM.Data.Tools.db2vtask;
 
@@ -22,15 +23,7 @@ namespace IBM.Data.Tools.db2vdbtk
 		/// <summary>A command on the connection with its ? markers bound to the values.</summary>
 		protected DbCommand CreateCommand(string sql, IEnumerable values)
 		{
-			DbCommand command = connection.DbConnectionInst.CreateCommand();
-			command.CommandText = sql;
-			foreach (object value in values)
-			{
-				DbParameter parameter = command.CreateParameter();
-				parameter.Value = value ?? DBNull.Value;
-				command.Parameters.Add(parameter);
-			}
-			return command;
+			return VSDbProviderObjectBase.CreateCommand(connection.DbConnectionInst, sql, values);
 		}
 	}
 }

@@ -54,7 +54,12 @@ namespace IBM.Data.Tools.Provider.Common
 		/// <summary>A command on the connection with its ? markers bound to the values.</summary>
 		protected DbCommand CreateCommand(string sql, params object[] values)
 		{
-			DbCommand command = connection.DbConnectionInst.CreateCommand();
+			return CreateCommand(connection.DbConnectionInst, sql, values);
+		}
+
+		internal static DbCommand CreateCommand(DbConnection dbConnection, string sql, IEnumerable values)
+		{
+			DbCommand command = dbConnection.CreateCommand();
 			command.CommandText = sql;
 			foreach (object value in values)
 			{
