@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Data.Common;
 using IBM.Data.Tools.db2vcmui.nongui;
+using IBM.Data.Tools.Provider.Common;
 
 namespace IBM.Data.Tools.BravoZa
 {
@@ -94,16 +95,9 @@ namespace IBM.Data.Tools.BravoZa
 		{
 			DbConnection connection = context.ModelConnInstance.DbConnectionInst;
 			using (DbTransaction transaction = connection.BeginTransaction())
-			using (DbCommand command = connection.CreateCommand())
+			using (DbCommand command = VSDbProviderObjectBase.CreateCommand(connection, sql, new object[markers]))
 			{
 				command.Transaction = transaction;
-				command.CommandText = sql;
-				for (int i = 0; i < markers; i++)
-				{
-					DbParameter value = command.CreateParameter();
-					value.Value = DBNull.Value;
-					command.Parameters.Add(value);
-				}
 				try
 				{
 					using (DbDataReader reader = command.ExecuteReader(CommandBehavior.SchemaOnly | CommandBehavior.KeyInfo))
