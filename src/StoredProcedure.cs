@@ -515,7 +515,7 @@ namespace IBM.Data.Tools.BravoZa
                         // after it are dropped.
                         if (sourceText.Trim().IndexOf("END PROCEDURE") > -1)
                         {
-                            int endPos = sourceText.Trim().IndexOf("END PROCEDURE");
+                            int endPos = sourceText.IndexOf("END PROCEDURE");
                             sourceText = sourceText.Substring(0, endPos).Trim();
                         }//eif
                     }

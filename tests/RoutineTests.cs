@@ -108,13 +108,17 @@ namespace BravoZa.Tests
 		{
 			using (TestServer server = new TestServer("IDS", "InformixDataTypes"))
 			{
-				server.Run("INSERT INTO SYSCAT.ROUTINES VALUES ('S1', 'P1', 'P1', 'P', 'CREATE PROCEDURE p1() RETURNING INTEGER\r\nSPECIFIC P1\r\nLET x = 1;\r\nRETURN x;\r\nEND PROCEDURE')");
+				server.Run("INSERT INTO SYSCAT.ROUTINES VALUES ('S1', 'P1', 'P1', 'P', 'CREATE PROCEDURE p1() RETURNING INTEGER\r\nSPECIFIC S1.P1\r\n   LET x = 1;\r\n   RETURN x;\r\nEND PROCEDURE')");
 				StoredProcedure procedure = LoadProc(server, "<NewDataSet><SP><PROCNAME>P1</PROCNAME><PROCSCHEMA>S1</PROCSCHEMA><SPECIFICNAME>P1</SPECIFICNAME>"
 					+ "<PRIVILEGEROUTINES>" + Grant("APPUSER", "E", "U") + "</PRIVILEGEROUTINES></SP></NewDataSet>");
 
-				Assert.Equal("LET x = 1;\r\nRETURN x;", procedure.SQLBody);
-				Assert.Equal("\r\nLET x = 1;\r\nRETURN x;\r\n", procedure.LoadSqlBody());
+				Assert.Equal("LET x = 1;\r\n   RETURN x;", procedure.SQLBody);
+				Assert.EndsWith("\r\n   LET x = 1;\r\n   RETURN x;\r\n", procedure.LoadSqlBody());
 				Assert.Equal("Grant", ((Privilege)procedure.ListOfPrivileges[0]).Privileges["Execute"]);
+
+				StoredProcedure missing = LoadProc(server, "<NewDataSet><SP><PROCNAME>P2</PROCNAME><PROCSCHEMA>S1</PROCSCHEMA><SPECIFICNAME>P2</SPECIFICNAME>"
+					+ "<PRIVILEGEROUTINES>" + Grant("APPUSER", "Y", "U") + "</PRIVILEGEROUTINES></SP></NewDataSet>");
+				Assert.Equal("\"APPUSER\"", ((Privilege)Assert.Single(missing.ListOfPrivileges)).AuthName);
 			}
 		}
 

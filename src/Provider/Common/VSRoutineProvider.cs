@@ -19,7 +19,7 @@ namespace IBM.Data.Tools.Provider.Common
 		}
 
 		/// <summary>
-		/// The TEXT of the routine in SYSCAT.ROUTINES whose specific name or name matches; null when
+		/// The TEXT of the routine in SYSCAT.ROUTINES whose specific name or name matches; "" when
 		/// the catalog has none. Names may come delimited.
 		/// </summary>
 		public string GetRoutineSource(string schema, string specificName, string name)
@@ -28,7 +28,7 @@ namespace IBM.Data.Tools.Provider.Common
 				Raw(schema), Raw(specificName), Raw(name), routineType))
 			{
 				object text = command.ExecuteScalar();
-				return text == null || text is System.DBNull ? null : (string)text;
+				return text == null || text is System.DBNull ? "" : (string)text;
 			}
 		}
 
