@@ -875,9 +875,7 @@ namespace IBM.Data.Tools.BravoZa
                 node = document.SelectSingleNode("NewDataSet/UDF/FUNCSCHEMA");
                 if (node == null)
                 {
-                    // The lower-case fallback is spelled "funcshema", so input must use that exact
-                    // spelling for the fallback to match.
-                    node = document.SelectSingleNode("NewDataSet/UDF/funcshema");
+                    node = document.SelectSingleNode("NewDataSet/UDF/funcschema");
                 }
                 if (node != null)
                 {
@@ -1053,18 +1051,17 @@ namespace IBM.Data.Tools.BravoZa
                 }
                 if ((parent.DbPlatformName.ToUpper() == "OS390") || (parent.DbPlatformName.ToUpper() == "AS400"))
                 {
-                    // Here node is the SPECIFICNAME node, or null. ExternalName is only replaced
-                    // when it was already non-empty, and the result is wrapped in single quotes.
+                    // ExternalName is only replaced when it was already non-empty, and the result
+                    // is wrapped in single quotes.
                     if ((ExternalName != null) && (ExternalName.Length != 0))
                     {
-                        ExternalName = "'" + TextUtilities.a(node, "IMPLEMENTATION") + "'";
+                        ExternalName = "'" + TextUtilities.GetVariable(document, "NewDataSet/UDF", "IMPLEMENTATION") + "'";
                     }
                 }
                 if (parent.DbPlatformName.ToUpper() == "AS400")
                 {
-                    // As above, the lookup uses node, which is the SPECIFICNAME node, not the UDF
-                    // node. A null result falls back to SQL.
-                    Language = TextUtilities.a(node, "LANGUAGE");
+                    // A missing LANGUAGE falls back to SQL.
+                    Language = TextUtilities.GetVariable(document, "NewDataSet/UDF", "LANGUAGE");
                     if (Language == null)
                     {
                         Language = "SQL";
@@ -1122,10 +1119,13 @@ namespace IBM.Data.Tools.BravoZa
                     {
                         rowType = TextUtilities.a(paramNode, "rowtype");
                     }
-                    // A null ROWTYPE throws at this point and aborts the rest of the load through
-                    // the outer catch. Every non-"P" value, not just "R", is treated as a return
-                    // column.
-                    if (rowType.Equals("P"))
+                    // Columns with no ROWTYPE are skipped. "P" or "IN" means an input, and every
+                    // other value, not just "R", is treated as a return column.
+                    if (rowType == null)
+                    {
+                        continue;
+                    }
+                    if (rowType.Equals("P") || rowType.Equals("IN"))
                     {
                         if (!inputList.ContainsKey(parameter.Sequence))
                         {
@@ -1266,14 +1266,20 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Appends the next value of the shared counter to both names after stripping quotes, then
         /// reformats them. For example, with the counter at 3, "F" becomes F3 and the counter moves
-        /// to 4. A null Name or SpecificName throws here. The counter is static and unsynchronized,
+        /// to 4. A null Name or SpecificName stays null. The counter is static and unsynchronized,
         /// and it is shared by every instance.
         /// </summary>
         public void MakeUniqueName()
         {
             int num = NameCounter++;
-            Name = Name.Replace("\"", "") + num;
-            SpecificName = SpecificName.Replace("\"", "") + num;
+            if (Name != null)
+            {
+                Name = Name.Replace("\"", "") + num;
+            }
+            if (SpecificName != null)
+            {
+                SpecificName = SpecificName.Replace("\"", "") + num;
+            }
             Name = SQLIdentifierFormatter.FormatModelIdentifier(Name);
             SpecificName = SQLIdentifierFormatter.FormatModelIdentifier(SpecificName);
             FormattedSpecificName = SpecificName;

@@ -115,9 +115,9 @@ namespace IBM.Data.Tools.BravoZa
 			    SQLCommandType.Equals(SqlCommandKind.Update))
 			{
 				// Delete, Insert and Update are always rejected, with a message chosen by scope.
-				// Other non-select kinds are rejected only for ScalarFunction. Empty and Select
+				// Other non-select kinds are rejected only for TableFunction. Empty and Select
 				// always pass.
-				if(pPlatform.Equals(ValidationScope.ScalarFunction))
+				if(pPlatform.Equals(ValidationScope.TableFunction))
 				{
 					errMsg = CNLS.loadString("ERR_ONLY_SELECT_ALLOWED_FOR_UDF_TBLS");
 				}
@@ -128,7 +128,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			else
 			{
-				if(pPlatform.Equals(ValidationScope.ScalarFunction))
+				if(pPlatform.Equals(ValidationScope.TableFunction))
 				{
 					errMsg = CNLS.loadString("ERR_INVALID_SQL_FOR_TBL_UDF");
 				}

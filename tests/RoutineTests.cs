@@ -143,6 +143,49 @@ namespace BravoZa.Tests
 				copy.SetProcedureXml(FuncXml, Core.DesignerOpenMode.Copy);
 				Assert.Equal("\"F1" + counter + "\"", copy.Name);
 				Assert.Equal("\"SQL2" + counter + "\"", copy.FormattedSpecificName);
+
+				// A column without a row type is left out, and an IN column is an input.
+				UserFunction inColumn = new UserFunction(server.DataConn);
+				inColumn.SetXml(FuncXml.Replace("<ROWTYPE>P</ROWTYPE>", "<ROWTYPE>IN</ROWTYPE>")
+					.Replace("<COLUMNS>", "<COLUMNS><COLUMN><PARMNAME>Y</PARMNAME><ORDINAL>2</ORDINAL><TYPENAME>INTEGER</TYPENAME></COLUMN>"));
+				Assert.Equal(new object[] { 1 }, new ArrayList(inColumn.ParamList.Keys).ToArray());
+				Assert.Equal("\"R\"", ((RoutineParameter2)Assert.Single(inColumn.ReturnTypeList.Values)).Name);
+				Assert.Equal(FuncSource, inColumn.SQLBody);
+
+				counter = UserFunction.NameCounter;
+				UserFunction unnamed = new UserFunction(server.DataConn);
+				unnamed.SetProcedureXml(FuncXml.Replace("<SPECIFICNAME>SQL2</SPECIFICNAME>", ""), Core.DesignerOpenMode.Copy);
+				Assert.Equal("\"F1" + counter + "\"", unnamed.Name);
+				Assert.Null(unnamed.SpecificName);
+			}
+		}
+
+		[Fact]
+		public void FunctionXmlTakesLowerCaseTagsAndCopiesWithoutASpecificName()
+		{
+			using (TestServer server = Server())
+			{
+				UserFunction function = new UserFunction(server.DataConn);
+				function.SetFunctionXml("<NewDataSet><UDF><funcname>F1</funcname><funcschema>S1</funcschema><specificname>SQL2</specificname></UDF></NewDataSet>", Core.DesignerOpenMode.Edit);
+				Assert.Equal(new[] { "\"F1\"", "\"S1\"", "\"SQL2\"" }, new[] { function.Name, function.SchemaName, function.FormattedSpecificName });
+
+				int counter = UserFunction.NameCounter;
+				UserFunction copy = new UserFunction(server.DataConn);
+				copy.SetFunctionXml("<NewDataSet><UDF><FUNCNAME>F1</FUNCNAME><FUNCSCHEMA>S1</FUNCSCHEMA></UDF></NewDataSet>", Core.DesignerOpenMode.Copy);
+				Assert.Equal("\"F1" + counter + "\"", copy.Name);
+				Assert.Null(copy.SpecificName);
+			}
+		}
+
+		[Fact]
+		public void HostFunctionTakesItsLanguageAndExternalNameFromTheUdfElement()
+		{
+			using (TestServer server = Server("AS400", ""))
+			{
+				UserFunction function = new UserFunction(server.DataConn);
+				function.ExternalName = "'OLDLIB/BONUS'";
+				function.SetXml(FuncXml.Replace("<TYPE>", "<LANGUAGE>C</LANGUAGE><IMPLEMENTATION>MYLIB/BONUS</IMPLEMENTATION><TYPE>"));
+				Assert.Equal(new[] { "C", "'MYLIB/BONUS'" }, new[] { function.Language, function.ExternalName });
 			}
 		}
 

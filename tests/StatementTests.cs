@@ -262,8 +262,8 @@ namespace BravoZa.Tests
 		[Theory]
 		[InlineData("SELECT A FROM T", UdfSqlStatement.ValidationScope.ScalarFunction, null)]
 		[InlineData("DELETE FROM T", UdfSqlStatement.ValidationScope.Standard, "ERR_ONLY_SELECT_ALLOWED_FOR_UDF")]
-		[InlineData("UPDATE T SET A = 1", UdfSqlStatement.ValidationScope.ScalarFunction, "ERR_ONLY_SELECT_ALLOWED_FOR_UDF_TBLS")]
-		[InlineData("CALL P", UdfSqlStatement.ValidationScope.ScalarFunction, "ERR_INVALID_SQL_FOR_TBL_UDF")]
+		[InlineData("UPDATE T SET A = 1", UdfSqlStatement.ValidationScope.TableFunction, "ERR_ONLY_SELECT_ALLOWED_FOR_UDF_TBLS")]
+		[InlineData("CALL P", UdfSqlStatement.ValidationScope.TableFunction, "ERR_INVALID_SQL_FOR_TBL_UDF")]
 		[InlineData("CALL P", UdfSqlStatement.ValidationScope.Standard, null)]
 		public void FunctionStatementLookupRejectsWhatAFunctionCannotRun(string sql, UdfSqlStatement.ValidationScope scope, string message)
 		{
