@@ -1051,11 +1051,11 @@ namespace IBM.Data.Tools.BravoZa
                 }
                 if ((parent.DbPlatformName.ToUpper() == "OS390") || (parent.DbPlatformName.ToUpper() == "AS400"))
                 {
-                    // ExternalName is only replaced when it was already non-empty, and the result
-                    // is wrapped in single quotes.
+                    // A non-empty IMPLEMENTATION is wrapped in single quotes.
+                    ExternalName = TextUtilities.GetVariable(document, "NewDataSet/UDF", "IMPLEMENTATION");
                     if ((ExternalName != null) && (ExternalName.Length != 0))
                     {
-                        ExternalName = "'" + TextUtilities.GetVariable(document, "NewDataSet/UDF", "IMPLEMENTATION") + "'";
+                        ExternalName = "'" + ExternalName + "'";
                     }
                 }
                 if (parent.DbPlatformName.ToUpper() == "AS400")

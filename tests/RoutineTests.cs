@@ -183,7 +183,6 @@ namespace BravoZa.Tests
 			using (TestServer server = Server("AS400", ""))
 			{
 				UserFunction function = new UserFunction(server.DataConn);
-				function.ExternalName = "'OLDLIB/BONUS'";
 				function.SetXml(FuncXml.Replace("<TYPE>", "<LANGUAGE>C</LANGUAGE><IMPLEMENTATION>MYLIB/BONUS</IMPLEMENTATION><TYPE>"));
 				Assert.Equal(new[] { "C", "'MYLIB/BONUS'" }, new[] { function.Language, function.ExternalName });
 			}
