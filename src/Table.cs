@@ -220,12 +220,13 @@ namespace IBM.Data.Tools.BravoZa
 							// Every INDEX row with this name is gathered, one row per index
 							// column, so the column table is rebuilt from all rows each time the
 							// name recurs.
-							string columnsxml = "//INDEX[INDNAME='" + Ind.Name + "']";
+							string quote = Ind.Name != null && Ind.Name.IndexOf('\'') >= 0 ? "\"" : "'";
+							string columnsxml = "//INDEX[INDNAME=" + quote + Ind.Name + quote + "]";
 							XmlNodeList colsNode = indexDoc.SelectNodes(@columnsxml);
 
 							if (colsNode == null || colsNode.Count == 0)
 							{
-								break;
+								continue;
 							}
 
 							// creating temp datatable here
@@ -276,9 +277,8 @@ namespace IBM.Data.Tools.BravoZa
 								ListOfIndexes = new List<IIndex>();
 								ListOfIndexes.Add(Ind);
 								// tempIndexList is keyed by name, so an index repeated in the XML
-								// keeps only its first definition. A missing INDNAME leaves a null
-								// key, which SortedList.Add rejects with an exception that reaches
-								// the message box.
+								// keeps only its first definition. A row without INDNAME finds no
+								// column rows above and is skipped.
 								tempIndexList.Add(Ind.Name, Ind);
 							}
 							else if (!tempIndexList.ContainsKey(Ind.Name))

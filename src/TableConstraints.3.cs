@@ -260,9 +260,13 @@ namespace IBM.Data.Tools.BravoZa {
 
           if( index.IndexType != null ) {
             if( index.IndexType.ToUpper() == "XML INDEX" ) {
-              // An XML index keeps only the column name of its first matching row; it has no
-              // ordered column list.
-              index.Column = nodeList1[0].SelectSingleNode("COLNAME").InnerXml;
+              // An XML index keeps only the column name of its first row, the one read here; it
+              // has no ordered column list.
+              XmlNode colname = nd.SelectSingleNode("COLNAME");
+              if (colname == null)
+                colname = nd.SelectSingleNode("colname");
+              if (colname != null)
+                index.Column = colname.InnerXml;
             } else {
               IEnumerator ndEnum = nodeList1.GetEnumerator();
               DataTable indexColumns = new DataTable();

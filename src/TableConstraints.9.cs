@@ -106,12 +106,11 @@ namespace IBM.Data.Tools.BravoZa
 				newObj.ListOfPrivileges = new System.Collections.Generic.List<IPrivilege>();
 				if (PrimaryKey!=null )
 				{
-					// The source key's Parent is cleared before cloning, and the same is done for
-					// every child below. After Clone the original children are left with a null
-					// Parent.
-					PrimaryKey.Parent = null;
+					// The copied key's Parent is cleared, and the same is done for every child
+					// below; the source's children keep theirs.
 					//primary key
 					newObj.PrimaryKey= (PrimaryKeyObject)PrimaryKey.Clone();
+					newObj.PrimaryKey.Parent = null;
 				}
 
 				//clone unique keys
@@ -121,8 +120,8 @@ namespace IBM.Data.Tools.BravoZa
 					// The "as" cast yields null for an entry that is not a Core. The next line
 					// then throws, and the catch ends copying of the remaining children.
 					Core coreObj = UniqueKeys[myEnum.Current] as Core;
-					coreObj.Parent = null;
 					Core newColCore = coreObj.Clone() as Core;
+					newColCore.Parent = null;
 					// The key is reused unchanged, so the sorted order of the copy matches the
 					// source.
 					newObj.UniqueKeys.Add(myEnum.Current,newColCore);
@@ -134,8 +133,8 @@ namespace IBM.Data.Tools.BravoZa
 				while(myEnum1.MoveNext())
 				{
 					Core coreObj = ForeignKeys[myEnum1.Current] as Core;
-					coreObj.Parent = null;
 					Core newIndexCore = coreObj.Clone() as Core;
+					newIndexCore.Parent = null;
 					newObj.ForeignKeys.Add(myEnum1.Current,newIndexCore);
 
 				}
@@ -145,8 +144,8 @@ namespace IBM.Data.Tools.BravoZa
 				while( myEnum2.MoveNext())
 				{
 					Core coreObj = Constraints[myEnum2.Current] as Core;
-					coreObj.Parent = null;
 					Core newRefConstCore = coreObj.Clone() as Core;
+					newRefConstCore.Parent = null;
 					newObj.Constraints.Add(myEnum2.Current,newRefConstCore);
 				}
 
@@ -155,8 +154,8 @@ namespace IBM.Data.Tools.BravoZa
 				while( myEnum3.MoveNext())
 				{
 					Core coreObj = CheckConstraints[myEnum3.Current] as Core;
-					coreObj.Parent = null;
 					Core newPrimaryKeyCore = coreObj.Clone() as Core;
+					newPrimaryKeyCore.Parent = null;
 					newObj.CheckConstraints.Add(myEnum3.Current,newPrimaryKeyCore);
 				}
 
@@ -365,12 +364,12 @@ namespace IBM.Data.Tools.BravoZa
 
                             node = null;
                             // On this path only SELECT is read, through AddPrivilegeEntries. A
-                            // PRIVILEGETABLE without a SELECT element makes node null, which
-                            // throws and stops the whole load.
+                            // PRIVILEGETABLE without a SELECT element adds no entries.
                             if (isDirty)
                             {
                                 node = xmlNode.SelectSingleNode("SELECT");
-                                AddPrivilegeEntries(node.InnerXml, ref list);
+                                if (node != null)
+                                    AddPrivilegeEntries(node.InnerXml, ref list);
                             }
                             else
                             {

@@ -70,15 +70,18 @@ namespace IBM.Data.Tools.BravoZa
             }
 
             // Repeated names get a running suffix: the first "A" stays "A", and later ones become
-            // "A1", then "A2". The suffixed name is not itself counted, so a real column named
-            // "A1" can still collide in ColumnsByName.Add, which throws on a duplicate key.
+            // "A1", then "A2". A suffix already taken by a column is skipped, and the suffixed
+            // name is counted too, so a later real column named "A1" becomes "A11".
             if (_nameCounts.Contains(c.Name))
             {
                 int j = (int)_nameCounts[c.Name];
                 j++;
+                while (ColumnsByName.Contains(c.Name + j.ToString()))
+                    j++;
                 _nameCounts.Remove(c.Name);
                 _nameCounts.Add(c.Name, j);
                 c.Name = c.Name + j.ToString();
+                _nameCounts.Add(c.Name, 0);
             }
             else
             {

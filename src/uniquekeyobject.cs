@@ -23,7 +23,7 @@ namespace IBM.Data.Tools.BravoZa
 			set{ this.originalName = value;}
 		}
 
-		[System.Xml.Serialization.XmlElement(DataType="bool")]
+		[System.Xml.Serialization.XmlElement(DataType="boolean")]
 		public bool IsUnique { 
 			get { return this.isUnique;	}
 			set { this.isUnique = value;  }

@@ -154,7 +154,7 @@ namespace BravoZa.Tests
 			using (TestServer server = new TestServer())
 			{
 				server.Run("CREATE TABLE S1.ITEMS (ID INTEGER PRIMARY KEY, NAME VARCHAR(20) NOT NULL, PRICE DECIMAL(8,2))");
-				DataTable schema = SchemaTable(server, "SELECT ID, NAME, NAME, PRICE, 5 FROM S1.ITEMS");
+				DataTable schema = SchemaTable(server, "SELECT ID, NAME, NAME, PRICE AS NAME1, PRICE AS PRICE1, PRICE, PRICE, 5 FROM S1.ITEMS");
 				TableColumn.SetProviderTypeResolver(row => row["DataTypeName"].ToString());
 				try
 				{
@@ -165,7 +165,7 @@ namespace BravoZa.Tests
 					}
 
 					Assert.Equal("ITEMS", table.Name);
-					Assert.Equal(new[] { "ID", "NAME", "NAME1", "PRICE", "RETURN_VALUE1" }, Names(table.PositionalColumns));
+					Assert.Equal(new[] { "ID", "NAME", "NAME1", "NAME11", "PRICE1", "PRICE", "PRICE2", "RETURN_VALUE1" }, Names(table.PositionalColumns));
 					TableColumn name = (TableColumn)table.ColumnsByName["NAME"];
 					Assert.Equal(DatabaseObject.ObjectKind.Column, name.Kind);
 					Assert.Equal(1, name.OrdinalPosition);

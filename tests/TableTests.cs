@@ -437,10 +437,13 @@ namespace BravoZa.Tests
 		{
 			using (TestServer server = new TestServer())
 			{
-				TableConstraints table = Load(server, TableXml("<INDEXS><INDEX><indextype>REG</indextype><indname>IX2</indname><uniquerule>U</uniquerule>"
+				TableConstraints table = Load(server, TableXml("<INDEXS><INDEX><indextype>XVIL</indextype><indname>XI</indname><colname>DOC</colname></INDEX>"
+					+ "<INDEX><indextype>REG</indextype><indname>IX2</indname><uniquerule>U</uniquerule>"
 					+ "<colname>A</colname><colseq>1</colseq><colorder>A</colorder><typename>INTEGER</typename></INDEX></INDEXS>"), Core.DesignerOpenMode.Edit);
 
-				IndexDefinition index = (IndexDefinition)Assert.Single(table.ListOfIndexes);
+				Assert.Equal(2, table.ListOfIndexes.Count);
+				Assert.Equal("DOC", ((IndexDefinition)table.ListOfIndexes[0]).Column);
+				IndexDefinition index = (IndexDefinition)table.ListOfIndexes[1];
 				Assert.True(index.IsUnique);
 				Assert.Equal("\"A\"(Asc)", index.BuildColumnsList(index.ColumnsList));
 			}
@@ -525,7 +528,17 @@ namespace BravoZa.Tests
 			using (TestServer server = new TestServer())
 			{
 				TableConstraints table = Load(server, FullXml, Core.DesignerOpenMode.Edit);
+				Core[] children = { table.PrimaryKey, (Core)table.UniqueKeys[1], (Core)table.ForeignKeys[1], (Core)table.Constraints["\"IX1\""], (Core)table.CheckConstraints[1] };
+				foreach (Core child in children)
+				{
+					child.Parent = server.DataConn;
+				}
 				TableConstraints copy = (TableConstraints)table.Clone();
+				foreach (Core child in children)
+				{
+					Assert.Same(server.DataConn, child.Parent);
+				}
+				Assert.Null(copy.PrimaryKey.Parent);
 
 				Assert.NotSame(table.PrimaryKey, copy.PrimaryKey);
 				Assert.Equal(table.PrimaryKey.Name, copy.PrimaryKey.Name);
