@@ -120,12 +120,12 @@ namespace IBM.Data.Tools.BravoZa
 			if (DBVC.ObjectNameBuilder.TryGetBindOptions(out bindOptions))
 				s_defaultBindOptions = bindOptions;
 
-			// The build utility list starts with one entry keyed by the default utility.
-			// SortedList.Add throws if the key is null, so construction fails when no build
-			// utility default is known.
+			// The build utility list starts with one entry keyed by the default utility, and
+			// stays empty when no build utility default is known.
 			m_sOS390BuildUtility = s_defaultBuildUtility;
 			m_ldbnames = new SortedList();
-			m_ldbnames.Add(s_defaultBuildUtility, s_defaultBuildUtility);
+			if (s_defaultBuildUtility != null)
+				m_ldbnames.Add(s_defaultBuildUtility, s_defaultBuildUtility);
 			m_sPreCompileOptions = s_defaultPreCompileOptions;
 			m_sBindOptions = s_defaultBindOptions;
 			m_sOS390WLMEnv = s_defaultWlmEnvironment;

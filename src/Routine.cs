@@ -318,6 +318,7 @@ public class Routine : ServerObject
         RoutineParameter2 thisDataType = null ; 
         IEnumerator ps = null ;
         string paramName ="";
+        string typeNames = "";
         names = "";
 
         // With no parameters only ParamDecl is reset; ParamDeclForPriv and ParamContainsLike keep
@@ -353,10 +354,9 @@ public class Routine : ServerObject
             {
                 if (string.Compare(thisDataType.DataTypeStyle, CNLS.loadString("IDS_PARAM_SPECIFY_DTYPE_LIKE"), true) == 0)
                     ParamContainsLike = true ;
-                // Each call passes names as an out argument and replaces it, so names ends holding
-                // only the last parameter's reference names with any build names appended after
-                // it.
-                this.ParamDeclForPriv = this.ParamDeclForPriv + thisDataType.BuildTypeClause(false, connection, out names) + ", ";
+                // The type clause's names are appended, so the names of earlier parameters are kept.
+                this.ParamDeclForPriv = this.ParamDeclForPriv + thisDataType.BuildTypeClause(false, connection, out typeNames) + ", ";
+                names = names + typeNames;
             }
             else
                 this.ParamDeclForPriv = this.ParamDeclForPriv + thisDataType.StripTypeLength(connection) + ", ";

@@ -1946,6 +1946,7 @@ namespace IBM.Data.Tools.BravoZa
 
                 if (ParamList == null || ParamList.Count == 0)
                 {
+                    ExitTrace();
                     return;
                 }//eif
 

@@ -553,10 +553,9 @@ namespace IBM.Data.Tools.BravoZa
 			{
 				try
 				{
-					// A missing TYPENAME or SOURCETYPE element throws here, and the empty catch
-					// swallows it, so precision stays unset and the numeric checks below take the
-					// no-precision path.
-					string typeName = xmlElement.SelectSingleNode("TYPENAME").InnerText.ToUpper();
+					// TYPENAME and SOURCETYPE are looked up in uppercase, then lowercase, and a
+					// missing one counts as no type.
+					string typeName = (TextUtilities.a(xmlElement, "TYPENAME") ?? TextUtilities.a(xmlElement, "typename") ?? "").ToUpper();
 					// the precision of a timestamp is held in its scale
 					if ((typeName == "TIMESTAMP" || typeName == "TIMESTMP") && Scale > 0)
 					{
@@ -568,7 +567,7 @@ namespace IBM.Data.Tools.BravoZa
 					// Array parameters keep the element type in SOURCETYPE, so the same
 					// scale-to-precision move is repeated for timestamp arrays.
 					if (isArrayType && ArraySize > 0 &&
-						xmlElement.SelectSingleNode("SOURCETYPE").InnerText.ToUpper() == "TIMESTAMP" &&
+						(TextUtilities.a(xmlElement, "SOURCETYPE") ?? TextUtilities.a(xmlElement, "sourcetype") ?? "").ToUpper() == "TIMESTAMP" &&
 						Scale > 0)
 					{
 						Precision = Scale;

@@ -261,6 +261,15 @@ namespace BravoZa.Tests
 				parameter.BuildDefinition(server.DataConn.VsConnInst, out message);
 				Assert.Equal("The parameter name is not a valid identifier.\r\n", message);
 			}
+			using (TestServer server = Server(features: "Triggers PrivilegeManagement DB2AddLengthSemantics"))
+			{
+				StoredProcedure procedure = LoadProc(server);
+				((RoutineParameter2)procedure.ParamList[1]).Name = "1 BAD";
+				((RoutineParameter2)procedure.ParamList[2]).Name = "2 BAD";
+				string names;
+				procedure.BuildSignature(server.DataConn.VsConnInst, out names);
+				Assert.Equal("The parameter name is not a valid identifier.\r\nThe parameter name is not a valid identifier.\r\n", names);
+			}
 		}
 
 		// Job 5
