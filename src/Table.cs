@@ -220,8 +220,7 @@ namespace IBM.Data.Tools.BravoZa
 							// Every INDEX row with this name is gathered, one row per index
 							// column, so the column table is rebuilt from all rows each time the
 							// name recurs.
-							string quote = Ind.Name != null && Ind.Name.IndexOf('\'') >= 0 ? "\"" : "'";
-							string columnsxml = "//INDEX[INDNAME=" + quote + Ind.Name + quote + "]";
+							string columnsxml = "//INDEX[INDNAME=concat('" + (Ind.Name ?? "").Replace("'", "',\"'\",'") + "','')]";
 							XmlNodeList colsNode = indexDoc.SelectNodes(@columnsxml);
 
 							if (colsNode == null || colsNode.Count == 0)
