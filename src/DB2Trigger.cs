@@ -350,7 +350,7 @@ namespace IBM.Data.Tools.BravoZa
                     else if (nd.InnerXml.ToUpper().Equals("A") || nd.InnerXml.ToUpper().Equals("AFTER"))
                         this.TriggerTime = CNLS.loadString("TRIG_VIEW_TRIGGER_TIME_AFTER");
 
-                    else if (nd.InnerXml.ToUpper().Equals("I"))
+                    else if (nd.InnerXml.ToUpper().Equals("I") || nd.InnerXml.ToUpper().Equals("INSTEAD OF"))
                         this.TriggerTime = CNLS.loadString("TRIG_VIEW_TRIGGER_TIME_INSTEADOF");
                 }
 

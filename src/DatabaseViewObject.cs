@@ -384,22 +384,22 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         /// <summary>
-        /// The parameter property instance is created on the views provider, but the one returned
-        /// comes from the XmlSchemaFolderProvider. The two calls must stay in this order.
+        /// The parameter property instance is created on the XmlSchemaFolderProvider and then
+        /// returned from it. The two calls must stay in this order.
         /// </summary>
         public override UIPropertyClass CreateUIParamPropertyInst()
         {
-            ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.ViewsFolderProvider).CreateUIParamPropertyInst();
+            ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.XmlSchemaFolderProvider).CreateUIParamPropertyInst();
             return ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.XmlSchemaFolderProvider).UIParamPropertiesInst;
         }
 
         /// <summary>
-        /// The views provider is initialised with this view before the XmlSchemaFolderProvider's
-        /// parameter properties are returned.
+        /// The XmlSchemaFolderProvider is initialised with this object before its parameter
+        /// properties are returned.
         /// </summary>
         public override UIPropertyClass InitializeUIParamProperties()
         {
-            ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.ViewsFolderProvider).InitializeUIParamPropertyInst(this);
+            ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.XmlSchemaFolderProvider).InitializeUIParamPropertyInst(this);
             return ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.XmlSchemaFolderProvider).UIParamPropertiesInst;
         }
 

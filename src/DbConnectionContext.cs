@@ -122,8 +122,8 @@ namespace IBM.Data.Tools.BravoZa
                     isSQL = true;
                     break;
             }
-            // The probe is asked a second time here rather than returning the value used in the
-            // switch, so the flags and the returned version come from separate calls.
+            // The version is a second question to the probe, apart from the platform name the
+            // flags come from.
             return ((PlatformProbe)odbcInstance).b();
         }
 

@@ -79,7 +79,7 @@ namespace IBM.Data.Tools.BravoZa
 				if (base.IsDirty(other)) {
 					return true;
 				}
-				else if (!(serverObject.SchemaName.Equals(SchemaName))) {
+				else if (!string.Equals(serverObject.SchemaName, SchemaName)) {
 					return true;
 				}
 				else {

@@ -124,6 +124,8 @@ namespace BravoZa.Tests
 			Assert.False(a.IsSameObject(b));
 			b.SchemaName = "S2";
 			Assert.True(a.IsSameObject(b));
+			b.SchemaName = null;
+			Assert.True(a.IsSameObject(b));
 			b.SchemaName = "S";
 			b.Comment = "changed";
 			Assert.True(a.IsSameObject(b));

@@ -212,6 +212,9 @@ namespace BravoZa.Tests
 				DatabaseViewObject component = new DatabaseViewObject();
 				component.Parent = server.DataConn;
 				Assert.Same(server.DataConn.VsConnInst.XmlSchemaFolderProvider.UIPropertiesInst, component.GetUIProperties());
+				Assert.NotNull(component.CreateUIParamPropertyInst());
+				Assert.Same(component, component.InitializeUIParamProperties().Model);
+				Assert.Same(view, views.UIParamPropertiesInst.Model);
 			}
 		}
 
