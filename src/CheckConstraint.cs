@@ -63,7 +63,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 		}
 		
-		[System.Xml.Serialization.XmlElement(DataType="bool")]
+		[System.Xml.Serialization.XmlElement(DataType="boolean")]
 		public bool EnforceForInsertsAndUpdates
 		{
 			set { this.enforceOnWrite = value; }

@@ -55,7 +55,7 @@ public class Routine : ServerObject
     /// <summary>
     /// Indicates if the datasource is AS400
     /// </summary>
-    [XmlElement(DataType="bool")]
+    [XmlElement(DataType="boolean")]
     public bool AS400Platform
     {
         get 
@@ -76,7 +76,7 @@ public class Routine : ServerObject
     /// <summary>
     /// Indicates of the datasource is DB2 UDB
     /// </summary>
-    [XmlElement(DataType="bool")]
+    [XmlElement(DataType="boolean")]
     public bool LUWPlatform
     {
         get
@@ -101,7 +101,7 @@ public class Routine : ServerObject
     /// <summary>
     /// Indicates of the datasource is OS390
     /// </summary>
-    [XmlElement(DataType="bool")]
+    [XmlElement(DataType="boolean")]
     public bool OS390Platform
     {
         get
