@@ -34,6 +34,7 @@ namespace IBM.Data.Tools.BravoZa
 			this.parent = parent;
 		}
 
+		[System.Xml.Serialization.XmlIgnore]
 		public Core Parent
 		{
 			get { return this.parent; }

@@ -20,7 +20,7 @@ namespace IBM.Data.Tools.BravoZa
         {
         }
 
-        [XmlElement(DataType = "bool")]
+        [XmlElement(DataType = "boolean")]
         public bool IsUnique
         {
             get

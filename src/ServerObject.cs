@@ -51,6 +51,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// <summary>
 		/// The setter replaces the list outright, and a null list is tolerated by CleanupPrivileges.
 		/// </summary>
+		[XmlIgnore]
 		public List<IPrivilege> ListOfPrivileges
 		{
 			set { this.privileges = value; }

@@ -27,6 +27,7 @@ namespace IBM.Data.Tools.BravoZa
 		private List<IIndex> listOfIndexes;
 
 		#endregion
+		[XmlIgnore]
 		public List<ITrigger> ListOfTriggers
 		{
 			get
@@ -38,6 +39,7 @@ namespace IBM.Data.Tools.BravoZa
 				listOfTriggers = value;
 			}
 		}
+		[XmlIgnore]
 		public List<IIndex> ListOfIndexes
 		{
 			get
@@ -539,7 +541,7 @@ namespace IBM.Data.Tools.BravoZa
 
 		#region Properties
 		#region AS400Platform property
-		[XmlElement(DataType = "bool")]
+		[XmlElement(DataType = "boolean")]
 		public bool AS400Platform
 		{
 			get
@@ -562,7 +564,7 @@ namespace IBM.Data.Tools.BravoZa
 		#endregion
 
 		#region OS390Platform property
-		[XmlElement(DataType = "bool")]
+		[XmlElement(DataType = "boolean")]
 		public bool OS390Platform
 		{
 			get
@@ -621,6 +623,7 @@ namespace IBM.Data.Tools.BravoZa
 		/// Columns can be collection of different type of columns.
 		/// </summary>
 
+		[XmlIgnore]
 		public virtual System.Collections.SortedList ListOfColumns
 		{
 			get

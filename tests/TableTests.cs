@@ -262,6 +262,31 @@ namespace BravoZa.Tests
 		}
 
 		[Fact]
+		public void KeysOfAConnectionSaveAndLoadThroughTheXmlSerializer()
+		{
+			using (TestServer server = new TestServer())
+			{
+				PrimaryKeyObject primaryKey = new PrimaryKeyObject();
+				primaryKey.IsUnique = false;
+				UniqueKeyObject uniqueKey = new UniqueKeyObject();
+				uniqueKey.IsUnique = false;
+				foreach (Table key in new Table[] { primaryKey, uniqueKey })
+				{
+					key.Parent = server.DataConn;
+					key.Name = "K1";
+					key.ListOfIndexes = new List<IIndex>();
+					System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(key.GetType());
+					System.IO.StringWriter saved = new System.IO.StringWriter();
+					serializer.Serialize(saved, key);
+
+					Table loaded = (Table)serializer.Deserialize(new System.IO.StringReader(saved.ToString()));
+					bool isUnique = loaded is PrimaryKeyObject ? ((PrimaryKeyObject)loaded).IsUnique : ((UniqueKeyObject)loaded).IsUnique;
+					Assert.Equal(new object[] { "K1", "CREATE", false }, new object[] { loaded.Name, loaded.ActionFlag, isUnique });
+				}
+			}
+		}
+
+		[Fact]
 		public void SheetSlotsReturnTheProvidersSheet()
 		{
 			using (TestServer server = new TestServer())
