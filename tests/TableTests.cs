@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Xml.Serialization;
 using IBM.Data.Tools.BravoZa;
 using IBM.Data.Tools.Property;
 using IBM.Data.Tools.Provider.Common;
@@ -274,12 +276,11 @@ namespace BravoZa.Tests
 				{
 					key.Parent = server.DataConn;
 					key.Name = "K1";
-					key.ListOfIndexes = new List<IIndex>();
-					System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(key.GetType());
-					System.IO.StringWriter saved = new System.IO.StringWriter();
+					XmlSerializer serializer = new XmlSerializer(key.GetType());
+					StringWriter saved = new StringWriter();
 					serializer.Serialize(saved, key);
 
-					Table loaded = (Table)serializer.Deserialize(new System.IO.StringReader(saved.ToString()));
+					Table loaded = (Table)serializer.Deserialize(new StringReader(saved.ToString()));
 					bool isUnique = loaded is PrimaryKeyObject ? ((PrimaryKeyObject)loaded).IsUnique : ((UniqueKeyObject)loaded).IsUnique;
 					Assert.Equal(new object[] { "K1", "CREATE", false }, new object[] { loaded.Name, loaded.ActionFlag, isUnique });
 				}
