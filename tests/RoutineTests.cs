@@ -69,7 +69,6 @@ namespace BravoZa.Tests
 			return parameter;
 		}
 
-		// Job 1
 		[Fact]
 		public void ProcedureLoadsFromCatalogXmlWithItsBodyFromTheServer()
 		{
@@ -122,7 +121,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Job 2
 		[Fact]
 		public void FunctionLoadsFromCatalogXmlWithBodyAndReturnsClause()
 		{
@@ -188,7 +186,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Job 3
 		[Theory]
 		[InlineData("UW", "", "SELECT ROUTINENAME, ROUTINESCHEMA FROM SYSCAT.ROUTINES", "F1: BEGIN ATOMIC\r\n--\r\nRETURN SELECT COUNT(*) FROM SYSIBM.SYSTABLES AS TABLES;\r\nEND", null)]
 		[InlineData("OS390", "", "Select NAME, SCHEMA from SYSIBM.SYSROUTINES", "RETURN ABS(-10);", "V1")]
@@ -225,7 +222,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Job 4
 		[Fact]
 		public void SignaturesAndDeclarationsComeFromTheParameters()
 		{
@@ -314,7 +310,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Job 5
 		[Fact]
 		public void ComparisonXmlAndChecksReportWhatDiffers()
 		{
@@ -378,7 +373,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Job 6
 		[Fact]
 		public void CopiesHaveTheirOwnParametersPrivilegesAndZosOptions()
 		{
@@ -434,7 +428,6 @@ namespace BravoZa.Tests
 			Assert.Equal(mode, new StoredProcedure().ParseDebugMode(code));
 		}
 
-		// Job 7
 		[Fact]
 		public void ScriptsRunThroughTheRoutineProvidersAndSheetsComeFromThem()
 		{

@@ -47,7 +47,7 @@ namespace BravoZa.Tests
 			return statement;
 		}
 
-		// Job 1: default names and queries, command kinds, XML.
+		// Default names and queries, command kinds, XML.
 		[Theory]
 		[InlineData(DbPlatformName.DB2UDB, "Select ROUTINENAME, ROUTINESCHEMA from SYSIBM.SYSROUTINES")]
 		[InlineData(DbPlatformName.DB2ZOS, "Select NAME, SCHEMA from SYSIBM.SYSROUTINES")]
@@ -101,7 +101,7 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Job 2: result columns from the server, or the placeholders.
+		// Result columns from the server, or the placeholders.
 		[Fact]
 		public void ParseStatementGivesTheServersResultColumns()
 		{
@@ -154,7 +154,7 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Job 3: bound parameters and the SQL body.
+		// Bound parameters and the SQL body.
 		[Fact]
 		public void BoundParametersAreTheStatementsMarkersRegisteredWithIt()
 		{
@@ -245,7 +245,7 @@ namespace BravoZa.Tests
 			Assert.Equal("\r\nDELETE FROM T WHERE A =  X;", statement.GenerateStatementBody());
 		}
 
-		// Job 4: function statements and a procedure from catalog XML.
+		// Function statements and a procedure from catalog XML.
 		[Fact]
 		public void FunctionStatementsReturnNothingAndBlankTheirHostVariables()
 		{
@@ -297,7 +297,7 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Job 5: parameters to and from the provider, routine columns and XML.
+		// Parameters to and from the provider, routine columns and XML.
 		[Fact]
 		public void ParameterListFromAProviderCommandNumbersRepeatedNames()
 		{
@@ -408,7 +408,7 @@ namespace BravoZa.Tests
 			Assert.Equal(text, ParameterDefinition.GetDirectionTextOrDefault(direction, defaultToInput));
 		}
 
-		// Job 6: the static SQL helpers.
+		// The static SQL helpers.
 		[Theory]
 		[InlineData(" Select a from t", "SELECT")]
 		[InlineData("values (1)", "SELECT")]
@@ -451,7 +451,7 @@ namespace BravoZa.Tests
 			Assert.True(((ParameterDefinition)parameters[1]).AllowNameChange);
 		}
 
-		// Job 7: the model schema's connection and the catalog.
+		// The model schema's connection and the catalog.
 		[Theory]
 		[InlineData("z/OS", "DB2 v7.1.0", true, false, false, 7)]
 		[InlineData("OS/400", "DB2 v8.1", false, true, false, 8)]

@@ -73,7 +73,6 @@ namespace BravoZa.Tests
 			return clause;
 		}
 
-		// Issue 3, job 1
 		[Fact]
 		public void LoadIndexesGivesOneIndexPerNameWithItsColumnTable()
 		{
@@ -94,7 +93,6 @@ namespace BravoZa.Tests
 				new object[] { second.Name, second.IndexType, second.IsUnique, second.AllowReverseScan, second.XMLPattern });
 		}
 
-		// Issue 3, job 2
 		[Fact]
 		public void LoadTriggersReadsTheTriggerRowsAndFlagsThemNoneInEditMode()
 		{
@@ -134,7 +132,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 3, job 3
 		[Fact]
 		public void TablesDifferInTriggersThroughTheAlterTextAndInIndexesThroughTheirFlags()
 		{
@@ -162,7 +159,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 3, job 4
 		[Fact]
 		public void ResolveTriggerTextDropsDroppedTriggersAndSettlesTheOthers()
 		{
@@ -178,7 +174,6 @@ namespace BravoZa.Tests
 			Assert.Equal(new[] { "B:NONE:new", "C:NONE:c", "D:ALTER:d" }, result);
 		}
 
-		// Issue 3, job 5
 		[Fact]
 		public void TableCloneCopiesColumnsAndTriggersIntoListsOfTheirOwn()
 		{
@@ -227,7 +222,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 3, job 6
 		[Fact]
 		public void IndexKeyAndTriggerScriptsRunOnTheServer()
 		{
@@ -310,7 +304,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 3, job 7
 		[Fact]
 		public void BuildColumnsListJoinsNameAndOrderOfEachRow()
 		{
@@ -327,7 +320,6 @@ namespace BravoZa.Tests
 			Assert.Equal("", index.BuildColumnsList(null));
 		}
 
-		// Issue 3, job 8
 		[Fact]
 		public void ColumnDeclarationFollowsTheTypeAndCloneCopiesTheBinding()
 		{
@@ -374,7 +366,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 5, job 1
 		[Fact]
 		public void SetXmlLoadsTheWholeTableFlaggedNoneForAnExistingObject()
 		{
@@ -487,7 +478,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 5, job 2
 		[Fact]
 		public void GetXmlWritesTheTableAndLeavesOutWhatIsToBeDropped()
 		{
@@ -511,7 +501,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 5, job 3
 		[Fact]
 		public void TablesDifferInXmlIndexesTriggersOrPrivileges()
 		{
@@ -547,7 +536,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 5, job 4
 		[Fact]
 		public void CloneGivesKeysConstraintsAndPrivilegesOfItsOwn()
 		{
@@ -585,7 +573,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 5, job 5
 		[Fact]
 		public void TableScriptsRowsAndPrivilegesGoThroughTheServer()
 		{
@@ -618,7 +605,6 @@ namespace BravoZa.Tests
 			}
 		}
 
-		// Issue 5, job 6
 		[Fact]
 		public void ColumnClauseGivesTypeNullsDefaultAndGeneratedOptions()
 		{
