@@ -51,7 +51,7 @@ namespace IBM.Data.Tools.BravoZa
 						return;
 					}
 					else {
-						this.expression = VA::TextUtilities.c(value);
+						this.expression = VA::TextUtilities.TrimToNull(value);
 					}
 				}
 				else {

@@ -64,7 +64,7 @@ namespace IBM.Data.Tools.BravoZa
         public string DataTypeSchema
         {
             // Null and whitespace-only input both store null, so the schema step in
-            // BuildColumnDeclaration is skipped. Any other text is passed through TextUtilities.c
+            // BuildColumnDeclaration is skipped. Any other text is passed through TextUtilities.TrimToNull
             // before it is kept.
             set
             {
@@ -80,7 +80,7 @@ namespace IBM.Data.Tools.BravoZa
                     }
                     else
                     {
-                        SchemaText = TextUtilities.c(value); 
+                        SchemaText = TextUtilities.TrimToNull(value); 
                     }
                 }
             }

@@ -130,7 +130,7 @@ namespace IBM.Data.Tools.BravoZa
 				// it as having no formula.
 				if (value != null && value.Trim().Length != 0)
 				{
-					formula = TextUtilities.c(value);
+					formula = TextUtilities.TrimToNull(value);
 				}
 				else
 				{

@@ -15,7 +15,7 @@ namespace IBM.Data.Tools.BravoZa
 		public DataConn(XmlNode node)
 		{
 			Node = node;
-			Name = TextUtilities.a(node, "NAME");
+			Name = TextUtilities.GetNodeText(node, "NAME");
 		}
 
 		public VSConnection VsConnInst
@@ -27,22 +27,22 @@ namespace IBM.Data.Tools.BravoZa
 		/// <summary>"UW", "OS390", "AS400" or "IDS".</summary>
 		public string DbPlatformName
 		{
-			get { return TextUtilities.a(Node, "DBPLATFORMNAME"); }
+			get { return TextUtilities.GetNodeText(Node, "DBPLATFORMNAME"); }
 		}
 
 		public string ServerVersion
 		{
-			get { return TextUtilities.a(Node, "SERVERVERSION"); }
+			get { return TextUtilities.GetNodeText(Node, "SERVERVERSION"); }
 		}
 
 		public string DbPlatformVersion
 		{
-			get { return TextUtilities.a(Node, "DBPLATFORMVERSION"); }
+			get { return TextUtilities.GetNodeText(Node, "DBPLATFORMVERSION"); }
 		}
 
 		public string ConnString
 		{
-			get { return TextUtilities.a(Node, "CONNSTRING"); }
+			get { return TextUtilities.GetNodeText(Node, "CONNSTRING"); }
 		}
 	}
 }

@@ -250,7 +250,7 @@ namespace IBM.Data.Tools.BravoZa
                 if (NoNameChangedAllowed)
                     return;
 
-                _name = TextUtilities.c( value );
+                _name = TextUtilities.TrimToNull( value );
                 if (_name == null)
                     return;
 
@@ -277,7 +277,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			set 
 			{ 
-                _schema = TextUtilities.c( value );
+                _schema = TextUtilities.TrimToNull( value );
 			}
 		}
 
@@ -302,7 +302,7 @@ namespace IBM.Data.Tools.BravoZa
 				}
 				else
 				{
-                    _aliasName = TextUtilities.c( value );
+                    _aliasName = TextUtilities.TrimToNull( value );
 				}
 			}
 			get 
@@ -315,7 +315,7 @@ namespace IBM.Data.Tools.BravoZa
 		{
 			set
 			{
-                _specificName = TextUtilities.c(value);
+                _specificName = TextUtilities.TrimToNull(value);
 			}
 			get 
 			{ 

@@ -201,7 +201,7 @@ namespace IBM.Data.Tools.BravoZa
 			if (A_0.ToUpper().IndexOf("CREATE VIEW") == -1)
 				return SQL;
 
-			pattern = "(?<=create\\s+view\\s+)" + IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(this.SchemaName, Name, null);
+			pattern = "(?<=create\\s+view\\s+)" + IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.QualifiedNamePattern(this.SchemaName, Name, null);
 
 			// If the pattern built from schema and name matches after CREATE VIEW, it is removed;
 			// otherwise only the bare view name there is removed, so SQL written without the
@@ -209,7 +209,7 @@ namespace IBM.Data.Tools.BravoZa
 			if (System.Text.RegularExpressions.Regex.Match(SQL, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase).Length > 0)
 				SQL = System.Text.RegularExpressions.Regex.Replace(SQL, pattern, "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 			else
-				SQL = System.Text.RegularExpressions.Regex.Replace(SQL, "(?<=create\\s+view\\s+)" + IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(null, Name, null), "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+				SQL = System.Text.RegularExpressions.Regex.Replace(SQL, "(?<=create\\s+view\\s+)" + IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.QualifiedNamePattern(null, Name, null), "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
 			// Order matters: the name is removed before "create view", and the CASCADED and LOCAL
 			// variants before the plain "WITH CHECK OPTION". Removing the plain phrase first would
@@ -388,7 +388,7 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public void AppendNameCounter()
         {
-            Name = SQLIdentifierFormatter.FormatModelIdentifier(IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(Name) + (NameCounter ++));
+            Name = SQLIdentifierFormatter.FormatModelIdentifier(IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.Unescape(Name) + (NameCounter ++));
         }
 
         public DatabaseView(string A_0)

@@ -198,7 +198,7 @@ namespace IBM.Data.Tools.BravoZa
         {
             // The counter is static, so all views share it, and it is never reset within the
             // process. For example, copying "V" twice gives "V1" and then "V2".
-            Name = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.a(Name) + NameSuffixCounter++);
+            Name = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.Unescape(Name) + NameSuffixCounter++);
         }
       
         #endregion

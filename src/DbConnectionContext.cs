@@ -236,7 +236,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <returns>The trimmed string.</returns>
         private string TrimModelschemaName(string aString)
         {
-            return (TextUtilities.d(aString));
+            return (TextUtilities.StripQualifier(aString));
         }
 
         /// <summary>

@@ -30,12 +30,12 @@ namespace IBM.Data.Tools.BravoZa
         {
             get { return TableSpaceName; }
             // A null or whitespace value is stored as null rather than empty, so callers must test
-            // for null. Other values pass through TextUtilities.c before they are stored.
+            // for null. Other values pass through TextUtilities.TrimToNull before they are stored.
             set
             {
                 if ((value != null) && (value.Trim().Length != 0))
                 {
-                    TableSpaceName = TextUtilities.c(value);
+                    TableSpaceName = TextUtilities.TrimToNull(value);
                 }
                 else
                 {
@@ -51,12 +51,12 @@ namespace IBM.Data.Tools.BravoZa
         {
             get { return IndexTypeName; }
             // Same rule as TableSpace: a null or whitespace value is stored as null, and any other
-            // value goes through TextUtilities.c.
+            // value goes through TextUtilities.TrimToNull.
             set
             {
                 if ((value != null) && (value.Trim().Length != 0))
                 {
-                    IndexTypeName = TextUtilities.c(value);
+                    IndexTypeName = TextUtilities.TrimToNull(value);
                 }
                 else
                 {

@@ -560,41 +560,41 @@ namespace IBM.Data.Tools.BravoZa
 			// Every value is overwritten from the node, even when the element is missing. Such
 			// values become whatever TextUtilities returns for an absent element and do not fall
 			// back to the defaults.
-			OS390RunTimeOptions  = TextUtilities.GetValue(a_xmlRoot, "RUNTIMEOPTIONS");		
-			OS390WLMEnv   = TextUtilities.GetValue(a_xmlRoot, "WLM_ENVIRONMENT");
+			OS390RunTimeOptions  = TextUtilities.GetNodeText(a_xmlRoot, "RUNTIMEOPTIONS");		
+			OS390WLMEnv   = TextUtilities.GetNodeText(a_xmlRoot, "WLM_ENVIRONMENT");
             try
 			{
 				// A missing or non-boolean STAY_RESIDENT value is read as false instead of causing
 				// the load to fail.
-				OS390StayResident  = Boolean.Parse(TextUtilities.GetStayResident(a_xmlRoot, "STAY_RESIDENT"));
+				OS390StayResident  = Boolean.Parse(TextUtilities.GetNodeText(a_xmlRoot, "STAY_RESIDENT"));
 			}
 			catch (Exception)
 			{
 				OS390StayResident  = false;
 			}	
 
-			OS390ExternalUtility = TextUtilities.GetValue(a_xmlRoot, "EXTERNAL_SECURITY");
-			OS390BuildOwner = TextUtilities.GetValue (a_xmlRoot, "BUILD_OWNER");
-			OS390PreCompileOptions = TextUtilities.GetValue (a_xmlRoot, "PRECOMPILE_OPTIONS");
-			OS390CompileOptions = TextUtilities.GetValue (a_xmlRoot, "COMPILE_OPTIONS");
-			OS390PreLinkOptions = TextUtilities.GetValue (a_xmlRoot, "PRELINK_OPTIONS");
-			OS390LinkOptions = TextUtilities.GetValue (a_xmlRoot, "LINK_OPTIONS");
-			OS390BindOptions = TextUtilities.GetValue (a_xmlRoot, "BIND_OPTIONS");
-			OS390ColID = TextUtilities.GetValue (a_xmlRoot, "COLLECTION_ID");
-			OS390ExternalName  = TextUtilities.GetValue(a_xmlRoot, "EXTERNAL_NAME");
-			ProcedureType = TextUtilities.GetValue(a_xmlRoot, "PROCEDURE_TYPE");
+			OS390ExternalUtility = TextUtilities.GetNodeText(a_xmlRoot, "EXTERNAL_SECURITY");
+			OS390BuildOwner = TextUtilities.GetNodeText (a_xmlRoot, "BUILD_OWNER");
+			OS390PreCompileOptions = TextUtilities.GetNodeText (a_xmlRoot, "PRECOMPILE_OPTIONS");
+			OS390CompileOptions = TextUtilities.GetNodeText (a_xmlRoot, "COMPILE_OPTIONS");
+			OS390PreLinkOptions = TextUtilities.GetNodeText (a_xmlRoot, "PRELINK_OPTIONS");
+			OS390LinkOptions = TextUtilities.GetNodeText (a_xmlRoot, "LINK_OPTIONS");
+			OS390BindOptions = TextUtilities.GetNodeText (a_xmlRoot, "BIND_OPTIONS");
+			OS390ColID = TextUtilities.GetNodeText (a_xmlRoot, "COLLECTION_ID");
+			OS390ExternalName  = TextUtilities.GetNodeText(a_xmlRoot, "EXTERNAL_NAME");
+			ProcedureType = TextUtilities.GetNodeText(a_xmlRoot, "PROCEDURE_TYPE");
 			// Convert.ToInt32 returns 0 for null and throws when the text is not numeric.
-			AsuTimeLimit = Convert.ToInt32(TextUtilities.GetValue(a_xmlRoot, "ASUTIME"));
+			AsuTimeLimit = Convert.ToInt32(TextUtilities.GetNodeText(a_xmlRoot, "ASUTIME"));
 			try
 			{
-				IsActive = Boolean.Parse(TextUtilities.GetValue(a_xmlRoot, "ACTIVE"));
+				IsActive = Boolean.Parse(TextUtilities.GetNodeText(a_xmlRoot, "ACTIVE"));
 			}
 			catch (Exception)
 			{
 				IsActive = false;
 			}
-			SQLDataAccess = TextUtilities.GetValue(a_xmlRoot, "SQL_DATA_ACCESS");
-			String builder = TextUtilities.GetValue(a_xmlRoot, "SELECTED_BUILT_UTILITY");
+			SQLDataAccess = TextUtilities.GetNodeText(a_xmlRoot, "SQL_DATA_ACCESS");
+			String builder = TextUtilities.GetNodeText(a_xmlRoot, "SELECTED_BUILT_UTILITY");
 			// The build utility list is rebuilt to hold at most the selected utility. A blank
 			// selection leaves the list empty, but it is still stored in OS390BuildUtility.
 			m_ldbnames.Clear();

@@ -221,7 +221,7 @@ namespace IBM.Data.Tools.BravoZa
 				{
 					holdName = NextDefaultName();
 				}
-				myName = TextUtilities.c(holdName); 
+				myName = TextUtilities.TrimToNull(holdName); 
 			}
 		}
 		#endregion Name
@@ -325,12 +325,12 @@ namespace IBM.Data.Tools.BravoZa
 
 		public override string GetIdentifier()
 		{
-			return TextUtilities.c(myName);
+			return TextUtilities.TrimToNull(myName);
 		}
 
 		/// <summary>
 		/// Returns null when the text is unchanged since the last call. If the query reports
-		/// errors, parameters are instead built from the names TextUtilities.a finds in the
+		/// errors, parameters are instead built from the names TextUtilities.GetParameterNames finds in the
 		/// statement, and the error is cleared on tables.
 		/// </summary>
 		public ArrayList GetBoundParameters(DataObjectBase tables, out string errors)
@@ -344,7 +344,7 @@ namespace IBM.Data.Tools.BravoZa
 			{
 				requestedData.Clear();
 				tables.LastError = null;
-				SortedList dataRequests = TextUtilities.a(rawStatement, Name);
+				SortedList dataRequests = TextUtilities.GetParameterNames(rawStatement, Name);
 				if(dataRequests == null)
 					return requestedData;
 
@@ -463,7 +463,7 @@ namespace IBM.Data.Tools.BravoZa
 		public ProcedureStatement(XmlNode element)
 		{
 			this.SQLOrder = XmlConvert.ToInt32(element.SelectSingleNode("ORDER").InnerText.Trim());
-			this.Name = TextUtilities.b(element.SelectSingleNode("SQLNAME").InnerText);
+			this.Name = TextUtilities.NormalizeName(element.SelectSingleNode("SQLNAME").InnerText);
 			this.SQLReturnType = element.SelectSingleNode("RETURNTYPE").InnerText.Trim();
 			rawStatement = element.SelectSingleNode("SQL").InnerText.Trim();
 		}
@@ -473,7 +473,7 @@ namespace IBM.Data.Tools.BravoZa
 		public void WriteXml(XmlTextWriter xmlOut)
 		{
 			xmlOut.WriteStartElement("SQL_STATEMENT");
-			xmlOut.WriteElementString("SQLNAME", TextUtilities.a(Name));
+			xmlOut.WriteElementString("SQLNAME", TextUtilities.Unescape(Name));
 			xmlOut.WriteElementString("RETURNTYPE", this.SQLReturnType);
 			xmlOut.WriteElementString("SQL", rawStatement);
 			xmlOut.WriteElementString("ORDER", XmlConvert.ToString(this.SQLOrder));
@@ -487,9 +487,9 @@ namespace IBM.Data.Tools.BravoZa
 		/// </summary>
 		private void AdjustRetNone()
 		{
-			string endVariable = TextUtilities.a(Name);
+			string endVariable = TextUtilities.Unescape(Name);
 			endVariable = "AT_" + endVariable + "_END";
-			endVariable = TextUtilities.a(TextUtilities.b(endVariable));
+			endVariable = TextUtilities.Unescape(TextUtilities.NormalizeName(endVariable));
 
 			string code;
 

@@ -51,8 +51,8 @@ namespace IBM.Data.Tools.BravoZa
 		{
 			// Procedures are never table functions, whatever the catalog row says.
 			IsTableFunction = false;
-			Name = TextUtilities.a( SourceNode, "PROCNAME" );
-			SchemaName = TextUtilities.a( SourceNode, "PROCSCHEMA" );
+			Name = TextUtilities.GetNodeText( SourceNode, "PROCNAME" );
+			SchemaName = TextUtilities.GetNodeText( SourceNode, "PROCSCHEMA" );
 		}
 
         #endregion Private Methods
@@ -94,10 +94,10 @@ namespace IBM.Data.Tools.BravoZa
 
 		protected override void PrepareLoad ()
 		{
-			Name = TextUtilities.a( SourceNode, "FUNCNAME" );
-			SchemaName = TextUtilities.a( SourceNode, "FUNCSCHEMA" );
+			Name = TextUtilities.GetNodeText( SourceNode, "FUNCNAME" );
+			SchemaName = TextUtilities.GetNodeText( SourceNode, "FUNCSCHEMA" );
 
-			string type = TextUtilities.a( SourceNode, "TYPE" );
+			string type = TextUtilities.GetNodeText( SourceNode, "TYPE" );
 			// Only type S marks a table function; a missing TYPE attribute is treated as not a
 			// table function.
 			if ( type != null )
@@ -146,7 +146,7 @@ namespace IBM.Data.Tools.BravoZa
             returnNode = node;
             ReturnsRow = false;
 
-            string rowType = TextUtilities.a( node, "ROWTYPE" );
+            string rowType = TextUtilities.GetNodeText( node, "ROWTYPE" );
             if ( rowType != null )
             {
                 // A row is returned for rowtype C only when the parent is a table function, and
@@ -275,8 +275,8 @@ namespace IBM.Data.Tools.BravoZa
                 return;
 
             // get name and data type from node
-            Name = TextUtilities.a( CorrelationNode, "NAME" );
-            Statement = ColumnTypeMapper.a( TextUtilities.a( CorrelationNode, "VALUE_TYPE" ) );
+            Name = TextUtilities.GetNodeText( CorrelationNode, "NAME" );
+            Statement = ColumnTypeMapper.a( TextUtilities.GetNodeText( CorrelationNode, "VALUE_TYPE" ) );
         }
     }
 	#endregion TypedItem
@@ -303,16 +303,16 @@ namespace IBM.Data.Tools.BravoZa
             if ( CorrelationNode == null )
                 return;
 
-            Name = TextUtilities.a( CorrelationNode, "NAME" );
-            string valueType = TextUtilities.a( CorrelationNode, "VALUE_TYPE" );
+            Name = TextUtilities.GetNodeText( CorrelationNode, "NAME" );
+            string valueType = TextUtilities.GetNodeText( CorrelationNode, "VALUE_TYPE" );
             // Without a value type Statement is left unchanged, so the item keeps only its name.
             if ( valueType == null )
                 return;
 
-            int length = int.Parse( TextUtilities.c( CorrelationNode, "LENGTH" ) );
+            int length = int.Parse( TextUtilities.GetNumberText( CorrelationNode, "LENGTH" ) );
             // int.Parse throws when LENGTH or SCALE is missing or not an integer; the exception is
             // not caught here, so a malformed detail row aborts the whole read.
-            int scale = int.Parse( TextUtilities.c( CorrelationNode, "SCALE" ) );
+            int scale = int.Parse( TextUtilities.GetNumberText( CorrelationNode, "SCALE" ) );
             Statement = ColumnTypeMapper.a( valueType );
 
             // For the two type codes w and v the length goes to the precision setter and the scale
@@ -412,7 +412,7 @@ namespace IBM.Data.Tools.BravoZa
             if ( CorrelationNode == null )
                 return;
 
-            string paramName = TextUtilities.a( CorrelationNode, "NAME" );
+            string paramName = TextUtilities.GetNodeText( CorrelationNode, "NAME" );
             // Trim throws if the NAME attribute is absent, so parameter rows are expected to
             // always carry a name.
             paramName = paramName.Trim();
@@ -424,7 +424,7 @@ namespace IBM.Data.Tools.BravoZa
             {
                 string prefix = paramName.Substring(0, 1);
                 paramName = paramName.Substring(1);
-                Name = prefix + TextUtilities.b( TextUtilities.a( paramName ) );
+                Name = prefix + TextUtilities.NormalizeName( TextUtilities.Unescape( paramName ) );
                 return;
             }
 
@@ -436,7 +436,7 @@ namespace IBM.Data.Tools.BravoZa
                 return;
             }
 
-            Name = TextUtilities.b( TextUtilities.a( paramName ) );
+            Name = TextUtilities.NormalizeName( TextUtilities.Unescape( paramName ) );
         }
 
     }
@@ -543,7 +543,7 @@ namespace IBM.Data.Tools.BravoZa
                 if ( value == null || value.Trim().Length == 0 )
                     TableName = null;
                 else
-                    TableName = TextUtilities.c( value );
+                    TableName = TextUtilities.TrimToNull( value );
             }
         }
 
@@ -556,7 +556,7 @@ namespace IBM.Data.Tools.BravoZa
                 if ( value == null || value.Trim().Length == 0 )
                     SchemaName = null;
                 else
-                    SchemaName = TextUtilities.c( value );
+                    SchemaName = TextUtilities.TrimToNull( value );
             }
         }
 
@@ -569,7 +569,7 @@ namespace IBM.Data.Tools.BravoZa
                 if ( value == null || value.Trim().Length == 0 )
                     UpdateAction = null;
                 else
-                    UpdateAction = TextUtilities.c( value );
+                    UpdateAction = TextUtilities.TrimToNull( value );
             }
         }
 
@@ -582,7 +582,7 @@ namespace IBM.Data.Tools.BravoZa
                 if ( value == null || value.Trim().Length == 0 )
                     DeleteAction = null;
                 else
-                    DeleteAction = TextUtilities.c( value );
+                    DeleteAction = TextUtilities.TrimToNull( value );
             }
         }
 

@@ -136,8 +136,8 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			set
 			{
-				// The column name is passed through TextUtilities.c before it is stored.
-				SourceColumnName = TextUtilities.c(value);
+				// The column name is passed through TextUtilities.TrimToNull before it is stored.
+				SourceColumnName = TextUtilities.TrimToNull(value);
 
 			}
 		}
@@ -454,9 +454,9 @@ namespace IBM.Data.Tools.BravoZa
         public  static ParameterDefinition FromXml(System.Xml.XmlNode node)
         {
             ParameterDefinition parameter = new ParameterDefinition(node);
-            parameter.SourceColumn = TextUtilities.b(TextUtilities.a(node, "PARAM_SOURCE_COLUMN"));
-            parameter.SourceVersion = TextUtilities.a(node, "PARAM_SOURCE_VERSION");
-			string nullable = TextUtilities.a(node, "PARAM_IS_NULLABLE");
+            parameter.SourceColumn = TextUtilities.NormalizeName(TextUtilities.GetNodeText(node, "PARAM_SOURCE_COLUMN"));
+            parameter.SourceVersion = TextUtilities.GetNodeText(node, "PARAM_SOURCE_VERSION");
+			string nullable = TextUtilities.GetNodeText(node, "PARAM_IS_NULLABLE");
 			if (nullable != null)
 			{
 				parameter.IsNullable = nullable.Trim().ToLower().Equals("true");
@@ -478,7 +478,7 @@ namespace IBM.Data.Tools.BravoZa
 
             WriteColumnElements(writer);
 
-            writer.WriteElementString("PARAM_SOURCE_COLUMN", TextUtilities.a(SourceColumn));
+            writer.WriteElementString("PARAM_SOURCE_COLUMN", TextUtilities.Unescape(SourceColumn));
             writer.WriteElementString("PARAM_IS_NULLABLE", IsNullable.ToString());
             writer.WriteElementString("PARAM_SOURCE_VERSION", SourceVersion);
             writer.WriteEndElement();

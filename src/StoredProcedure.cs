@@ -272,28 +272,28 @@ namespace IBM.Data.Tools.BravoZa
                 }//eif
 
                 //Common to All platform.
-                Name                   = TextUtilities.a(xmlNode, "PROCNAME");
-                SchemaName             = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.a(xmlNode, "PROCSCHEMA"));
+                Name                   = TextUtilities.GetNodeText(xmlNode, "PROCNAME");
+                SchemaName             = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeText(xmlNode, "PROCSCHEMA"));
                 // A RESULT_SETS value that is not an integer throws here. The outer catch then
                 // ends loading, so the properties below keep their earlier values.
-                NumResultSets          = Int32.Parse(TextUtilities.c(xmlNode, "RESULT_SETS"));
-                Comment                = TextUtilities.a(xmlNode, "REMARKS");
-                SpecificName           = TextUtilities.a(xmlNode, "SPECIFICNAME");
+                NumResultSets          = Int32.Parse(TextUtilities.GetNumberText(xmlNode, "RESULT_SETS"));
+                Comment                = TextUtilities.GetNodeText(xmlNode, "REMARKS");
+                SpecificName           = TextUtilities.GetNodeText(xmlNode, "SPECIFICNAME");
 
                 if (supportsFeature)
                 {
-                    SpecificSchema     = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.a(xmlNode, "SPECIFICSCHEMA"));
+                    SpecificSchema     = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeText(xmlNode, "SPECIFICSCHEMA"));
                 }
                 else
                 {
-                    SpecificSchema     = TextUtilities.a(xmlNode, "SPECIFICSCHEMA");
+                    SpecificSchema     = TextUtilities.GetNodeText(xmlNode, "SPECIFICSCHEMA");
                 }//eif
 
-                Version                = TextUtilities.a(xmlNode, "VERSION");
-                ModuleName             = TextUtilities.a(xmlNode, "MODULENAME");
-                Dialect                = TextUtilities.a(xmlNode, "DIALECT");
-                Definer                = TextUtilities.a(xmlNode, "DEFINER");
-                RoutineModifier        = TextUtilities.a(xmlNode, "ROUTINE_MODIFIER");
+                Version                = TextUtilities.GetNodeText(xmlNode, "VERSION");
+                ModuleName             = TextUtilities.GetNodeText(xmlNode, "MODULENAME");
+                Dialect                = TextUtilities.GetNodeText(xmlNode, "DIALECT");
+                Definer                = TextUtilities.GetNodeText(xmlNode, "DEFINER");
+                RoutineModifier        = TextUtilities.GetNodeText(xmlNode, "ROUTINE_MODIFIER");
 
                 if (RoutineModifier != null)
                 {
@@ -314,12 +314,12 @@ namespace IBM.Data.Tools.BravoZa
                     }//eif
                 }//eif
 
-                ListingFileName        = TextUtilities.a(xmlNode, "LISTING_FILE_NAME");
-                Referencing            = TextUtilities.a(xmlNode, "REFERENCING");
-                SignatureForIDS        = FormatSignature(TextUtilities.a(xmlNode, "SIGNATURE"));
+                ListingFileName        = TextUtilities.GetNodeText(xmlNode, "LISTING_FILE_NAME");
+                Referencing            = TextUtilities.GetNodeText(xmlNode, "REFERENCING");
+                SignatureForIDS        = FormatSignature(TextUtilities.GetNodeText(xmlNode, "SIGNATURE"));
                 // PROCID goes through the same signature formatting as SIGNATURE, so parameter
                 // names are stripped from it too.
-                ProcID                 = FormatSignature(TextUtilities.a(xmlNode, "PROCID"));
+                ProcID                 = FormatSignature(TextUtilities.GetNodeText(xmlNode, "PROCID"));
 
                 Name                   = SQLIdentifierFormatter.FormatModelIdentifier(Name);
                 SpecificName           = SQLIdentifierFormatter.FormatModelIdentifier(SpecificName);
@@ -385,14 +385,14 @@ namespace IBM.Data.Tools.BravoZa
                 VSProc procProvider    = dataConn.VsConnInst.ProceduresFolderProvider;
                 string sourceText      = "";
                 string debugMode       = "";
-                string origin          = TextUtilities.a(xmlNode, "ORIGIN");
+                string origin          = TextUtilities.GetNodeText(xmlNode, "ORIGIN");
 
                 // ORIGIN "N" (any case) marks a native procedure, fetched by specific name and
                 // version, with its debug mode in DEBUG_MODE.
                 if (string.Compare(origin, "N", true) == 0)
                 {
                     sourceText         = procProvider.GetRoutineSource(SchemaName, SpecificName, Name, Version);
-                    debugMode          = TextUtilities.a(xmlNode, "DEBUG_MODE");
+                    debugMode          = TextUtilities.GetNodeText(xmlNode, "DEBUG_MODE");
                     DebugMode          = ParseDebugMode(debugMode);
                 }
                 else
@@ -542,11 +542,11 @@ namespace IBM.Data.Tools.BravoZa
                     // ORIGIN at all use DEBUG_MODE.
                     if (origin != null)
                     {
-                        debugMode = TextUtilities.a(xmlNode, "DEBUG_MODE_EXT");
+                        debugMode = TextUtilities.GetNodeText(xmlNode, "DEBUG_MODE_EXT");
                     }
                     else
                     {
-                        debugMode = TextUtilities.a(xmlNode, "DEBUG_MODE");
+                        debugMode = TextUtilities.GetNodeText(xmlNode, "DEBUG_MODE");
                     }//eif
 
                     DebugMode = ParseDebugMode(debugMode);
@@ -614,7 +614,7 @@ namespace IBM.Data.Tools.BravoZa
                 return;
             }//eif
 
-            string collId = TextUtilities.a(optionsNode, "COLLID");
+            string collId = TextUtilities.GetNodeText(optionsNode, "COLLID");
             // COLLID is applied only when the options object already has a collection id. A
             // missing COLLID then clears it to an empty string.
             if (OS290SetupObject.OS390ColID != null)
@@ -629,7 +629,7 @@ namespace IBM.Data.Tools.BravoZa
                 }//eif
             }//eif
 
-            string origin = TextUtilities.a(optionsNode, "ORIGIN");
+            string origin = TextUtilities.GetNodeText(optionsNode, "ORIGIN");
             if (origin != null)
             {
                 if (string.Compare(origin, "N", true) == 0)
@@ -642,7 +642,7 @@ namespace IBM.Data.Tools.BravoZa
                 }//eif
             }//eif
 
-            string asuTime = TextUtilities.a(optionsNode, "ASUTIME");
+            string asuTime = TextUtilities.GetNodeText(optionsNode, "ASUTIME");
             if (asuTime != null)
             {
                 // A non-numeric ASUTIME throws, and the exception reaches the caller's catch in
@@ -650,13 +650,13 @@ namespace IBM.Data.Tools.BravoZa
                 OS290SetupObject.AsuTimeLimit = Convert.ToInt32(asuTime);
             }//eif
 
-            string wlmEnvironment = TextUtilities.a(optionsNode, "WLM_ENVIRONMENT");
+            string wlmEnvironment = TextUtilities.GetNodeText(optionsNode, "WLM_ENVIRONMENT");
             if (wlmEnvironment != null)
             {
                 OS290SetupObject.OS390WLMEnv = wlmEnvironment;
             }//eif
 
-            string dataAccess = TextUtilities.a(optionsNode, "SQLDATAACCESS");
+            string dataAccess = TextUtilities.GetNodeText(optionsNode, "SQLDATAACCESS");
             if (dataAccess != null)
             {
                 // SQL data access codes are case-sensitive: M modifies, R reads, C contains. Any
@@ -675,13 +675,13 @@ namespace IBM.Data.Tools.BravoZa
                 }//eif
             }//eif
 
-            string active = TextUtilities.a(optionsNode, "ACTIVE");
+            string active = TextUtilities.GetNodeText(optionsNode, "ACTIVE");
             if (active != null)
             {
                 OS290SetupObject.IsActive = string.Compare(active, "Y", true) == 0;
             }//eif
 
-            string security = TextUtilities.a(optionsNode, "EXTERNAL_SECURITY");
+            string security = TextUtilities.GetNodeText(optionsNode, "EXTERNAL_SECURITY");
             if (security != null)
             {
                 // External security codes are compared case-insensitively. Unknown codes leave the
@@ -700,61 +700,61 @@ namespace IBM.Data.Tools.BravoZa
                 }//eif
             }//eif
 
-            string stayResident = TextUtilities.a(optionsNode, "STAYRESIDENT");
+            string stayResident = TextUtilities.GetNodeText(optionsNode, "STAYRESIDENT");
             if (stayResident != null)
             {
                 OS290SetupObject.OS390StayResident = string.Compare(stayResident, "Y", true) == 0;
             }//eif
 
-            string runOptions = TextUtilities.a(optionsNode, "RUNOPTS");
+            string runOptions = TextUtilities.GetNodeText(optionsNode, "RUNOPTS");
             if (runOptions != null)
             {
                 OS290SetupObject.OS390RunTimeOptions = runOptions;
             }//eif
 
-            string implementation = TextUtilities.a(optionsNode, "IMPLEMENTATION");
+            string implementation = TextUtilities.GetNodeText(optionsNode, "IMPLEMENTATION");
             if (implementation != null)
             {
                 OS290SetupObject.OS390ExternalName = implementation;
             }//eif
 
-            string bindOptions = TextUtilities.a(optionsNode, "BIND_OPTS");
+            string bindOptions = TextUtilities.GetNodeText(optionsNode, "BIND_OPTS");
             if (bindOptions != null)
             {
                 OS290SetupObject.OS390BindOptions = bindOptions;
             }//eif
 
-            string buildOwner = TextUtilities.a(optionsNode, "BUILDOWNER");
+            string buildOwner = TextUtilities.GetNodeText(optionsNode, "BUILDOWNER");
             if (buildOwner != null)
             {
                 OS290SetupObject.OS390BuildOwner = buildOwner.Trim();
             }//eif
 
-            string buildName = TextUtilities.a(optionsNode, "BUILDNAME");
+            string buildName = TextUtilities.GetNodeText(optionsNode, "BUILDNAME");
             if (buildName != null)
             {
                 OS290SetupObject.OS390BuildUtility = buildName;
             }//eif
 
-            string compileOptions = TextUtilities.a(optionsNode, "COMPILE_OPTS");
+            string compileOptions = TextUtilities.GetNodeText(optionsNode, "COMPILE_OPTS");
             if (compileOptions != null)
             {
                 OS290SetupObject.OS390CompileOptions = compileOptions;
             }//eif
 
-            string linkOptions = TextUtilities.a(optionsNode, "LINK_OPTS");
+            string linkOptions = TextUtilities.GetNodeText(optionsNode, "LINK_OPTS");
             if (linkOptions != null)
             {
                 OS290SetupObject.OS390LinkOptions = linkOptions;
             }//eif
 
-            string preCompileOptions = TextUtilities.a(optionsNode, "PRECOMPILE_OPTS");
+            string preCompileOptions = TextUtilities.GetNodeText(optionsNode, "PRECOMPILE_OPTS");
             if (preCompileOptions != null)
             {
                 OS290SetupObject.OS390PreCompileOptions = preCompileOptions;
             }//eif
 
-            string preLinkOptions = TextUtilities.a(optionsNode, "PRELINK_OPTS");
+            string preLinkOptions = TextUtilities.GetNodeText(optionsNode, "PRELINK_OPTS");
             if (preLinkOptions != null)
             {
                 OS290SetupObject.OS390PreLinkOptions = preLinkOptions;
@@ -2094,7 +2094,7 @@ namespace IBM.Data.Tools.BravoZa
                 return procName;
             }//eif
 
-            string procedureName    = TextUtilities.g( procName );
+            string procedureName    = TextUtilities.Unescape( procName );
 
             procedureName += "(";
 

@@ -74,7 +74,7 @@ namespace IBM.Data.Tools.BravoZa
 			{ 
 				if( value != null && value.Trim().Length > 0)
 				{
-					TableSpaceValue = TextUtilities.f_GetDelimitedIdentifier(value); 
+					TableSpaceValue = TextUtilities.NormalizeName(value); 
 				}
 				else
 				{
@@ -93,7 +93,7 @@ namespace IBM.Data.Tools.BravoZa
                 // stored in delimited-identifier form.
                 if (value != null && value.Trim().Length > 0 )
                 {
-                    TableTypeValue = TextUtilities.f_GetDelimitedIdentifier(value);
+                    TableTypeValue = TextUtilities.NormalizeName(value);
                 }
                 else
                 {

@@ -150,7 +150,7 @@ namespace IBM.Data.Tools.BravoZa
             if (SourceNode == null)
                 return;
 
-            Name = TextUtilities.b(TextUtilities.a(SourceNode, "TABNAME"));
+            Name = TextUtilities.NormalizeName(TextUtilities.GetNodeText(SourceNode, "TABNAME"));
             // A blank table name makes the name null and skips loading the columns.
             if (Name == null || Name.Trim().Length == 0)
             {
@@ -159,7 +159,7 @@ namespace IBM.Data.Tools.BravoZa
             }
 
             AliasName = Name;
-            SchemaName = TextUtilities.b(TextUtilities.a(SourceNode, "TABSCHEMA"));
+            SchemaName = TextUtilities.NormalizeName(TextUtilities.GetNodeText(SourceNode, "TABSCHEMA"));
             tablecolumns = SourceNode.SelectNodes("COLUMNS/COLUMN");
             LoadColumns(tablecolumns);
         }
@@ -167,9 +167,9 @@ namespace IBM.Data.Tools.BravoZa
         public override void _reBaseView()
 		{
             if (CorrelationNode == null) return;
-            Name = TextUtilities.b(TextUtilities.a(TextUtilities.a(CorrelationNode, "NAME")));
-            AliasName = TextUtilities.b(TextUtilities.a(TextUtilities.a(CorrelationNode, "CORRELATION_NAME")));
-            SchemaName = TextUtilities.b(TextUtilities.a(TextUtilities.a(CorrelationNode, "SCHEMA")));
+            Name = TextUtilities.NormalizeName(TextUtilities.Unescape(TextUtilities.GetNodeText(CorrelationNode, "NAME")));
+            AliasName = TextUtilities.NormalizeName(TextUtilities.Unescape(TextUtilities.GetNodeText(CorrelationNode, "CORRELATION_NAME")));
+            SchemaName = TextUtilities.NormalizeName(TextUtilities.Unescape(TextUtilities.GetNodeText(CorrelationNode, "SCHEMA")));
 		}
 
         public void LoadColumns(XmlNodeList tablecolumns)
@@ -187,7 +187,7 @@ namespace IBM.Data.Tools.BravoZa
 
 				newColumn.ParentTable = this;
 				// A column without COLNO takes its place in the XML as its position.
-				theColumnPos = TextUtilities.a(column, "COLNO" );
+				theColumnPos = TextUtilities.GetNodeText(column, "COLNO" );
 
 				if( theColumnPos == null || theColumnPos.Trim().Length == 0 )
 					newColumn.OrdinalPosition = pos;

@@ -937,10 +937,10 @@ namespace IBM.Data.Tools.BravoZa
                         {
                             parameter.DataType = SQLIdentifierFormatter.FormatModelIdentifier(parameter.DataType);
                         }
-                        string rowType = TextUtilities.a(paramNode, "ROWTYPE");
+                        string rowType = TextUtilities.GetNodeText(paramNode, "ROWTYPE");
                         if (rowType == null)
                         {
-                            rowType = TextUtilities.a(paramNode, "rowtype");
+                            rowType = TextUtilities.GetNodeText(paramNode, "rowtype");
                         }
                         // Columns with no ROWTYPE are skipped. "P" or "IN" means an input, "R"
                         // means a return column, and anything else is dropped.
@@ -1114,10 +1114,10 @@ namespace IBM.Data.Tools.BravoZa
                     {
                         parameter.DataType = SQLIdentifierFormatter.FormatModelIdentifier(parameter.DataType);
                     }
-                    string rowType = TextUtilities.a(paramNode, "ROWTYPE");
+                    string rowType = TextUtilities.GetNodeText(paramNode, "ROWTYPE");
                     if (rowType == null)
                     {
-                        rowType = TextUtilities.a(paramNode, "rowtype");
+                        rowType = TextUtilities.GetNodeText(paramNode, "rowtype");
                     }
                     // Columns with no ROWTYPE are skipped. "P" or "IN" means an input, and every
                     // other value, not just "R", is treated as a return column.

@@ -117,7 +117,7 @@ namespace IBM.Data.Tools.BravoZa
 
         public void MakeNameUnique()
         {
-            Name = SQLIdentifierFormatter.FormatModelIdentifier(IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(Name) + ViewObject2.NameCounter++);
+            Name = SQLIdentifierFormatter.FormatModelIdentifier(IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.Unescape(Name) + ViewObject2.NameCounter++);
         }
 
         public ViewObject2(string QualifedViewName)

@@ -241,14 +241,14 @@ namespace IBM.Data.Tools.BravoZa
 
                     node = doc.SelectSingleNode("NewDataSet/UDF");
 
-                    this.Name = TextUtilities.GetXmlNodeBodyValue(node, "FUNCNAME");
-                    this.SchemaName = TextUtilities.GetXmlNodeBodyValue(node, "FUNCSCHEMA");
-                    this.Comment = TextUtilities.GetXmlNodeBodyValue(node, "REMARKS");
-                    this.SpecificName = TextUtilities.GetXmlNodeBodyValue(node, "SPECIFICNAME");
+                    this.Name = TextUtilities.GetNodeText(node, "FUNCNAME");
+                    this.SchemaName = TextUtilities.GetNodeText(node, "FUNCSCHEMA");
+                    this.Comment = TextUtilities.GetNodeText(node, "REMARKS");
+                    this.SpecificName = TextUtilities.GetNodeText(node, "SPECIFICNAME");
                     // The IMPLEMENTATION value is wrapped in single quotes. An absent value still
                     // yields the two quotes.
-                    this.ExternalName = "'" + TextUtilities.GetXmlNodeBodyValue(node, "IMPLEMENTATION") + "'";
-                    Language = TextUtilities.GetXmlNodeBodyValue(node, "LANGUAGE");
+                    this.ExternalName = "'" + TextUtilities.GetNodeText(node, "IMPLEMENTATION") + "'";
+                    Language = TextUtilities.GetNodeText(node, "LANGUAGE");
 
                     // Names are formatted only after all raw values are read. SpecificName keeps
                     // the raw value used to fetch the routine source, while FormattedSpecificName
@@ -271,13 +271,13 @@ namespace IBM.Data.Tools.BravoZa
                         StringBuilder sBuild = new StringBuilder("(", 200);
                         foreach (XmlNode columnNode in functionNodeList)
                         {
-                            colName = TextUtilities.GetXmlNodeBodyValue(columnNode, "PARMNAME");
+                            colName = TextUtilities.GetNodeText(columnNode, "PARMNAME");
                             // Each parameter is written as a double-quoted name, a space, then the
                             // type. For example, PARMNAME P1 and TYPENAME INTEGER give "P1"
                             // INTEGER, followed by ", ".
                             sBuild.Append("\"");
                             sBuild.Append(colName);
-                            dataType = TextUtilities.GetXmlNodeBodyValue(columnNode, "TYPENAME");
+                            dataType = TextUtilities.GetNodeText(columnNode, "TYPENAME");
                             sBuild.Append("\" ");
                             sBuild.Append(dataType);
                             lenscale = "";
@@ -296,16 +296,16 @@ namespace IBM.Data.Tools.BravoZa
                             if (types[0])
                             {
                                 sBuild.Append("(");
-                                sBuild.Append(TextUtilities.GetXmlNodeBodyValue(columnNode, "LENGTH"));
+                                sBuild.Append(TextUtilities.GetNodeText(columnNode, "LENGTH"));
                                 sBuild.Append(",");
-                                sBuild.Append(TextUtilities.GetXmlNodeBodyValue(columnNode, "SCALE"));
+                                sBuild.Append(TextUtilities.GetNodeText(columnNode, "SCALE"));
                                 sBuild.Append(")");
                             }
 
                             else if (types[1])
                             {
                                 sBuild.Append("(");
-                                sBuild.Append(TextUtilities.GetXmlNodeBodyValue(columnNode, "LENGTH"));
+                                sBuild.Append(TextUtilities.GetNodeText(columnNode, "LENGTH"));
                                 sBuild.Append(")");
                             }
 

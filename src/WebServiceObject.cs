@@ -120,12 +120,12 @@ namespace IBM.Data.Tools.BravoZa
 				doc.LoadXml(xml);
 				System.Xml.XmlNode wsnode;
 				wsnode = doc.SelectSingleNode("NewDataSet/WEB_SERVICE");
-				id = TextUtilities.getNodeInnerText(wsnode, "ID");
-				Name = TextUtilities.getNodeInnerText(wsnode, "SVCNAME");
-				namespaceUri = TextUtilities.getNodeInnerText(wsnode, "NAMESPACEURI");
+				id = TextUtilities.GetNodeText(wsnode, "ID");
+				Name = TextUtilities.GetNodeText(wsnode, "SVCNAME");
+				namespaceUri = TextUtilities.GetNodeText(wsnode, "NAMESPACEURI");
 				// The single deploy server is stored under key 0, which is the key GetXML reads
 				// back.
-				DeployServers.Add(0, TextUtilities.getNodeInnerText(wsnode, "DEPLOYEDSRVR"));
+				DeployServers.Add(0, TextUtilities.GetNodeText(wsnode, "DEPLOYEDSRVR"));
 				
 				System.Xml.XmlNodeList colnodes;
 				colnodes = doc.SelectNodes("NewDataSet/WEB_SERVICE/OPERNAME");

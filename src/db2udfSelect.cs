@@ -212,10 +212,10 @@ namespace IBM.Data.Tools.BravoZa
 			// A new ParamList also clears ParamDecl, which the loop below appends to, so a second
 			// load starts afresh.
 			ParamList = new SortedList();
-			Name = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeValue(pRootNode, "PROCNAME"),mv_formatFlags); 
-			SchemaName = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeValue(pRootNode, "PROCSCHEMA"),mv_formatFlags); 
-            SpecificName = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeValue(pRootNode, "SPECIFICNAME"),mv_formatFlags); 
-            this.Comment = TextUtilities.GetNodeValue(pRootNode, "REMARKS");
+			Name = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeText(pRootNode, "PROCNAME"),mv_formatFlags); 
+			SchemaName = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeText(pRootNode, "PROCSCHEMA"),mv_formatFlags); 
+            SpecificName = SQLIdentifierFormatter.FormatModelIdentifier(TextUtilities.GetNodeText(pRootNode, "SPECIFICNAME"),mv_formatFlags); 
+            this.Comment = TextUtilities.GetNodeText(pRootNode, "REMARKS");
 
 			string txtNumRSets = TextUtilities.GetNodeText(pRootNode, "RESULT_SETS");
 

@@ -88,7 +88,7 @@ namespace IBM.Data.Tools.BravoZa
               get { return m_Like_OwnerName; }
               // Blank names are stored as null so they drop out of the LIKE qualified name.
               set { if(value!=null && value.Trim().Length>0)
-                      m_Like_OwnerName=TextUtilities.c(value);
+                      m_Like_OwnerName=TextUtilities.TrimToNull(value);
                     else  m_Like_OwnerName=null;
                   }
         }
@@ -98,7 +98,7 @@ namespace IBM.Data.Tools.BravoZa
         {
               get { return m_Like_TableName; }
               set { if(value!=null && value.Trim().Length>0)
-                      m_Like_TableName=TextUtilities.c(value);
+                      m_Like_TableName=TextUtilities.TrimToNull(value);
                     else
                       m_Like_TableName=null;}
         }
@@ -108,7 +108,7 @@ namespace IBM.Data.Tools.BravoZa
         {
               get { return m_Like_ColumnName; }
               set { if(value!=null && value.Trim().Length>0)
-                     m_Like_ColumnName=TextUtilities.c(value);
+                     m_Like_ColumnName=TextUtilities.TrimToNull(value);
                     else
                       m_Like_ColumnName=null;}
         }
@@ -414,8 +414,8 @@ namespace IBM.Data.Tools.BravoZa
 				{
 					arraySupportFlag = true;
 
-					if (TextUtilities.a(xmlElement, "OWNERTYPE") != null)
-						OwnerType = TextUtilities.a(xmlElement, "OWNERTYPE");
+					if (TextUtilities.GetNodeText(xmlElement, "OWNERTYPE") != null)
+						OwnerType = TextUtilities.GetNodeText(xmlElement, "OWNERTYPE");
 
 					scaleNode = xmlElement.SelectSingleNode("ARRAY_LENGTH");
 					if (scaleNode == null)
@@ -429,14 +429,14 @@ namespace IBM.Data.Tools.BravoZa
 
 						// For arrays the element type comes from SOURCETYPE and the array's own
 						// name from TYPENAME.
-						string sourceType = TextUtilities.a(xmlElement, "SOURCETYPE");
+						string sourceType = TextUtilities.GetNodeText(xmlElement, "SOURCETYPE");
 						if (sourceType == null)
-							sourceType = TextUtilities.a(xmlElement, "sourcetype");
+							sourceType = TextUtilities.GetNodeText(xmlElement, "sourcetype");
 
 						this.DataType = getDataType(sourceType);
-						ArrayType = TextUtilities.a(xmlElement, "TYPENAME");
+						ArrayType = TextUtilities.GetNodeText(xmlElement, "TYPENAME");
 						if (ArrayType == null)
-							ArrayType = TextUtilities.a(xmlElement, "typename");
+							ArrayType = TextUtilities.GetNodeText(xmlElement, "typename");
 
 						scaleNode = xmlElement.SelectSingleNode("DATATYPE_LENGTH");
 						if (scaleNode == null)
@@ -455,13 +455,13 @@ namespace IBM.Data.Tools.BravoZa
 			}
 
             // Each element is looked up in uppercase first, then lowercase.
-            Name = TextUtilities.a(xmlElement, "PARMNAME");
+            Name = TextUtilities.GetNodeText(xmlElement, "PARMNAME");
 			if (Name == null)
-				Name = TextUtilities.a(xmlElement, "parmname");
+				Name = TextUtilities.GetNodeText(xmlElement, "parmname");
 			// need to clean up the delimiters in object names
 			Name=SQLIdentifierFormatter.FormatModelIdentifier(Name);
 
-			string mode = TextUtilities.a(xmlElement, "PARM_MODE");
+			string mode = TextUtilities.GetNodeText(xmlElement, "PARM_MODE");
 			if (mode != null)
 			{
 				mode = mode.ToUpper();
@@ -477,9 +477,9 @@ namespace IBM.Data.Tools.BravoZa
 
 			// int.Parse throws if ORDINAL is absent or not numeric; the lowercase element is tried
 			// only when the uppercase one parses to 0.
-			Sequence = int.Parse(TextUtilities.c(xmlElement, "ORDINAL"));
+			Sequence = int.Parse(TextUtilities.GetNumberText(xmlElement, "ORDINAL"));
 			if (Sequence == 0)
-				Sequence = int.Parse(TextUtilities.c(xmlElement, "ordinal"));
+				Sequence = int.Parse(TextUtilities.GetNumberText(xmlElement, "ordinal"));
 
 			scaleNode = null;
 			scaleNode = xmlElement.SelectSingleNode("UDSCHEMA");
@@ -490,9 +490,9 @@ namespace IBM.Data.Tools.BravoZa
 			// Scalar parameters take type, length and scale from TYPENAME, LENGTH and SCALE.
 			if (!isArrayType)
 			{
-				string typeName = TextUtilities.a(xmlElement, "TYPENAME");
+				string typeName = TextUtilities.GetNodeText(xmlElement, "TYPENAME");
 				if (typeName == null)
-					typeName = TextUtilities.a(xmlElement, "typename");
+					typeName = TextUtilities.GetNodeText(xmlElement, "typename");
 
 				this.DataType = getDataType(typeName);
 
@@ -555,7 +555,7 @@ namespace IBM.Data.Tools.BravoZa
 				{
 					// TYPENAME and SOURCETYPE are looked up in uppercase, then lowercase, and a
 					// missing one counts as no type.
-					string typeName = (TextUtilities.a(xmlElement, "TYPENAME") ?? TextUtilities.a(xmlElement, "typename") ?? "").ToUpper();
+					string typeName = (TextUtilities.GetNodeText(xmlElement, "TYPENAME") ?? TextUtilities.GetNodeText(xmlElement, "typename") ?? "").ToUpper();
 					// the precision of a timestamp is held in its scale
 					if ((typeName == "TIMESTAMP" || typeName == "TIMESTMP") && Scale > 0)
 					{
@@ -567,7 +567,7 @@ namespace IBM.Data.Tools.BravoZa
 					// Array parameters keep the element type in SOURCETYPE, so the same
 					// scale-to-precision move is repeated for timestamp arrays.
 					if (isArrayType && ArraySize > 0 &&
-						(TextUtilities.a(xmlElement, "SOURCETYPE") ?? TextUtilities.a(xmlElement, "sourcetype") ?? "").ToUpper() == "TIMESTAMP" &&
+						(TextUtilities.GetNodeText(xmlElement, "SOURCETYPE") ?? TextUtilities.GetNodeText(xmlElement, "sourcetype") ?? "").ToUpper() == "TIMESTAMP" &&
 						Scale > 0)
 					{
 						Precision = Scale;

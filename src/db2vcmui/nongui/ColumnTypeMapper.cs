@@ -35,7 +35,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		public static ColumnTypeMapper a(string typeName)
 		{
 			ColumnTypeMapper type = new ColumnTypeMapper();
-			type.typeName = TextUtilities.c(typeName);
+			type.typeName = TextUtilities.TrimToNull(typeName);
 			return type;
 		}
 
@@ -50,17 +50,17 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		/// </summary>
 		public ColumnTypeMapper a(XmlNode node)
 		{
-			string name = TextUtilities.c(TextUtilities.a(node, "TYPENAME"));
+			string name = TextUtilities.TrimToNull(TextUtilities.GetNodeText(node, "TYPENAME"));
 			if (name == null)
 			{
 				return this;
 			}
 			typeName = name;
-			int length = int.Parse(TextUtilities.c(node, "LENGTH"));
+			int length = int.Parse(TextUtilities.GetNumberText(node, "LENGTH"));
 			if (name.ToUpper().Equals(w) || name.ToUpper().Equals(v))
 			{
 				a(length);
-				c(int.Parse(TextUtilities.c(node, "SCALE")));
+				c(int.Parse(TextUtilities.GetNumberText(node, "SCALE")));
 			}
 			else
 			{

@@ -33,9 +33,9 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		/// </summary>
 		public IOrdinalPosition(XmlNode column)
 		{
-			name = TextUtilities.b(TextUtilities.a(column, "PARMNAME"));
+			name = TextUtilities.NormalizeName(TextUtilities.GetNodeText(column, "PARMNAME"));
 			base.a = new ColumnTypeMapper().a(column);
-			b = !"N".Equals(TextUtilities.a(column, "NULLS"));
+			b = !"N".Equals(TextUtilities.GetNodeText(column, "NULLS"));
 		}
 
 		/// <summary>The name.</summary>
@@ -96,7 +96,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		/// <summary>Writes what the XmlNode constructor reads: PARMNAME, the type and NULLS.</summary>
 		public void WriteColumnElements(XmlTextWriter writer)
 		{
-			writer.WriteElementString("PARMNAME", TextUtilities.a(name));
+			writer.WriteElementString("PARMNAME", TextUtilities.Unescape(name));
 			if (DataType != null)
 			{
 				DataType.WriteXml(writer);

@@ -8,7 +8,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 	public static class TextUtilities
 	{
 		/// <summary>The text of the named child element, or null when the node or the element is missing.</summary>
-		public static string a(XmlNode node, string name)
+		public static string GetNodeText(XmlNode node, string name)
 		{
 			if (node == null)
 			{
@@ -18,63 +18,33 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 			return child == null ? null : child.InnerText;
 		}
 
-		public static string GetNodeText(XmlNode node, string name)
-		{
-			return a(node, name);
-		}
-
-		public static string GetNodeValue(XmlNode node, string name)
-		{
-			return a(node, name);
-		}
-
-		public static string GetValue(XmlNode node, string name)
-		{
-			return a(node, name);
-		}
-
-		public static string GetStayResident(XmlNode node, string name)
-		{
-			return a(node, name);
-		}
-
-		public static string getNodeInnerText(XmlNode node, string name)
-		{
-			return a(node, name);
-		}
-
-		public static string GetXmlNodeBodyValue(XmlNode node, string name)
-		{
-			return a(node, name);
-		}
-
 		/// <summary>The named child of the node that the path selects.</summary>
 		public static string GetVariable(XmlNode node, string path, string name)
 		{
-			return a(node == null ? null : node.SelectSingleNode(path), name);
+			return GetNodeText(node == null ? null : node.SelectSingleNode(path), name);
 		}
 
 		/// <summary>An optional element's text: empty when it is missing.</summary>
 		public static string GetOptionalNodeText(XmlNode node, string name)
 		{
-			return a(node, name) ?? "";
+			return GetNodeText(node, name) ?? "";
 		}
 
 		/// <summary>A number's text: "0" when the element is missing or blank.</summary>
-		public static string c(XmlNode node, string name)
+		public static string GetNumberText(XmlNode node, string name)
 		{
-			string text = a(node, name);
+			string text = GetNodeText(node, name);
 			return text == null || text.Trim().Length == 0 ? "0" : text.Trim();
 		}
 
 		/// <summary>The trimmed value; null for null or blank.</summary>
-		public static string c(string value)
+		public static string TrimToNull(string value)
 		{
 			return value == null || value.Trim().Length == 0 ? null : value.Trim();
 		}
 
 		/// <summary>A model identifier in its raw catalog form: the quotes dropped, doubled quotes undoubled.</summary>
-		public static string a(string name)
+		public static string Unescape(string name)
 		{
 			if (name != null)
 			{
@@ -87,28 +57,18 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 			return name;
 		}
 
-		public static string Unescape(string name)
-		{
-			return a(name);
-		}
-
-		public static string g(string name)
-		{
-			return a(name);
-		}
-
 		/// <summary>
 		/// A regular expression for the qualified name schema.name(.x) as SQL text writes it: each
 		/// part escaped, quoted or not, blanks allowed around the dots; null parts are left out.
 		/// </summary>
-		public static string a(string schema, string name, string x)
+		public static string QualifiedNamePattern(string schema, string name, string x)
 		{
 			string pattern = null;
 			foreach (string part in new string[] { schema, name, x })
 			{
 				if (part != null)
 				{
-					pattern = (pattern == null ? "" : pattern + "\\s*\\.\\s*") + "\"?" + System.Text.RegularExpressions.Regex.Escape(a(part)) + "\"?";
+					pattern = (pattern == null ? "" : pattern + "\\s*\\.\\s*") + "\"?" + System.Text.RegularExpressions.Regex.Escape(Unescape(part)) + "\"?";
 				}
 			}
 			return pattern;
@@ -118,7 +78,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 		/// An identifier in model form: an ordinary one upper-cased, any other delimited; delimited
 		/// ones stay as they are.
 		/// </summary>
-		public static string b(string name)
+		public static string NormalizeName(string name)
 		{
 			if (name == null || name.Trim().Length == 0 || name.Trim()[0] == '"')
 			{
@@ -135,16 +95,6 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 			return char.IsDigit(name[0]) ? QuoteName(name) : name.ToUpper();
 		}
 
-		public static string NormalizeName(string name)
-		{
-			return b(name);
-		}
-
-		public static string f_GetDelimitedIdentifier(string name)
-		{
-			return b(name);
-		}
-
 		/// <summary>The delimited form of a name: in double quotes, inner quotes doubled.</summary>
 		public static string QuoteName(string name)
 		{
@@ -159,7 +109,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 		/// The parameter names of a statement, each with its marker's ordinal: a ":NAME" marker
 		/// gives NAME, a "?" the statement's name and the ordinal (STMT_2); null when there is none.
 		/// </summary>
-		public static SortedList a(string sql, string statementName)
+		public static SortedList GetParameterNames(string sql, string statementName)
 		{
 			SortedList names = new SortedList();
 			int ordinal = 0;
@@ -176,7 +126,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
 		}
 
 		/// <summary>The text after the first '.'; the whole text when it has none.</summary>
-		public static string d(string text)
+		public static string StripQualifier(string text)
 		{
 			int dot = text.IndexOf('.');
 			return dot < 0 ? text : text.Substring(dot + 1);
