@@ -61,7 +61,7 @@ namespace IBM.Data.Tools.BravoZa
 			ArrayList parameters = new ArrayList();
 			for (int marker = markedSql.IndexOf('?'); marker >= 0; marker = markedSql.IndexOf('?', marker + 1))
 			{
-				parameters.Add(new InputParameter(null, ColumnTypeMapper.q));
+				parameters.Add(new InputParameter(null, ColumnTypeMapper.DefaultTypeName));
 			}
 			msg = null;
 			try

@@ -225,8 +225,8 @@ namespace IBM.Data.Tools.BravoZa
                 return;
 			}
 
-			Statement = ColumnTypeMapper.a( ColumnTypeMapper.q );
-			Statement.d( 256 );
+			Statement = ColumnTypeMapper.Parse( ColumnTypeMapper.DefaultTypeName );
+			Statement.SetSize( 256 );
 			_reBaseView();
 		}
 
@@ -325,7 +325,7 @@ namespace IBM.Data.Tools.BravoZa
 
         public virtual void SetStatement(string statement)
 		{
-			Statement = ColumnTypeMapper.a( statement );
+			Statement = ColumnTypeMapper.Parse( statement );
 		}
 
         // <summary>
@@ -333,7 +333,7 @@ namespace IBM.Data.Tools.BravoZa
         // </summary>
         public virtual void ParseXml(XmlNode nodeObject)
 		{
-            Statement = Statement.a(nodeObject);
+            Statement = Statement.ReadXml(nodeObject);
         }
 
         public virtual void ReadNames()

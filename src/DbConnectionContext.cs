@@ -274,7 +274,7 @@ namespace IBM.Data.Tools.BravoZa
             ArrayList parmArrayList = new ArrayList();
             // The first element is deliberately null; the second is a fixed column type value.
             parmArrayList.Add(null);
-            parmArrayList.Add(ColumnTypeMapper.a(ColumnTypeMapper.ag));
+            parmArrayList.Add(ColumnTypeMapper.Parse(ColumnTypeMapper.UndescribedTypeName));
             return parmArrayList;
         }
         /// <summary>

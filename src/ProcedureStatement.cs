@@ -677,9 +677,9 @@ namespace IBM.Data.Tools.BravoZa
 			if (tList.Count == 0)
 			{
 				tList.Add(DefaultColumnName);
-				ColumnTypeMapper defaultType = ColumnTypeMapper.a(ColumnTypeMapper.b);
-				defaultType.g();
-				defaultType.d();
+				ColumnTypeMapper defaultType = ColumnTypeMapper.Parse(ColumnTypeMapper.PlaceholderTypeName);
+				defaultType.GetTypeName();
+				defaultType.GetSize();
 				tList.Add(defaultType);
 			}
 

@@ -170,7 +170,7 @@ namespace IBM.Data.Tools.BravoZa
             // name, and only as a last resort is built as the parent's full name, a dot and the
             // short name.
             if ( ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a != null )
-                return ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.a(true, false);
+                return ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.GetTypeText(true, false);
 
             if ( base.h() != null )
                 return base.h();
@@ -188,7 +188,7 @@ namespace IBM.Data.Tools.BravoZa
             else
                 copy = new FunctionReturn(returnNode, parent);
 
-            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).a = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.a();
+            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).a = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.Clone();
             copy.ReturnsRow = ReturnsRow;
             return copy;
         }
@@ -201,7 +201,7 @@ namespace IBM.Data.Tools.BravoZa
             column.Name = base.f();
             column.IsNullable = this.b;
             // The column gets its own copy of the type definition, not a shared reference.
-            column.Statement = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.a();
+            column.Statement = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.Clone();
 
             // The column is added to all three table lists; ColumnsByName.Add throws on a
             // duplicate name, and in that case the column has already been placed in
@@ -276,7 +276,7 @@ namespace IBM.Data.Tools.BravoZa
 
             // get name and data type from node
             Name = TextUtilities.GetNodeText( CorrelationNode, "NAME" );
-            Statement = ColumnTypeMapper.a( TextUtilities.GetNodeText( CorrelationNode, "VALUE_TYPE" ) );
+            Statement = ColumnTypeMapper.Parse( TextUtilities.GetNodeText( CorrelationNode, "VALUE_TYPE" ) );
         }
     }
 	#endregion TypedItem
@@ -313,19 +313,19 @@ namespace IBM.Data.Tools.BravoZa
             // int.Parse throws when LENGTH or SCALE is missing or not an integer; the exception is
             // not caught here, so a malformed detail row aborts the whole read.
             int scale = int.Parse( TextUtilities.GetNumberText( CorrelationNode, "SCALE" ) );
-            Statement = ColumnTypeMapper.a( valueType );
+            Statement = ColumnTypeMapper.Parse( valueType );
 
-            // For the two type codes w and v the length goes to the precision setter and the scale
+            // For DECIMAL and NUMERIC the length goes to the precision setter and the scale
             // to the scale setter, and the plain length is zeroed; every other type keeps only a
             // plain length and the scale is dropped.
-            if ( valueType.Equals( ColumnTypeMapper.w ) || valueType.Equals( ColumnTypeMapper.v ) )
+            if ( valueType.Equals( ColumnTypeMapper.DecimalTypeName ) || valueType.Equals( ColumnTypeMapper.NumericTypeName ) )
             {
-                Statement.d(0);
-                Statement.a(length);
-                Statement.c(scale);
+                Statement.SetSize(0);
+                Statement.SetPrecision(length);
+                Statement.SetScale(scale);
             }
             else
-                Statement.d(length);
+                Statement.SetSize(length);
         }
     }
 	#endregion SizedTypedItem
@@ -378,7 +378,7 @@ namespace IBM.Data.Tools.BravoZa
         public override string GetFullName()
         {
             if ( Statement != null )
-                return Statement.a(true, false);
+                return Statement.GetTypeText(true, false);
 
             if ( SourceName != null )
                 return SourceName;
@@ -396,7 +396,7 @@ namespace IBM.Data.Tools.BravoZa
 
             // Every flag is taken from the column field shown here, one to one, and the statement
             // is copied rather than shared.
-            Statement = column.Statement.a();
+            Statement = column.Statement.Clone();
             SourceName = column.Name;
             IsNullable = column.IsNullable;
             IsOutput = column.IsReadOnly;

@@ -263,7 +263,7 @@ namespace IBM.Data.Tools.BravoZa
         public ParameterDefinition Clone()
         {
             ParameterDefinition copy = new ParameterDefinition();
-            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).a = DataType.a();
+            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).a = DataType.Clone();
             copy.c(f());
 
             copy.f(j());
@@ -319,8 +319,8 @@ namespace IBM.Data.Tools.BravoZa
 
             // For the two types compared here, precision and scale are taken from the provider
             // parameter; for other types a non-positive Size falls back to Precision.
-            if (parameter.r().Equals(ColumnTypeMapper.w) == true ||
-                parameter.r().Equals(ColumnTypeMapper.v) == true)
+            if (parameter.r().Equals(ColumnTypeMapper.DecimalTypeName) == true ||
+                parameter.r().Equals(ColumnTypeMapper.NumericTypeName) == true)
             {
                 parameter.e(vsParameter.Precision);
                 parameter.c(vsParameter.Scale);
@@ -353,12 +353,12 @@ namespace IBM.Data.Tools.BravoZa
             parameter.c(column.Name);
 
             ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)parameter).a = column.Statement;
-            parameter.d(column.Statement.d());
+            parameter.d(column.Statement.GetSize());
             // AllowNameChange is taken from NoNameChangedAllowed exactly as stored.
             parameter.AllowNameChange = column.NoNameChangedAllowed;
 
-            if (parameter.r().Equals(ColumnTypeMapper.w) == true ||
-                parameter.r().Equals(ColumnTypeMapper.v) == true)
+            if (parameter.r().Equals(ColumnTypeMapper.DecimalTypeName) == true ||
+                parameter.r().Equals(ColumnTypeMapper.NumericTypeName) == true)
             {
                 parameter.e(column.Statement.GetPrecision());
                 parameter.d(0);
@@ -414,8 +414,8 @@ namespace IBM.Data.Tools.BravoZa
             Object value;
             // For the two types compared here, precision comes from c(), or from e() when that is
             // zero, and size is sent as 0.
-            if (type.Equals(ColumnTypeMapper.w) == true ||
-                type.Equals(ColumnTypeMapper.v) == true)
+            if (type.Equals(ColumnTypeMapper.DecimalTypeName) == true ||
+                type.Equals(ColumnTypeMapper.NumericTypeName) == true)
             {
                 precision = parameter.c();
                 if (precision == 0)

@@ -116,7 +116,7 @@ namespace BravoZa.Tests
 				Assert.Equal(2, columns.Count);
 				SortedList total = (SortedList)columns[1];
 				Assert.Equal("TOTAL", total[0]);
-				Assert.Equal("DECIMAL(10,2)", ((ColumnTypeMapper)total[1]).a(true, false));
+				Assert.Equal("DECIMAL(10,2)", ((ColumnTypeMapper)total[1]).GetTypeText(true, false));
 				Assert.Equal("ID", ((SortedList)columns[0])[0]);
 			}
 		}
@@ -136,7 +136,7 @@ namespace BravoZa.Tests
 
 				SortedList column = (SortedList)columns[0];
 				Assert.Equal(name, column[0]);
-				Assert.Equal(type, ((ColumnTypeMapper)column[1]).a(false, false));
+				Assert.Equal(type, ((ColumnTypeMapper)column[1]).GetTypeText(false, false));
 				Assert.Equal(resolved, isResolved);
 			}
 		}
@@ -344,9 +344,9 @@ namespace BravoZa.Tests
 		{
 			RoutineParameter column = new RoutineParameter(null, null);
 			column.Name = "QTY";
-			column.Statement = ColumnTypeMapper.a("DECIMAL");
-			column.Statement.a(9);
-			column.Statement.c(2);
+			column.Statement = ColumnTypeMapper.Parse("DECIMAL");
+			column.Statement.SetPrecision(9);
+			column.Statement.SetScale(2);
 			column.SourceName = "QUANTITY";
 			column.IsNullable = false;
 			ParameterDefinition parameter = ParameterDefinition.FromColumnDefinition(column);
@@ -521,12 +521,12 @@ namespace BravoZa.Tests
 
 				Assert.True(displayed);
 				Assert.Equal(new object[] { "ID", "NOTE", "NOTE1" }, new[] { entries[0], entries[2], entries[4] });
-				Assert.Equal("VARCHAR(40)", ((ColumnTypeMapper)entries[3]).a(true, false));
+				Assert.Equal("VARCHAR(40)", ((ColumnTypeMapper)entries[3]).GetTypeText(true, false));
 
 				entries = Context(server).ReadCatalogEntries("  ", out displayed);
 				Assert.False(displayed);
 				Assert.Null(entries[0]);
-				Assert.Equal("INTEGER", ((ColumnTypeMapper)entries[1]).a(true, false));
+				Assert.Equal("INTEGER", ((ColumnTypeMapper)entries[1]).GetTypeText(true, false));
 			}
 		}
 	}

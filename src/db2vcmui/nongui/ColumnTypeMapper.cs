@@ -7,17 +7,17 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 	public class ColumnTypeMapper
 	{
 		/// <summary>The default type of a new object.</summary>
-		public const string q = "VARCHAR";
+		public const string DefaultTypeName = "VARCHAR";
 
 		/// <summary>The two types that take a precision and a scale instead of a length.</summary>
-		public const string w = "DECIMAL";
-		public const string v = "NUMERIC";
+		public const string DecimalTypeName = "DECIMAL";
+		public const string NumericTypeName = "NUMERIC";
 
 		/// <summary>The type of the column reported for a statement whose columns are not found.</summary>
-		public const string b = "VARCHAR";
+		public const string PlaceholderTypeName = "VARCHAR";
 
 		/// <summary>The type of the column reported for a statement not described by a server.</summary>
-		public const string ag = "INTEGER";
+		public const string UndescribedTypeName = "INTEGER";
 
 		/// <summary>The types whose size is part of their text, e.g. VARCHAR(20); INTEGER has none.</summary>
 		private static readonly string[] sizedTypes = { "CHAR", "CHARACTER", "VARCHAR", "GRAPHIC", "VARGRAPHIC", "BINARY", "VARBINARY", "BLOB", "CLOB", "DBCLOB" };
@@ -32,23 +32,18 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		}
 
 		/// <summary>A type of the given name, without size, precision or scale.</summary>
-		public static ColumnTypeMapper a(string typeName)
+		public static ColumnTypeMapper Parse(string typeName)
 		{
 			ColumnTypeMapper type = new ColumnTypeMapper();
 			type.typeName = TextUtilities.TrimToNull(typeName);
 			return type;
 		}
 
-		public static ColumnTypeMapper Parse(string typeName)
-		{
-			return a(typeName);
-		}
-
 		/// <summary>
 		/// Reads TYPENAME, LENGTH and SCALE of the node into this type and returns it; for the
 		/// precision types LENGTH is the precision. A node without TYPENAME leaves the type as it is.
 		/// </summary>
-		public ColumnTypeMapper a(XmlNode node)
+		public ColumnTypeMapper ReadXml(XmlNode node)
 		{
 			string name = TextUtilities.TrimToNull(TextUtilities.GetNodeText(node, "TYPENAME"));
 			if (name == null)
@@ -57,36 +52,31 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 			}
 			typeName = name;
 			int length = int.Parse(TextUtilities.GetNumberText(node, "LENGTH"));
-			if (name.ToUpper().Equals(w) || name.ToUpper().Equals(v))
+			if (name.ToUpper().Equals(DecimalTypeName) || name.ToUpper().Equals(NumericTypeName))
 			{
-				a(length);
-				c(int.Parse(TextUtilities.GetNumberText(node, "SCALE")));
+				SetPrecision(length);
+				SetScale(int.Parse(TextUtilities.GetNumberText(node, "SCALE")));
 			}
 			else
 			{
-				d(length);
+				SetSize(length);
 			}
 			return this;
 		}
 
-		public void d(int size)
+		public void SetSize(int size)
 		{
 			this.size = size;
 		}
 
-		public void SetSize(int size)
-		{
-			d(size);
-		}
-
 		/// <summary>The size.</summary>
-		public int d()
+		public int GetSize()
 		{
 			return size;
 		}
 
 		/// <summary>The type's name.</summary>
-		public string g()
+		public string GetTypeName()
 		{
 			return typeName;
 		}
@@ -101,55 +91,40 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 			return scale;
 		}
 
-		/// <summary>Writes what a(XmlNode) reads: TYPENAME, LENGTH (the precision for DECIMAL and NUMERIC) and SCALE.</summary>
+		/// <summary>Writes what ReadXml reads: TYPENAME, LENGTH (the precision for DECIMAL and NUMERIC) and SCALE.</summary>
 		public void WriteXml(XmlTextWriter writer)
 		{
 			writer.WriteElementString("TYPENAME", typeName);
-			bool precise = typeName != null && (typeName.ToUpper().Equals(w) || typeName.ToUpper().Equals(v));
+			bool precise = typeName != null && (typeName.ToUpper().Equals(DecimalTypeName) || typeName.ToUpper().Equals(NumericTypeName));
 			writer.WriteElementString("LENGTH", XmlConvert.ToString(precise ? precision : size));
 			writer.WriteElementString("SCALE", XmlConvert.ToString(scale));
 		}
 
-		public void a(int precision)
+		public void SetPrecision(int precision)
 		{
 			this.precision = precision;
 		}
 
-		public void SetPrecision(int precision)
-		{
-			a(precision);
-		}
-
-		public void c(int scale)
+		public void SetScale(int scale)
 		{
 			this.scale = scale;
 		}
 
-		public void SetScale(int scale)
-		{
-			c(scale);
-		}
-
 		/// <summary>A copy that shares nothing with this type.</summary>
-		public ColumnTypeMapper a()
-		{
-			return (ColumnTypeMapper)MemberwiseClone();
-		}
-
 		public ColumnTypeMapper Clone()
 		{
-			return a();
+			return (ColumnTypeMapper)MemberwiseClone();
 		}
 
 		/// <summary>
 		/// The type as shown to the user, e.g. DECIMAL(10,2) or VARCHAR(256) with sizes, or the bare
 		/// name; in lower case when asked.
 		/// </summary>
-		public string a(bool withSize, bool lowerCase)
+		public string GetTypeText(bool withSize, bool lowerCase)
 		{
 			string text = typeName;
 			string upper = (text ?? "").ToUpper();
-			if (withSize && precision > 0 && (upper.Equals(w) || upper.Equals(v)))
+			if (withSize && precision > 0 && (upper.Equals(DecimalTypeName) || upper.Equals(NumericTypeName)))
 			{
 				text += "(" + precision + "," + scale + ")";
 			}
@@ -158,11 +133,6 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 				text += "(" + size + ")";
 			}
 			return lowerCase && text != null ? text.ToLower() : text;
-		}
-
-		public string GetTypeText(bool withSize, bool lowerCase)
-		{
-			return a(withSize, lowerCase);
 		}
 
 		/// <summary>Same name (in any letter case), size, precision and scale; two nulls are equal.</summary>

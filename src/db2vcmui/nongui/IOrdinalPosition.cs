@@ -34,7 +34,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		public IOrdinalPosition(XmlNode column)
 		{
 			name = TextUtilities.NormalizeName(TextUtilities.GetNodeText(column, "PARMNAME"));
-			base.a = new ColumnTypeMapper().a(column);
+			base.a = new ColumnTypeMapper().ReadXml(column);
 			b = !"N".Equals(TextUtilities.GetNodeText(column, "NULLS"));
 		}
 
@@ -65,7 +65,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 
 		public IOrdinalPosition(string name, string type) : this(name)
 		{
-			base.a = ColumnTypeMapper.a(type);
+			base.a = ColumnTypeMapper.Parse(type);
 		}
 
 		/// <summary>The prefix of generated names.</summary>
@@ -112,7 +112,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		/// <summary>The declaration, e.g. "A INTEGER", with the type as ColumnTypeMapper shows it.</summary>
 		public string GetSQL(bool withSize, bool lowerCase)
 		{
-			return DataType == null ? f() : f() + " " + DataType.a(withSize, lowerCase);
+			return DataType == null ? f() : f() + " " + DataType.GetTypeText(withSize, lowerCase);
 		}
 
 		/// <summary>The value.</summary>
@@ -200,24 +200,24 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		/// <summary>The type's name; null without a type.</summary>
 		public string r()
 		{
-			return DataType == null ? null : DataType.g();
+			return DataType == null ? null : DataType.GetTypeName();
 		}
 
 		/// <summary>Sets the type by its name (upper case, as DB2 names types), without size.</summary>
 		public void l(string typeName)
 		{
-			base.a = ColumnTypeMapper.a(typeName == null ? null : typeName.ToUpper());
+			base.a = ColumnTypeMapper.Parse(typeName == null ? null : typeName.ToUpper());
 		}
 
 		/// <summary>The size.</summary>
 		public int c()
 		{
-			return DataType == null ? 0 : DataType.d();
+			return DataType == null ? 0 : DataType.GetSize();
 		}
 
 		public void d(int size)
 		{
-			Type().d(size);
+			Type().SetSize(size);
 		}
 
 		/// <summary>The precision.</summary>
@@ -228,7 +228,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 
 		public void e(int precision)
 		{
-			Type().a(precision);
+			Type().SetPrecision(precision);
 		}
 
 		public int GetScale()
@@ -238,7 +238,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 
 		public void c(int scale)
 		{
-			Type().c(scale);
+			Type().SetScale(scale);
 		}
 
 		/// <summary>The type, made empty when there is none yet.</summary>
