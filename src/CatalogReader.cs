@@ -77,9 +77,9 @@ namespace IBM.Data.Tools.BravoZa
 			AssignParameterNames(names, parameters);
 			foreach (InputParameter parameter in parameters)
 			{
-				if (parameter.f() == null)
+				if (parameter.GetName() == null)
 				{
-					parameter.c(parameter.GenerateUniqueName());
+					parameter.SetParamName(parameter.GenerateUniqueName());
 				}
 			}
 			return parameters;

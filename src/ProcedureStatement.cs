@@ -367,7 +367,7 @@ namespace IBM.Data.Tools.BravoZa
 
 		/// <summary>
 		/// Builds SQLStmntBody from SQLStatement by walking every '?' and ':' in text order. Each
-		/// '?' becomes the f() text of the pvars entry at the current index, padded with spaces, or
+		/// '?' becomes the GetName() text of the pvars entry at the current index, padded with spaces, or
 		/// nothing once pvars runs out. Each ':' keeps the host variable text read from that point
 		/// and uses up two pvars slots instead of one.
 		/// </summary>
@@ -420,7 +420,7 @@ namespace IBM.Data.Tools.BravoZa
 				else
 				{
 					myHostVariable = (UniqueNameParameter)pvars[paramIndex];
-					replacement = " " + myHostVariable.f() + " ";
+					replacement = " " + myHostVariable.GetName() + " ";
 				}
 
 				// Copies the text between the previous marker and this one. i always points just

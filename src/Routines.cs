@@ -169,13 +169,13 @@ namespace IBM.Data.Tools.BravoZa
             // The qualified name comes from the column definition first, then from the stored base
             // name, and only as a last resort is built as the parent's full name, a dot and the
             // short name.
-            if ( ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a != null )
-                return ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.GetTypeText(true, false);
+            if ( ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).DataType != null )
+                return ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).DataType.GetTypeText(true, false);
 
-            if ( base.h() != null )
-                return base.h();
+            if ( base.GetFullName() != null )
+                return base.GetFullName();
 
-            return ParentObject.FullName + "." + base.f();
+            return ParentObject.FullName + "." + base.GetName();
         }
 
         public FunctionReturn CloneFor(Routine2 parent)
@@ -184,11 +184,11 @@ namespace IBM.Data.Tools.BravoZa
             // A copy made from the XML node rereads ROWTYPE against the new parent, so ReturnsRow
             // is set again below to keep this instance's value rather than the reread one.
             if ( returnNode == null )
-                copy = new FunctionReturn(base.f(), parent);
+                copy = new FunctionReturn(base.GetName(), parent);
             else
                 copy = new FunctionReturn(returnNode, parent);
 
-            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).a = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.Clone();
+            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).DataType = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).DataType.Clone();
             copy.ReturnsRow = ReturnsRow;
             return copy;
         }
@@ -198,10 +198,10 @@ namespace IBM.Data.Tools.BravoZa
             TableColumn column = new TableColumn();
             column.ParentTable = table;
             column.ParentFunction = ParentObject;
-            column.Name = base.f();
-            column.IsNullable = this.b;
+            column.Name = base.GetName();
+            column.IsNullable = this.TakesNulls;
             // The column gets its own copy of the type definition, not a shared reference.
-            column.Statement = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).a.Clone();
+            column.Statement = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).DataType.Clone();
 
             // The column is added to all three table lists; ColumnsByName.Add throws on a
             // duplicate name, and in that case the column has already been placed in

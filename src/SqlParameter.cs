@@ -211,22 +211,22 @@ namespace IBM.Data.Tools.BravoZa
                 parameter = FromVSParameter(vsParameter);
                 // Duplicate names are numbered: the first "ID" stays "ID", the next becomes "ID1",
                 // then "ID2". The count is keyed by the name as read, before any suffix is added.
-                if (names.Contains(parameter.f()) == false)
+                if (names.Contains(parameter.GetName()) == false)
                 {
-                    names.Add(parameter.f(), 0);
+                    names.Add(parameter.GetName(), 0);
                 }
                 else
                 {
                     // SortedList values are boxed ints, so the count is removed and re-added to
                     // store the incremented value.
-                    int n = (int)names[parameter.f()];
+                    int n = (int)names[parameter.GetName()];
                     n++;
-                    names.Remove(parameter.f());
-                    names.Add(parameter.f(), n);
-                    parameter.c(parameter.f() + n.ToString());
+                    names.Remove(parameter.GetName());
+                    names.Add(parameter.GetName(), n);
+                    parameter.SetParamName(parameter.GetName() + n.ToString());
                 }
                 // Positions are one-based, so the first provider parameter gets 1.
-                parameter.a(index + 1);
+                parameter.SetOrdinalPosition(index + 1);
                 list.Insert(index, parameter);
             }
             return list;
@@ -250,27 +250,27 @@ namespace IBM.Data.Tools.BravoZa
             {
                 VSParameter vsParameter = new VSParameter(dbParameters[index]);
                 parameter = FromVSParameter(vsParameter);
-                parameter.a(index + 1);
+                parameter.SetOrdinalPosition(index + 1);
                 map.Add(index, parameter);
             }
             return map;
         }
 
         /// <summary>
-        /// Copies every field onto a new instance. The first member is copied through its a()
+        /// Copies every field onto a new instance. The first member is copied through its Clone()
         /// method rather than shared.
         /// </summary>
         public ParameterDefinition Clone()
         {
             ParameterDefinition copy = new ParameterDefinition();
-            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).a = DataType.Clone();
-            copy.c(f());
+            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).DataType = DataType.Clone();
+            copy.SetParamName(GetName());
 
-            copy.f(j());
+            copy.SetOrdinalPosition(GetOrdinalPosition());
             copy.IsNullable = IsNullable;
             copy.isNullable = isNullable;
 
-            copy.d(i());
+            copy.SetMode(GetMode());
             copy.SourceColumn = SourceColumn;
             copy.SourceDataRowVersion = SourceDataRowVersion;
             // SourceVersion is assigned after SourceDataRowVersion, and its setter re-derives the
@@ -281,12 +281,12 @@ namespace IBM.Data.Tools.BravoZa
             copy.sourceDataRowVersion = sourceDataRowVersion;
             copy.AllowNameChange = AllowNameChange;
 
-            copy.g(h());
-            copy.d(i());
-            copy.a(a());
+            copy.SetFullName(GetFullName());
+            copy.SetMode(GetMode());
+            copy.SetValue(GetValue());
 
-            copy.f(m());
-            copy.e(k());
+            copy.SetAllowsNulls(AllowsNulls());
+            copy.SetDirection(GetDirection());
 
             copy.Precision = Precision;
             copy.Position = Position;
@@ -303,42 +303,42 @@ namespace IBM.Data.Tools.BravoZa
         public  static ParameterDefinition FromVSParameter(VSParameter vsParameter)
         {
             ParameterDefinition parameter = new ParameterDefinition();
-            parameter.c(vsParameter.DbParameterInst.ParameterName);
+            parameter.SetParamName(vsParameter.DbParameterInst.ParameterName);
 
             parameter.SourceColumn = vsParameter.DbParameterInst.SourceColumn;
             // A name beginning with "@" is replaced by the source column when that column is
             // non-blank, so "@p1" bound to "CUSTID" becomes "CUSTID".
-            if (parameter.f() != null && parameter.f().StartsWith("@") == true &&
+            if (parameter.GetName() != null && parameter.GetName().StartsWith("@") == true &&
                 parameter.SourceColumn != null && parameter.SourceColumn.Trim().Length > 0)
             {
-                parameter.c(parameter.SourceColumn);
+                parameter.SetParamName(parameter.SourceColumn);
             }
 
-            parameter.l(vsParameter.DbParameterInst.DbType.ToString());
-            parameter.d(vsParameter.DbParameterInst.Size);
+            parameter.SetTypeName(vsParameter.DbParameterInst.DbType.ToString());
+            parameter.SetSize(vsParameter.DbParameterInst.Size);
 
             // For the two types compared here, precision and scale are taken from the provider
             // parameter; for other types a non-positive Size falls back to Precision.
-            if (parameter.r().Equals(ColumnTypeMapper.DecimalTypeName) == true ||
-                parameter.r().Equals(ColumnTypeMapper.NumericTypeName) == true)
+            if (parameter.GetTypeName().Equals(ColumnTypeMapper.DecimalTypeName) == true ||
+                parameter.GetTypeName().Equals(ColumnTypeMapper.NumericTypeName) == true)
             {
-                parameter.e(vsParameter.Precision);
-                parameter.c(vsParameter.Scale);
+                parameter.SetPrecision(vsParameter.Precision);
+                parameter.SetScale(vsParameter.Scale);
             }
             else if (vsParameter.DbParameterInst.Size <= 0)
             {
-                parameter.d(vsParameter.Precision);
+                parameter.SetSize(vsParameter.Precision);
             }
 
             parameter.SourceVersion = vsParameter.DbParameterInst.SourceVersion.ToString();
             parameter.IsNullable = vsParameter.IsNullable;
 
             // Scale is set again here for every type, not only the two handled above.
-            parameter.c(vsParameter.Scale);
+            parameter.SetScale(vsParameter.Scale);
             // The provider direction enum name is mapped to localized text (unmatched values fall
             // back to the input text) and kept as the direction that ToVSParameter reads.
-            parameter.d(GetDirectionText(vsParameter.DbParameterInst.Direction.ToString()));
-            parameter.e(vsParameter.DbParameterInst.Direction.ToString());
+            parameter.SetMode(GetDirectionText(vsParameter.DbParameterInst.Direction.ToString()));
+            parameter.SetDirection(vsParameter.DbParameterInst.Direction.ToString());
 
             return parameter;
         }
@@ -350,22 +350,22 @@ namespace IBM.Data.Tools.BravoZa
         public  static ParameterDefinition FromColumnDefinition(RoutineParameter column)
         {
             ParameterDefinition parameter = new ParameterDefinition();
-            parameter.c(column.Name);
+            parameter.SetParamName(column.Name);
 
-            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)parameter).a = column.Statement;
-            parameter.d(column.Statement.GetSize());
+            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)parameter).DataType = column.Statement;
+            parameter.SetSize(column.Statement.GetSize());
             // AllowNameChange is taken from NoNameChangedAllowed exactly as stored.
             parameter.AllowNameChange = column.NoNameChangedAllowed;
 
-            if (parameter.r().Equals(ColumnTypeMapper.DecimalTypeName) == true ||
-                parameter.r().Equals(ColumnTypeMapper.NumericTypeName) == true)
+            if (parameter.GetTypeName().Equals(ColumnTypeMapper.DecimalTypeName) == true ||
+                parameter.GetTypeName().Equals(ColumnTypeMapper.NumericTypeName) == true)
             {
-                parameter.e(column.Statement.GetPrecision());
-                parameter.d(0);
+                parameter.SetPrecision(column.Statement.GetPrecision());
+                parameter.SetSize(0);
             }
             parameter.SourceColumn = column.SourceName;
             parameter.IsNullable = column.IsNullable;
-            parameter.d(IBM.Data.Tools.Utilities.Common.CNLS.loadString("NMP_PARAM_TYPE_IN"));
+            parameter.SetMode(IBM.Data.Tools.Utilities.Common.CNLS.loadString("NMP_PARAM_TYPE_IN"));
 
             return parameter;
         }
@@ -402,8 +402,8 @@ namespace IBM.Data.Tools.BravoZa
 
         public  static VSParameter ToVSParameter(ParameterDefinition parameter)
         {
-            string type = parameter.r();
-            int size = parameter.c();
+            string type = parameter.GetTypeName();
+            int size = parameter.GetSize();
             int scale = parameter.GetScale();
             bool nullable = parameter.IsNullable;
             int precision;
@@ -412,15 +412,15 @@ namespace IBM.Data.Tools.BravoZa
             string name;
             DbType dbType;
             Object value;
-            // For the two types compared here, precision comes from c(), or from e() when that is
+            // For the two types compared here, precision comes from GetSize(), or from GetPrecision() when that is
             // zero, and size is sent as 0.
             if (type.Equals(ColumnTypeMapper.DecimalTypeName) == true ||
                 type.Equals(ColumnTypeMapper.NumericTypeName) == true)
             {
-                precision = parameter.c();
+                precision = parameter.GetSize();
                 if (precision == 0)
                 {
-                    precision = parameter.e();
+                    precision = parameter.GetPrecision();
                 }
                 size = 0;
             }
@@ -428,12 +428,12 @@ namespace IBM.Data.Tools.BravoZa
             {
                 precision = 0;
             }
-            direction = parameter.k();
-            name = parameter.f();
+            direction = parameter.GetDirection();
+            name = parameter.GetName();
             sourceColumn = parameter.SourceColumn;
             // The provider type is always AnsiString, whatever the stored type name is.
             dbType = DbType.AnsiString;
-            value = parameter.a();
+            value = parameter.GetValue();
             // A null value is sent as DBNull.Value, so providers see a database null rather than
             // an omitted value.
             if (value == null)
@@ -493,7 +493,7 @@ namespace IBM.Data.Tools.BravoZa
             SourceColumn = null;
             IsNullable = true;
 
-            d(null);
+            SetMode(null);
             SourceVersion = null;
 
             AllowNameChange = false;
@@ -548,7 +548,7 @@ namespace IBM.Data.Tools.BravoZa
             base(node)
         {
             // The size comes from the node, so only the input mode is set.
-            d(CNLS.loadString("PARAM_TYPE_IN"));
+            SetMode(CNLS.loadString("PARAM_TYPE_IN"));
         }
 
         /// <summary>
@@ -559,8 +559,8 @@ namespace IBM.Data.Tools.BravoZa
         {
             IsDtypePromotableToAll = false;
 
-            d(CNLS.loadString("PARAM_TYPE_IN"));
-            base.d(254);
+            SetMode(CNLS.loadString("PARAM_TYPE_IN"));
+            base.SetSize(254);
         }
 
         public bool IsDtypePromotableToAll
@@ -576,12 +576,12 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         /// <summary>
-        /// Each call consumes a counter value. With d() returning "Param" and the counter at 3 this
+        /// Each call consumes a counter value. With GetNamePrefix() returning "Param" and the counter at 3 this
         /// gives "PARAM3", and the counter becomes 4.
         /// </summary>
         public override string GenerateUniqueName()
         {
-            string s = d() + nameCounter;
+            string s = GetNamePrefix() + nameCounter;
             nameCounter++;
 
             return s.ToUpper();

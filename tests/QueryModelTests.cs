@@ -273,7 +273,7 @@ namespace BravoZa.Tests
 			Assert.True(Routine2.AreEquivalent(tax, copy));
 			Assert.Equal(new[] { "SQL1", "Tax of an amount" }, new[] { copy.SpecificName, copy.Remarks });
 			Assert.Same(copy, ((FunctionReturn)copy.Parameters[0]).ParentObject);
-			((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy.Parameters[1]).a.SetSize(9);
+			((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy.Parameters[1]).DataType.SetSize(9);
 			copy.Statement.SetScale(3);
 			Assert.Equal("VARCHAR(8)", ((FunctionReturn)tax.Parameters[1]).GetQualifiedName());
 			Assert.Equal("DECIMAL(12,2)", tax.Statement.GetTypeText(true, false));

@@ -169,14 +169,14 @@ namespace BravoZa.Tests
 				Assert.Null(errors);
 				Assert.Equal(2, parameters.Count);
 				InputParameter id = (InputParameter)parameters[0];
-				Assert.Equal("ID", id.f());
-				Assert.Equal("PARAM1", ((InputParameter)parameters[1]).f());
-				Assert.Equal("IN", id.i());
+				Assert.Equal("ID", id.GetName());
+				Assert.Equal("PARAM1", ((InputParameter)parameters[1]).GetName());
+				Assert.Equal("IN", id.GetMode());
 				Assert.Same(statement, id.BoundStatements[statement.Name]);
 
 				server.Run("INSERT INTO S1.ORDERS VALUES (1, 2.5, 'kept')");
 				parameters = Statement("UPDATE S1.ORDERS SET NOTE = :NOTE WHERE ID = ?").GetBoundParameters(new CatalogReader(Context(server)), out errors);
-				Assert.Equal("NOTE", ((InputParameter)parameters[0]).f());
+				Assert.Equal("NOTE", ((InputParameter)parameters[0]).GetName());
 				Assert.Equal("kept", server.Scalar("SELECT NOTE FROM S1.ORDERS"));
 			}
 		}
@@ -194,7 +194,7 @@ namespace BravoZa.Tests
 
 				Assert.Contains("MISSING", errors);
 				Assert.Null(reader.LastError);
-				Assert.Equal(new[] { "HV", "Q_2" }, new[] { ((ParameterDefinition)parameters[0]).f(), ((ParameterDefinition)parameters[1]).f() });
+				Assert.Equal(new[] { "HV", "Q_2" }, new[] { ((ParameterDefinition)parameters[0]).GetName(), ((ParameterDefinition)parameters[1]).GetName() });
 				Assert.True(((ParameterDefinition)parameters[0]).AllowNameChange);
 			}
 		}
@@ -311,18 +311,18 @@ namespace BravoZa.Tests
 			string[] names = new string[3];
 			for (int i = 0; i < 3; i++)
 			{
-				names[i] = ((ParameterDefinition)list[i]).f();
-				Assert.Equal(i + 1, ((ParameterDefinition)list[i]).j());
+				names[i] = ((ParameterDefinition)list[i]).GetName();
+				Assert.Equal(i + 1, ((ParameterDefinition)list[i]).GetOrdinalPosition());
 			}
 			Assert.Equal(new[] { "ID", "ID1", "TOTAL" }, names);
 			ParameterDefinition total = (ParameterDefinition)list[2];
-			Assert.Equal("DECIMAL", total.r());
-			Assert.Equal("OUT", total.i());
-			Assert.Equal(4, ((ParameterDefinition)list[0]).c());
+			Assert.Equal("DECIMAL", total.GetTypeName());
+			Assert.Equal("OUT", total.GetMode());
+			Assert.Equal(4, ((ParameterDefinition)list[0]).GetSize());
 
 			SortedList map = ParameterDefinition.BuildParameterMap(vsCommand);
-			Assert.Equal("ID", ((ParameterDefinition)map[1]).f());
-			Assert.Equal(1, ((ParameterDefinition)map[0]).j());
+			Assert.Equal("ID", ((ParameterDefinition)map[1]).GetName());
+			Assert.Equal(1, ((ParameterDefinition)map[0]).GetOrdinalPosition());
 		}
 
 		[Fact]
@@ -351,8 +351,8 @@ namespace BravoZa.Tests
 			column.IsNullable = false;
 			ParameterDefinition parameter = ParameterDefinition.FromColumnDefinition(column);
 
-			Assert.Equal("QTY", parameter.f());
-			Assert.Equal("IN", parameter.i());
+			Assert.Equal("QTY", parameter.GetName());
+			Assert.Equal("IN", parameter.GetMode());
 			Assert.Equal("QUANTITY", parameter.SourceColumn);
 			Assert.False(parameter.IsNullable);
 			VSParameter sent = ParameterDefinition.ToVSParameter(parameter);
@@ -365,16 +365,16 @@ namespace BravoZa.Tests
 		public void ParameterXmlReadsBackWhatWriteXmlWrites()
 		{
 			ParameterDefinition parameter = new ParameterDefinition("amt", "DECIMAL");
-			parameter.e(10);
-			parameter.c(2);
+			parameter.SetPrecision(10);
+			parameter.SetScale(2);
 			parameter.SourceColumn = "amount";
 			parameter.IsNullable = false;
 			parameter.SourceVersion = "Original";
 
 			ParameterDefinition read = ParameterDefinition.FromXml(Node(Write(parameter.WriteXml)));
-			Assert.Equal("AMT", read.f());
-			Assert.Equal("DECIMAL", read.r());
-			Assert.Equal(10, read.e());
+			Assert.Equal("AMT", read.GetName());
+			Assert.Equal("DECIMAL", read.GetTypeName());
+			Assert.Equal(10, read.GetPrecision());
 			Assert.Equal(2, read.GetScale());
 			Assert.Equal("AMOUNT", read.SourceColumn);
 			Assert.False(read.IsNullable);
@@ -389,11 +389,11 @@ namespace BravoZa.Tests
 			InputParameter first = new InputParameter();
 			Assert.Equal("PARAM1", first.GenerateUniqueName());
 			Assert.Equal("PARAM2", new UniqueNameParameter().GenerateUniqueName());
-			Assert.Equal("IN", first.i());
-			Assert.Equal(254, first.c());
+			Assert.Equal("IN", first.GetMode());
+			Assert.Equal(254, first.GetSize());
 
 			UniqueNameParameter loaded = new UniqueNameParameter(Node("<COLUMN><PARMNAME>X</PARMNAME><TYPENAME>CHAR</TYPENAME><LENGTH>8</LENGTH></COLUMN>"));
-			Assert.Equal(8, loaded.c());
+			Assert.Equal(8, loaded.GetSize());
 		}
 
 		[Theory]
@@ -446,8 +446,8 @@ namespace BravoZa.Tests
 			ArrayList parameters = new ArrayList { new ParameterDefinition("P0"), new ParameterDefinition("P1"), new ParameterDefinition("P2") };
 			DataObjectBase.ReplaceParameterMarkers("a=? and b=:x and c=:y", out keys);
 			DataObjectBase.AssignParameterNames(keys, parameters);
-			Assert.Equal("P0", ((ParameterDefinition)parameters[0]).f());
-			Assert.Equal("y", ((ParameterDefinition)parameters[2]).f());
+			Assert.Equal("P0", ((ParameterDefinition)parameters[0]).GetName());
+			Assert.Equal("y", ((ParameterDefinition)parameters[2]).GetName());
 			Assert.True(((ParameterDefinition)parameters[1]).AllowNameChange);
 		}
 

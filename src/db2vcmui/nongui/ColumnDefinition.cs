@@ -4,11 +4,6 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 	public class ColumnDefinition
 	{
 		/// <summary>The data type.</summary>
-		public ColumnTypeMapper a;
-
-		public ColumnTypeMapper DataType
-		{
-			get { return a; }
-		}
+		public ColumnTypeMapper DataType { get; set; }
 	}
 }

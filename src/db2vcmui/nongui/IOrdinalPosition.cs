@@ -13,7 +13,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		protected string fullName;
 
 		/// <summary>True when the item takes nulls.</summary>
-		public bool b;
+		public bool TakesNulls;
 
 		private int ordinalPosition;
 
@@ -24,7 +24,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		public IOrdinalPosition(string name)
 		{
 			this.name = name;
-			b = true;
+			TakesNulls = true;
 		}
 
 		/// <summary>
@@ -34,17 +34,17 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		public IOrdinalPosition(XmlNode column)
 		{
 			name = TextUtilities.NormalizeName(TextUtilities.GetNodeText(column, "PARMNAME"));
-			base.a = new ColumnTypeMapper().ReadXml(column);
-			b = !"N".Equals(TextUtilities.GetNodeText(column, "NULLS"));
+			base.DataType = new ColumnTypeMapper().ReadXml(column);
+			TakesNulls = !"N".Equals(TextUtilities.GetNodeText(column, "NULLS"));
 		}
 
 		/// <summary>The name.</summary>
-		public string f()
+		public string GetName()
 		{
 			return name;
 		}
 
-		public string h()
+		public string GetFullName()
 		{
 			return fullName;
 		}
@@ -65,7 +65,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 
 		public IOrdinalPosition(string name, string type) : this(name)
 		{
-			base.a = ColumnTypeMapper.Parse(type);
+			base.DataType = ColumnTypeMapper.Parse(type);
 		}
 
 		/// <summary>The prefix of generated names.</summary>
@@ -86,7 +86,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 
 		public virtual string GetIdentifier()
 		{
-			return f();
+			return GetName();
 		}
 
 		public virtual void WriteXml(XmlTextWriter writer)
@@ -101,132 +101,116 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 			{
 				DataType.WriteXml(writer);
 			}
-			writer.WriteElementString("NULLS", b ? "Y" : "N");
+			writer.WriteElementString("NULLS", TakesNulls ? "Y" : "N");
 		}
 
 		public string Name
 		{
-			get { return f(); }
+			get { return GetName(); }
 		}
 
 		/// <summary>The declaration, e.g. "A INTEGER", with the type as ColumnTypeMapper shows it.</summary>
 		public string GetSQL(bool withSize, bool lowerCase)
 		{
-			return DataType == null ? f() : f() + " " + DataType.GetTypeText(withSize, lowerCase);
+			return DataType == null ? GetName() : GetName() + " " + DataType.GetTypeText(withSize, lowerCase);
 		}
 
 		/// <summary>The value.</summary>
-		public object a()
+		public object GetValue()
 		{
 			return value;
 		}
 
-		public void a(object value)
+		public void SetValue(object value)
 		{
 			this.value = value;
 		}
 
-		/// <summary>Sets the one-based position.</summary>
-		public void a(int position)
-		{
-			SetOrdinalPosition(position);
-		}
-
-		public int j()
+		public int GetOrdinalPosition()
 		{
 			return ordinalPosition;
 		}
 
-		public void f(int position)
-		{
-			a(position);
-		}
-
 		/// <summary>True when the item takes nulls.</summary>
-		public bool m()
+		public bool AllowsNulls()
 		{
-			return b;
+			return TakesNulls;
 		}
 
-		public void f(bool nullable)
+		public void SetAllowsNulls(bool nullable)
 		{
-			b = nullable;
+			TakesNulls = nullable;
 		}
 
 		/// <summary>Sets the name.</summary>
-		public void c(string name)
+		public void SetParamName(string name)
 		{
 			this.name = name;
 		}
 
-		public void SetParamName(string name)
-		{
-			c(name);
-		}
-
-		public void g(string fullName)
+		public void SetFullName(string fullName)
 		{
 			this.fullName = fullName;
 		}
 
 		/// <summary>The mode as the user reads it (IN, OUT, INOUT).</summary>
-		public string i()
+		public string GetMode()
 		{
 			return mode;
 		}
 
-		public void d(string mode)
+		public void SetMode(string mode)
 		{
 			this.mode = mode;
 		}
 
 		/// <summary>The direction by its ParameterDirection name (Input, Output, ...).</summary>
-		public string k()
+		public string GetDirection()
 		{
 			return direction;
 		}
 
-		public void e(string direction)
+		public void SetDirection(string direction)
 		{
 			this.direction = direction;
 		}
 
 		/// <summary>The prefix of generated names.</summary>
-		public string d()
+		public string GetNamePrefix()
 		{
 			return DefaultParameterName;
 		}
 
 		/// <summary>The type's name; null without a type.</summary>
-		public string r()
+		public string GetTypeName()
 		{
 			return DataType == null ? null : DataType.GetTypeName();
 		}
 
 		/// <summary>Sets the type by its name (upper case, as DB2 names types), without size.</summary>
-		public void l(string typeName)
+		public void SetTypeName(string typeName)
 		{
-			base.a = ColumnTypeMapper.Parse(typeName == null ? null : typeName.ToUpper());
+			base.DataType = ColumnTypeMapper.Parse(typeName == null ? null : typeName.ToUpper());
 		}
 
 		/// <summary>The size.</summary>
-		public int c()
+		public int GetSize()
 		{
 			return DataType == null ? 0 : DataType.GetSize();
 		}
 
-		public void d(int size)
+		public void SetSize(int size)
 		{
 			Type().SetSize(size);
 		}
 
 		/// <summary>The precision.</summary>
-		public int e()
+		public int GetPrecision()
 		{
 			return DataType == null ? 0 : DataType.GetPrecision();
 		}
 
-		public void e(int precision)
+		public void SetPrecision(int precision)
 		{
 			Type().SetPrecision(precision);
 		}
@@ -236,7 +220,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 			return DataType == null ? 0 : DataType.GetScale();
 		}
 
-		public void c(int scale)
+		public void SetScale(int scale)
 		{
 			Type().SetScale(scale);
 		}
@@ -246,7 +230,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		{
 			if (DataType == null)
 			{
-				base.a = new ColumnTypeMapper();
+				base.DataType = new ColumnTypeMapper();
 			}
 			return DataType;
 		}
