@@ -60,7 +60,7 @@ namespace IBM.Data.Tools.BravoZa
         /// The default body is computed here, when Parent is already set from the base constructor.
         /// The parameterless constructor leaves SQLBody unset.
         /// </summary>
-        public UserFunction(Core A_0) : base(A_0)
+        public UserFunction(Core parent) : base(parent)
         {
             SQLBody = GetAdditionalDeclaration();
         }
@@ -82,9 +82,9 @@ namespace IBM.Data.Tools.BravoZa
             return commentText;
         }
 
-        public override void SetComment(string A_0)
+        public override void SetComment(string value)
         {
-            commentText = A_0;
+            commentText = value;
         }
 
         public string ModuleName
@@ -112,19 +112,19 @@ namespace IBM.Data.Tools.BravoZa
             }
         }
 
-        public override int Create(string A_0)
+        public override int Create(string script)
         {
-            return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteCreateObject(this, A_0);
+            return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteCreateObject(this, script);
         }
 
-        public override int Alter(IServerCore A_0, string A_1)
+        public override int Alter(IServerCore original, string script)
         {
-            return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteAlterObject(this, (IFunction)A_0, A_1);
+            return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteAlterObject(this, (IFunction)original, script);
         }
 
-        public override int Drop(string A_0)
+        public override int Drop(string script)
         {
-            return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteDropObject(this, A_0);
+            return ((DataConn)Parent).VsConnInst.FuncFolderProvider.ExecuteDropObject(this, script);
         }
 
         public override IBM.Data.Tools.Property.UIPropertyClass GetUIParamProperties()
@@ -166,7 +166,7 @@ namespace IBM.Data.Tools.BravoZa
         /// checks run in order: the base test, then the XML difference, then the comment, then
         /// pending grant or revoke SQL. The first check that reports a change wins.
         /// </summary>
-        public override bool IsSameObject(Core A_0)
+        public override bool IsSameObject(Core target)
         {
             UserFunction other;
             DataConn dataConn;
@@ -176,18 +176,18 @@ namespace IBM.Data.Tools.BravoZa
             {
                 // A true result from the base check counts as modified and ends the checks at
                 // once, before any null test on the argument.
-                if (base.IsSameObject(A_0))
+                if (base.IsSameObject(target))
                 {
                     return true;
                 }
-                if (A_0 == null)
+                if (target == null)
                 {
                     return false;
                 }
                 // The argument is cast with "as", so a Core that is not a UserFunction becomes
                 // null. IsSameXml then returns false for it, and HasCommentChanged is called on
                 // null, which lands in the general catch and yields false.
-                other = A_0 as UserFunction;
+                other = target as UserFunction;
                 if (IsSameXml(other))
                 {
                     return true;
@@ -235,12 +235,12 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         /// <summary>
-        /// This is the flag-driven form of IsSameObject. A_1[0] controls whether parameters take
-        /// part in the XML comparison (see GetXML3), and A_1[1] controls whether privileges are
+        /// This is the flag-driven form of IsSameObject. flags[0] controls whether parameters take
+        /// part in the XML comparison (see GetXML3), and flags[1] controls whether privileges are
         /// checked. The array must have at least two elements, otherwise an index error is caught
         /// and the method returns false.
         /// </summary>
-        public bool IsDirty(Core A_0, bool[] A_1)
+        public bool IsDirty(Core target, bool[] flags)
         {
             UserFunction other;
             DataConn dataConn;
@@ -248,16 +248,16 @@ namespace IBM.Data.Tools.BravoZa
             bool flag;
             try
             {
-                if (base.IsSameObject(A_0))
+                if (base.IsSameObject(target))
                 {
                     return true;
                 }
-                if (A_0 == null)
+                if (target == null)
                 {
                     return false;
                 }
-                other = A_0 as UserFunction;
-                if (IsSameXml(other, A_1))
+                other = target as UserFunction;
+                if (IsSameXml(other, flags))
                 {
                     return true;
                 }
@@ -276,7 +276,7 @@ namespace IBM.Data.Tools.BravoZa
                 }
                 // When the privilege flag is off, grant differences are ignored and the object
                 // counts as unchanged at this point.
-                if (!A_1[1])
+                if (!flags[1])
                 {
                     return false;
                 }
@@ -309,9 +309,9 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Throws on a null argument. The callers above rely on their catch blocks for that case.
         /// </summary>
-        public bool HasCommentChanged(UserFunction A_0)
+        public bool HasCommentChanged(UserFunction other)
         {
-            return UIUtilities.IsPropertyChanged(A_0.Comment, Comment);
+            return UIUtilities.IsPropertyChanged(other.Comment, Comment);
         }
 
         /// <summary>
@@ -396,10 +396,10 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         /// <summary>
-        /// Same layout as GetXML2, but A_0[0] decides whether PARM_COUNT and the parameter COLUMNS
+        /// Same layout as GetXML, but flags[0] decides whether PARM_COUNT and the parameter COLUMNS
         /// are included. A null or empty array throws inside the try and produces an empty string.
         /// </summary>
-        public string GetXML3(bool[] A_0)
+        public string GetXML3(bool[] flags)
         {
             string outerXml = "";
             XmlDocument dataDocument = new XmlDocument();
@@ -441,7 +441,7 @@ namespace IBM.Data.Tools.BravoZa
                 }
                 // With the flag off, parameter changes cannot make the object look dirty through
                 // this XML.
-                if (A_0[0])
+                if (flags[0])
                 {
                     node = createAndAppendNode(dataDocument, "PARM_COUNT", functionNode);
                     if (node != null)
@@ -478,7 +478,7 @@ namespace IBM.Data.Tools.BravoZa
         /// the list. Entries that are not RoutineParameter2 still leave an empty COLUMN element
         /// behind, because the element is created before the type test.
         /// </summary>
-        private void AppendParameterNodes(XmlDocument A_0, XmlNode A_1)
+        private void AppendParameterNodes(XmlDocument document, XmlNode functionNode)
         {
             IEnumerator enumerator;
             XmlNode columnsNode;
@@ -494,23 +494,23 @@ namespace IBM.Data.Tools.BravoZa
                     return;
                 }
                 enumerator = base.ParamList.Keys.GetEnumerator();
-                columnsNode = createAndAppendNode(A_0, "COLUMNS", A_1);
+                columnsNode = createAndAppendNode(document, "COLUMNS", functionNode);
                 if (columnsNode != null)
                 {
                     while (enumerator.MoveNext())
                     {
-                        columnNode = createAndAppendNode(A_0, "COLUMN", columnsNode);
+                        columnNode = createAndAppendNode(document, "COLUMN", columnsNode);
                         column = base.ParamList[enumerator.Current] as RoutineParameter2;
                         if ((column == null) || (columnNode == null))
                         {
                             continue;
                         }
-                        node = createAndAppendNode(A_0, "PARMNAME", columnNode);
+                        node = createAndAppendNode(document, "PARMNAME", columnNode);
                         if (node != null)
                         {
                             node.InnerText = column.Name;
                         }
-                        node = createAndAppendNode(A_0, "ORDINAL", columnNode);
+                        node = createAndAppendNode(document, "ORDINAL", columnNode);
                         if (node != null)
                         {
                             // ORDINAL is the ParamList key, not a separate field on the parameter.
@@ -518,44 +518,44 @@ namespace IBM.Data.Tools.BravoZa
                             // sequence, for example 1, 2, 3.
                             node.InnerText = enumerator.Current.ToString();
                         }
-                        node = createAndAppendNode(A_0, "UDSCHEMA", columnNode);
+                        node = createAndAppendNode(document, "UDSCHEMA", columnNode);
                         if (node != null)
                         {
                             node.InnerText = column.DataTypeSchema;
                         }
-                        node = createAndAppendNode(A_0, "TYPENAME", columnNode);
+                        node = createAndAppendNode(document, "TYPENAME", columnNode);
                         if (node != null)
                         {
                             node.InnerText = column.DataType;
                         }
-                        node = createAndAppendNode(A_0, "LENGTH", columnNode);
+                        node = createAndAppendNode(document, "LENGTH", columnNode);
                         if (node != null)
                         {
                             // Length, Scale, Precision and IsBinaryData are read through the
                             // ColumnDefinition cast, so the parameter must derive from it.
                             node.InnerText = ((ColumnDefinition)column).Length.ToString();
                         }
-                        node = createAndAppendNode(A_0, "SCALE", columnNode);
+                        node = createAndAppendNode(document, "SCALE", columnNode);
                         if (node != null)
                         {
                             node.InnerText = ((ColumnDefinition)column).Scale.ToString();
                         }
-                        node = createAndAppendNode(A_0, "PARM_MODE", columnNode);
+                        node = createAndAppendNode(document, "PARM_MODE", columnNode);
                         if (node != null)
                         {
                             node.InnerText = column.Mode.ToString();
                         }
-                        node = createAndAppendNode(A_0, "COMMENT", columnNode);
+                        node = createAndAppendNode(document, "COMMENT", columnNode);
                         if (node != null)
                         {
                             node.InnerText = column.Comment;
                         }
-                        node = createAndAppendNode(A_0, "PRECISION", columnNode);
+                        node = createAndAppendNode(document, "PRECISION", columnNode);
                         if (node != null)
                         {
                             node.InnerText = ((ColumnDefinition)column).Precision.ToString();
                         }
-                        node = createAndAppendNode(A_0, "UNITS", columnNode);
+                        node = createAndAppendNode(document, "UNITS", columnNode);
                         // When Units is null the UNITS element is still written, but it stays
                         // empty. This keeps the element layout stable between the two compared
                         // documents.
@@ -563,7 +563,7 @@ namespace IBM.Data.Tools.BravoZa
                         {
                             node.InnerText = column.Units;
                         }
-                        node = createAndAppendNode(A_0, "ISBINARYDATA", columnNode);
+                        node = createAndAppendNode(document, "ISBINARYDATA", columnNode);
                         if (node != null)
                         {
                             node.InnerText = ((ColumnDefinition)column).IsBinaryData.ToString();
@@ -698,7 +698,7 @@ namespace IBM.Data.Tools.BravoZa
         /// blank string leaves the current privileges untouched. Malformed XML is caught after the
         /// list has already been cleared, so it ends up empty or partly filled.
         /// </summary>
-        public override void OpenDesigner(string A_0, Core.DesignerOpenMode A_1)
+        public override void OpenDesigner(string xml, Core.DesignerOpenMode mode)
         {
             IEnumerator enumerator;
             XmlNode node;
@@ -709,7 +709,7 @@ namespace IBM.Data.Tools.BravoZa
             string grantee;
             try
             {
-                if ((A_0 == null) || (A_0.Trim().Length == 0))
+                if ((xml == null) || (xml.Trim().Length == 0))
                 {
                     return;
                 }
@@ -721,7 +721,7 @@ namespace IBM.Data.Tools.BravoZa
                     base.ListOfPrivileges.Clear();
                 }
                 XmlDocument document = new XmlDocument();
-                document.LoadXml(A_0);
+                document.LoadXml(xml);
                 XmlNodeList nodeList = document.SelectNodes("PRIVILEGEROUTINES/PRIVILEGEROUTINE");
                 enumerator = nodeList.GetEnumerator();
                 while (enumerator.MoveNext())
@@ -776,7 +776,7 @@ namespace IBM.Data.Tools.BravoZa
                     // Only the default open mode resets ActionFlag to NONE. In unique-name mode
                     // the flag keeps the value set by the Privilege constructor, so copied grants
                     // can still be applied.
-                    if (A_1 == DefaultOpenMode)
+                    if (mode == DefaultOpenMode)
                     {
                         privilege.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();
                     }
@@ -796,17 +796,17 @@ namespace IBM.Data.Tools.BravoZa
         /// Maps the catalog flag to display text: Y gives yes, N gives no, anything else non-null
         /// gives the grant text. Null passes through as null.
         /// </summary>
-        private string GetPrivilegeText(string A_0)
+        private string GetPrivilegeText(string value)
         {
-            if (A_0 == null)
+            if (value == null)
             {
                 return null;
             }
-            if (A_0.Trim().ToUpper().Equals("Y"))
+            if (value.Trim().ToUpper().Equals("Y"))
             {
                 return CNLS.loadString("PRIVILEGE_YES");
             }
-            if (A_0.Trim().ToUpper().Equals("N"))
+            if (value.Trim().ToUpper().Equals("N"))
             {
                 return CNLS.loadString("PRIVILEGE_NO");
             }
@@ -827,9 +827,9 @@ namespace IBM.Data.Tools.BravoZa
         /// This routes to SetProcedureXml, not SetFunctionXml. That path also reads the routine
         /// source and remarks from the server.
         /// </summary>
-        public override void SetXml(string A_0)
+        public override void SetXml(string xml)
         {
-            SetProcedureXml(A_0, DefaultOpenMode);
+            SetProcedureXml(xml, DefaultOpenMode);
         }
 
         /// <summary>
@@ -837,7 +837,7 @@ namespace IBM.Data.Tools.BravoZa
         /// a lower-case variant. Tags that are missing leave the current values in place, except
         /// SQLBody, which is always cleared once the input is non-blank and a connection exists.
         /// </summary>
-        public void SetFunctionXml(string A_0, Core.DesignerOpenMode A_1)
+        public void SetFunctionXml(string xml, Core.DesignerOpenMode mode)
         {
             DataConn dataConn;
             XmlDocument document;
@@ -849,7 +849,7 @@ namespace IBM.Data.Tools.BravoZa
             {
                 VSTrace.EnterIf(VSTrace.GetTraceSwitch(TraceComponent).TraceInfo);
                 VsaiDB2Trace.FncEntry(0x180);
-                if ((A_0 == null) || (A_0.Trim().Length == 0))
+                if ((xml == null) || (xml.Trim().Length == 0))
                 {
                     return;
                 }
@@ -862,7 +862,7 @@ namespace IBM.Data.Tools.BravoZa
                 }
                 SQLBody = "";
                 document = new XmlDocument();
-                document.LoadXml(A_0);
+                document.LoadXml(xml);
                 node = document.SelectSingleNode("NewDataSet/UDF/FUNCNAME");
                 if (node == null)
                 {
@@ -977,7 +977,7 @@ namespace IBM.Data.Tools.BravoZa
                 if (node != null)
                 {
                     string outerXml = node.OuterXml;
-                    this.OpenDesigner(outerXml, A_1);
+                    this.OpenDesigner(outerXml, mode);
                 }
             }
             catch (Exception exception)
@@ -988,7 +988,7 @@ namespace IBM.Data.Tools.BravoZa
                 VsaiDB2Trace.FncData(0x180, 3, exception.StackTrace);
             }
             // Runs after the catch, so a failed load still renames the object in unique-name mode.
-            if (A_1 == UniqueNameOpenMode)
+            if (mode == UniqueNameOpenMode)
             {
                 MakeUniqueName();
             }
@@ -1001,7 +1001,7 @@ namespace IBM.Data.Tools.BravoZa
         /// "AS400". Reaching the ToUpper calls with a null DbPlatformName throws, which the outer
         /// catch handles.
         /// </summary>
-        public void SetProcedureXml(string A_0, Core.DesignerOpenMode A_1)
+        public void SetProcedureXml(string xml, Core.DesignerOpenMode mode)
         {
             DataConn parent;
             XmlDocument document;
@@ -1015,7 +1015,7 @@ namespace IBM.Data.Tools.BravoZa
             {
                 VSTrace.EnterIf(VSTrace.GetTraceSwitch(TraceComponent).TraceInfo);
                 VsaiDB2Trace.FncEntry(0x17f);
-                if ((A_0 == null) || (A_0.Trim().Length == 0))
+                if ((xml == null) || (xml.Trim().Length == 0))
                 {
                     return;
                 }
@@ -1028,7 +1028,7 @@ namespace IBM.Data.Tools.BravoZa
                 }
                 SQLBody = "";
                 document = new XmlDocument();
-                document.LoadXml(A_0);
+                document.LoadXml(xml);
                 node = document.SelectSingleNode("NewDataSet/UDF/FUNCNAME");
                 if (node != null)
                 {
@@ -1232,7 +1232,7 @@ namespace IBM.Data.Tools.BravoZa
                 if (node != null)
                 {
                     string outerXml = node.OuterXml;
-                    this.OpenDesigner(outerXml, A_1);
+                    this.OpenDesigner(outerXml, mode);
                 }
             }
             catch (Exception exception)
@@ -1243,7 +1243,7 @@ namespace IBM.Data.Tools.BravoZa
                 VsaiDB2Trace.FncData(0x17f, 5, exception.StackTrace);
             }
             // As in SetFunctionXml, the rename happens even when loading failed.
-            if (A_1 == UniqueNameOpenMode)
+            if (mode == UniqueNameOpenMode)
             {
                 MakeUniqueName();
             }
@@ -1290,17 +1290,17 @@ namespace IBM.Data.Tools.BravoZa
         /// result means the definitions have changed. Callers treat true as "dirty", so keep this
         /// polarity. A null argument gives false, meaning no change.
         /// </summary>
-        public bool IsSameXml(UserFunction A_0)
+        public bool IsSameXml(UserFunction other)
         {
-            string xML;
-            string str2;
-            if (A_0 == null)
+            string otherXml;
+            string thisXml;
+            if (other == null)
             {
                 return false;
             }
-            xML = A_0.GetXML();
-            str2 = GetXML();
-            if (string.Compare(xML, str2, false) == 0)
+            otherXml = other.GetXML();
+            thisXml = GetXML();
+            if (string.Compare(otherXml, thisXml, false) == 0)
             {
                 return false;
             }
@@ -1312,19 +1312,19 @@ namespace IBM.Data.Tools.BravoZa
         /// are built with the same flags array, so sections that a flag skips are left out of the
         /// comparison.
         /// </summary>
-        public bool IsSameXml(UserFunction A_0, bool[] A_1)
+        public bool IsSameXml(UserFunction other, bool[] flags)
         {
-            string str2;
-            string str3;
-            if (A_0 == null)
+            string otherXml;
+            string thisXml;
+            if (other == null)
             {
                 return false;
             }
-            str2 = A_0.GetXML3(A_1);
-            str3 = GetXML3(A_1);
+            otherXml = other.GetXML3(flags);
+            thisXml = GetXML3(flags);
             // The comparison is ordinal and case-sensitive (ignoreCase false), so an identifier
             // that differs only in case counts as a change.
-            if (string.Compare(str2, str3, false) == 0)
+            if (string.Compare(otherXml, thisXml, false) == 0)
             {
                 return false;
             }
