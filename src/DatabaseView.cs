@@ -31,7 +31,7 @@ namespace IBM.Data.Tools.BravoZa
         #region Public Methods
 
         //isDirty() method override
-        public override bool IsSameObject(Core A_0)
+        public override bool IsSameObject(Core other)
         {
             DatabaseView local_view = null;
             DataConn local_dataConn = null;
@@ -40,13 +40,13 @@ namespace IBM.Data.Tools.BravoZa
             bool result = false;
             try
             {
-                if (base.IsSameObject(A_0))
+                if (base.IsSameObject(other))
                     return true;
 
-                if (A_0 == null)
+                if (other == null)
                     return false;
 
-                local_view = A_0 as DatabaseView;
+                local_view = other as DatabaseView;
 
                 // The check option is compared before the SQL text because NormalizeSql strips the
                 // WITH ... CHECK OPTION clauses, so a change to that clause alone shows up only
@@ -60,14 +60,14 @@ namespace IBM.Data.Tools.BravoZa
                     return true;
 
                 local_dataConn = (DataConn)Parent;
-                if (HasTriggerChanges(A_0, local_dataConn))
+                if (HasTriggerChanges(other, local_dataConn))
                     return true;
 
                 if (local_dataConn == null)
                     return false;
                 if (local_dataConn.VsConnInst == null)
                     return false;
-                // The provider builds the GRANT/REVOKE text needed to turn A_0's privileges into
+                // The provider builds the GRANT/REVOKE text needed to turn other's privileges into
                 // this view's. Any non-blank text means the privileges differ; null is treated as
                 // no change.
                 local_str = local_dataConn.VsConnInst.PrivilegeViewObjectProvider.GetGrantRevokeStatement(((ServerObject)local_view).ListOfPrivileges, ((ServerObject)this).ListOfPrivileges, local_view);
@@ -95,7 +95,7 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         //isDirty(
-        public bool IsDirtyCheck(Core A_0, bool[] A_1)
+        public bool IsDirtyCheck(Core other, bool[] flags)
         {
             DatabaseView local_view = null;
             DataConn local_dataConn = null;
@@ -104,13 +104,13 @@ namespace IBM.Data.Tools.BravoZa
             bool result = false;
             try
             {
-                if (base.IsSameObject(A_0))
+                if (base.IsSameObject(other))
                     return true;
 
-                if (A_0 == null)
+                if (other == null)
                     return false;
 
-                local_view = A_0 as DatabaseView;
+                local_view = other as DatabaseView;
 
                 if (Checkoption != local_view.Checkoption)
                     return true;
@@ -122,14 +122,14 @@ namespace IBM.Data.Tools.BravoZa
 
                 // The trigger check runs before the null test of the connection, so
                 // HasTriggerChanges receives whatever Parent cast to, including null.
-                if (A_1[0] && this.HasTriggerChanges(A_0, local_dataConn)) return true;
+                if (flags[0] && this.HasTriggerChanges(other, local_dataConn)) return true;
 
                 if (local_dataConn == null)
                     return false;
                 if (local_dataConn.VsConnInst == null)
                     return false;
 
-                if (A_1[1])
+                if (flags[1])
                 {
                     local_str = local_dataConn.VsConnInst.PrivilegeViewObjectProvider.
                         GetGrantRevokeStatement(((ServerObject)local_view).ListOfPrivileges, ((ServerObject)this).ListOfPrivileges, local_view);
@@ -165,40 +165,40 @@ namespace IBM.Data.Tools.BravoZa
         {
         }
 
-        public DatabaseView(string A_0, Core.DesignerOpenMode A_1)
+        public DatabaseView(string xml, Core.DesignerOpenMode mode)
         {
             VSTrace.EnterIf(VSTrace.GetTraceSwitch(VSComponent.VSCOMPONENTDATACONNECTION).TraceInfo);
 
-			if (A_0 == null || A_0.Trim().Length == 0)
+			if (xml == null || xml.Trim().Length == 0)
 				return;
 			else
-			    LoadFromXml(A_0, A_1);
+			    LoadFromXml(xml, mode);
 
             VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.VSCOMPONENTDATACONNECTION).TraceInfo);
         }
 
-        public override void SetXml(string A_0)
+        public override void SetXml(string xml)
         {
-            if (A_0 != null)
-                LoadFromXml(A_0, Core.DesignerOpenMode.VIEW);
+            if (xml != null)
+                LoadFromXml(xml, Core.DesignerOpenMode.VIEW);
         }
         //
-		private string NormalizeSql(string A_0)
+		private string NormalizeSql(string statement)
 		{
 			// Returns an empty string for null or blank input, so two views with no SQL compare as
 			// equal.
 			string pattern = "";
 			string SQL = "";
-			if (A_0 == null)
+			if (statement == null)
 				return SQL;
 
-			if (A_0.Trim().Length <= 0)
+			if (statement.Trim().Length <= 0)
 				return SQL;
 
-			SQL = A_0;
+			SQL = statement;
 			// Text without CREATE VIEW is returned unchanged, so a bare SELECT compares as
 			// written.
-			if (A_0.ToUpper().IndexOf("CREATE VIEW") == -1)
+			if (statement.ToUpper().IndexOf("CREATE VIEW") == -1)
 				return SQL;
 
 			pattern = "(?<=create\\s+view\\s+)" + IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(this.SchemaName, Name, null);
@@ -223,14 +223,14 @@ namespace IBM.Data.Tools.BravoZa
 			return SQL;
 		}
 
-        public void LoadFromXml(string A_0, Core.DesignerOpenMode A_1)
+        public void LoadFromXml(string xml, Core.DesignerOpenMode mode)
         {
             VSTrace.EnterIf(VSTrace.GetTraceSwitch(VSComponent.VSCOMPONENTDATACONNECTION).TraceInfo);
 
-            if (A_0 == null)
+            if (xml == null)
                 return;
 
-            if (A_0.Trim().Length == 0)
+            if (xml.Trim().Length == 0)
                 return;
 
             DataConn dataConn;
@@ -247,7 +247,7 @@ namespace IBM.Data.Tools.BravoZa
             #endregion
 
             XmlDocument local_document = new XmlDocument();
-            string local_xml = A_0;
+            string local_xml = xml;
             local_document.LoadXml(local_xml);
 
             // Each element is looked up in upper case first and then in lower case, so both
@@ -305,7 +305,7 @@ namespace IBM.Data.Tools.BravoZa
 
             // New views get a unique suffix from the shared counter. For example, "V" becomes "V1"
             // and the next new view "V2".
-            if (A_1 == Core.DesignerOpenMode.VIEWCREATENEW)
+            if (mode == Core.DesignerOpenMode.VIEWCREATENEW)
                 AppendNameCounter();
 
             #region Comments
@@ -348,7 +348,7 @@ namespace IBM.Data.Tools.BravoZa
 
                     //get the dataconn instance 
                     dataConn = (DataConn)Parent;
-                    base.LoadTriggers(local_node1, dataConn, A_1);
+                    base.LoadTriggers(local_node1, dataConn, mode);
                 }
 
             }
@@ -391,14 +391,14 @@ namespace IBM.Data.Tools.BravoZa
             Name = SQLIdentifierFormatter.FormatModelIdentifier(IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(Name) + (NameCounter ++));
         }
 
-        public DatabaseView(string A_0)
+        public DatabaseView(string xml)
         {
             VSTrace.EnterIf(VSTrace.GetTraceSwitch(VSComponent.VSCOMPONENTDATACONNECTION).TraceInfo);
 
-			if (A_0 == null || A_0.Trim().Length == 0)
+			if (xml == null || xml.Trim().Length == 0)
 				return;
 			else
-			    LoadFromXml(A_0, Core.DesignerOpenMode.VIEW);
+			    LoadFromXml(xml, Core.DesignerOpenMode.VIEW);
 
             VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.VSCOMPONENTDATACONNECTION).TraceInfo);
         }//set xml
@@ -409,12 +409,12 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// This will parse the xml and set the propery privileges property
         /// </summary>
-        /// <param name="A_0">XML document with xml for objects</param>
-        public override void SetObjectName(string A_0)
+        /// <param name="privilegesXml">XML document with xml for objects</param>
+        public override void SetObjectName(string privilegesXml)
         {
             try
             {
-                if (A_0 == null || A_0.Trim().Length == 0)
+                if (privilegesXml == null || privilegesXml.Trim().Length == 0)
                     return;
 
                 // This check is to make sure that we donot append the privileges
@@ -424,7 +424,7 @@ namespace IBM.Data.Tools.BravoZa
                     ((ServerObject)this).ListOfPrivileges.Clear();
 
                 XmlDocument local_document = new XmlDocument();
-                string local_xml = A_0;
+                string local_xml = privilegesXml;
                 local_document.LoadXml(local_xml);
                 XmlNodeList privilegelist = local_document.SelectNodes("PRIVILEGEVIEWS/PRIVILEGEVIEW");
 
@@ -637,17 +637,17 @@ namespace IBM.Data.Tools.BravoZa
         /// Create, Alter, Drop and the property methods below require Parent to be a DataConn with
         /// a live VsConnInst; none of them checks for null.
         /// </summary>
-        public override int Create(string A_0)
+        public override int Create(string script)
         {
-            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.ExecuteCreateObject(this, A_0);
+            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.ExecuteCreateObject(this, script);
         }
-        public override int Alter(IServerCore A_0, string A_1)
+        public override int Alter(IServerCore original, string script)
         {
-            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.ExecuteAlterObject(this, (IView)A_0, A_1);
+            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.ExecuteAlterObject(this, (IView)original, script);
         }
-        public override int Drop(string A_0)
+        public override int Drop(string script)
         {
-            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.ExecuteDropObject(this, A_0);
+            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.ExecuteDropObject(this, script);
         }
 
         ///<summary>
@@ -690,14 +690,14 @@ namespace IBM.Data.Tools.BravoZa
         ///<param name="Execute View with the provided params">Runs the view with a set of 
         ///user provided params</param>
         ///</summary>
-        public DataTable ExecuteView(string A_0, string A_1)
+        public DataTable ExecuteView(string qualifiedViewName, string sql)
         {
-            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.ExecuteView(A_0, A_1);
+            return ((DataConn)Parent).VsConnInst.ViewsFolderProvider.ExecuteView(qualifiedViewName, sql);
         }
 
-	    public void UpdateView(string A_0, string A_1, DataSet A_2)
+	    public void UpdateView(string qualifiedViewName, string sql, DataSet data)
         {
-            ((DataConn)Parent).VsConnInst.ViewsFolderProvider.UpdateView(A_0, A_1, A_2);
+            ((DataConn)Parent).VsConnInst.ViewsFolderProvider.UpdateView(qualifiedViewName, sql, data);
 		}
 		#endregion
         /// <summary>
