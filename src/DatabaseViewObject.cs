@@ -67,8 +67,8 @@ namespace IBM.Data.Tools.BravoZa
         /// <summary>
         /// Compares this view with the given object.
         /// </summary>
-        /// <param name="A_0">object to compare with</param>
-        public override bool IsSameObject(Core A_0)
+        /// <param name="other">object to compare with</param>
+        public override bool IsSameObject(Core other)
         {
             return true;
         }
@@ -253,20 +253,20 @@ namespace IBM.Data.Tools.BravoZa
                     // A privilege column that is absent gets no key at all, while a present but
                     // unrecognised value becomes the "no" text. SortedList.Add throws on a
                     // duplicate key, but each key is added only once per entry.
-                    if (node != null) privileges.Add("Select", ConvertToFontstyleEnum(node.InnerXml));
+                    if (node != null) privileges.Add("Select", GetPrivilegeText(node.InnerXml));
 
                     node = privilegeNode.SelectSingleNode("INSERT");
-                    if (node != null) privileges.Add("Insert", ConvertToFontstyleEnum(node.InnerXml));
+                    if (node != null) privileges.Add("Insert", GetPrivilegeText(node.InnerXml));
 
                     node = privilegeNode.SelectSingleNode("UPDATE");
-                    if (node != null) privileges.Add("Update", ConvertToFontstyleEnum(node.InnerXml));
+                    if (node != null) privileges.Add("Update", GetPrivilegeText(node.InnerXml));
 
                     node = privilegeNode.SelectSingleNode("DELETE");
-                    if (node != null) privileges.Add("Delete", ConvertToFontstyleEnum(node.InnerXml));
+                    if (node != null) privileges.Add("Delete", GetPrivilegeText(node.InnerXml));
 
                     //Assigning Control property
                     node = privilegeNode.SelectSingleNode("CONTROL");
-                    if (node != null) privileges.Add("Control", ConvertToFontstyleEnum(node.InnerXml));
+                    if (node != null) privileges.Add("Control", GetPrivilegeText(node.InnerXml));
 
                     privilege.Privileges = privileges;
 
@@ -297,11 +297,11 @@ namespace IBM.Data.Tools.BravoZa
                     ListOfPrivileges.Add(privilege);
                 }
             }
-            catch (Exception A_1)
+            catch (Exception error)
             {
                 VSTrace.WriteLineIf(VSTrace.GetTraceSwitch(VSComponent.COMP_PRIVILEGES).TraceError, "Error in setting xml for Privileges");
-                VSTrace.WriteLineIf(VSTrace.GetTraceSwitch(VSComponent.COMP_PRIVILEGES).TraceError, A_1.Message);
-                VsaiDB2Trace.FncData(439, 1, A_1.StackTrace);
+                VSTrace.WriteLineIf(VSTrace.GetTraceSwitch(VSComponent.COMP_PRIVILEGES).TraceError, error.Message);
+                VsaiDB2Trace.FncData(439, 1, error.StackTrace);
             }
         }
 
@@ -310,7 +310,7 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         /// <param name="priv">passed privilege string attribute</param>
         /// <returns>privilege string representation</returns>
-        private string ConvertToFontstyleEnum(string priv)
+        private string GetPrivilegeText(string priv)
         {
             if (priv == null)
                 return null;
@@ -353,17 +353,17 @@ namespace IBM.Data.Tools.BravoZa
         #endregion
 
         #region common interfaces
-        public override int Create(string type)
+        public override int Create(string script)
         {
             return 0;
         }
 
-        public override int Alter(IServerCore A_0, string type)
+        public override int Alter(IServerCore original, string script)
         {
             return 0;
         }
 
-        public override int Drop(string type)
+        public override int Drop(string script)
         {
             return 0;
         }
@@ -403,16 +403,16 @@ namespace IBM.Data.Tools.BravoZa
             return ((VSDbProviderObjectBase)((DataConn)Parent).VsConnInst.XmlSchemaFolderProvider).UIParamPropertiesInst;
         }
 
-        public DataTable ExecuteView(string A_0, string A_1)
+        public DataTable ExecuteView(string qualifiedViewName, string sql)
         {
             // Execution goes through the parent connection's provider. This throws if the view has
             // no DataConn parent.
-            return ((DataConn)this.Parent).VsConnInst.XmlSchemaFolderProvider.ExecuteView(A_0, A_1);
+            return ((DataConn)this.Parent).VsConnInst.XmlSchemaFolderProvider.ExecuteView(qualifiedViewName, sql);
         }
 
-        public void UpdateView(string A_0, string A_1, DataSet A_2)
+        public void UpdateView(string qualifiedViewName, string sql, DataSet data)
         {
-            ((DataConn)this.Parent).VsConnInst.XmlSchemaFolderProvider.UpdateView(A_0, A_1, A_2);
+            ((DataConn)this.Parent).VsConnInst.XmlSchemaFolderProvider.UpdateView(qualifiedViewName, sql, data);
         }
         
         #endregion
