@@ -48,7 +48,7 @@ namespace IBM.Data.Tools.BravoZa
 
 		protected bool isIdentity = DefaultIdentity;
 
-		public ColumnDefinition2(VSConnection A_0) : base(A_0)
+		public ColumnDefinition2(VSConnection connection) : base(connection)
 		{
 		}
 
@@ -144,12 +144,12 @@ namespace IBM.Data.Tools.BravoZa
 			return storedName;
 		}
 
-		public override void SetName(string A_0)
+		public override void SetName(string value)
 		{
 			// Blank names are stored as null rather than as whitespace.
-			if (A_0 != null && A_0.Trim().Length != 0)
+			if (value != null && value.Trim().Length != 0)
 			{
-				storedName = A_0;
+				storedName = value;
 			}
 			else
 			{
@@ -268,35 +268,35 @@ namespace IBM.Data.Tools.BravoZa
 			return text;
 		}
 
-		public string GetString(VSConnection A_0, out string A_1)
+		public string GetString(VSConnection connection, out string errors)
 		{
 			string text = "";
-			A_1 = "";
+			errors = "";
 			// An invalid name or type is cleared, and its message is added, but the clause is
 			// still built so that every error is reported in one pass.
 			if (!IdentifierValidator.b(Name))
 			{
-				A_1 = A_1 + CNLS.loadString("USER_ERROR_COLUMN_NAME") + "\r\n";
+				errors = errors + CNLS.loadString("USER_ERROR_COLUMN_NAME") + "\r\n";
 				Name = "";
 			}
 			if (!IdentifierValidator.b(DataType))
 			{
-				A_1 = A_1 + CNLS.loadString("USER_ERROR_COLUMN_DATATYPE") + "\r\n";
+				errors = errors + CNLS.loadString("USER_ERROR_COLUMN_DATATYPE") + "\r\n";
 				DataType = "";
 			}
 			// With no connection the flag keeps its previous value, which starts as false.
-			if (A_0 != null)
+			if (connection != null)
 			{
-				this.featureSupported = A_0.ListOfFeatures.IsFeatureSupported((ProviderFeature)68);
+				this.featureSupported = connection.ListOfFeatures.IsFeatureSupported((ProviderFeature)68);
 			}
 			// This path returns early, so it never appends NOT NULL and never checks the time
 			// qualifier.
 			if (!featureSupported)
 			{
-				text = Name + " " + BuildColumnDeclaration(A_0, true) + " " + BuildColumnOptions();
+				text = Name + " " + BuildColumnDeclaration(connection, true) + " " + BuildColumnOptions();
 				return text;
 			}
-			text = Name + " " + BuildColumnDeclaration(A_0, false) + " " + BuildColumnOptions();
+			text = Name + " " + BuildColumnDeclaration(connection, false) + " " + BuildColumnOptions();
 			if (!base.AllowNulls)
 			{
 				text += " NOT NULL";
@@ -312,7 +312,7 @@ namespace IBM.Data.Tools.BravoZa
 			{
 				if (!IdentifierValidator.b(TimeQualifier))
 				{
-					A_1 = A_1 + CNLS.loadString("USER_ERROR_COLUMN_DATATYPE_DATETIME_INTERVAL") + "\r\n";
+					errors = errors + CNLS.loadString("USER_ERROR_COLUMN_DATATYPE_DATETIME_INTERVAL") + "\r\n";
 				}
 			}
 			return text;
