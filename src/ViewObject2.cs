@@ -33,14 +33,14 @@ namespace IBM.Data.Tools.BravoZa
             return true;
         }
 
-        public ViewObject2(string QualifedViewName, Core.DesignerOpenMode DesignerMode)
+        public ViewObject2(string xml, Core.DesignerOpenMode DesignerMode)
         {
             VSTrace.EnterIf(VSTrace.GetTraceSwitch(VSComponent.VSDBDB2Core).TraceInfo);
 
             // A null or blank argument leaves a bare object with no name, schema or source.
-            if (QualifedViewName == null || QualifedViewName.Trim().Length == 0) return;
+            if (xml == null || xml.Trim().Length == 0) return;
 
-            InternalDeserializeAndSetXml(QualifedViewName, DesignerMode);
+            InternalDeserializeAndSetXml(xml, DesignerMode);
             VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.VSDBDB2Core).TraceInfo);
         }
         public override void SetXml(string XmlStr)
@@ -120,13 +120,13 @@ namespace IBM.Data.Tools.BravoZa
             Name = SQLIdentifierFormatter.FormatModelIdentifier(IBM.Data.Tools.db2vcmui.nongui.utilities.TextUtilities.a(Name) + ViewObject2.NameCounter++);
         }
 
-        public ViewObject2(string QualifedViewName)
+        public ViewObject2(string xml)
         {
             VSTrace.EnterIf(VSTrace.GetTraceSwitch(VSComponent.VSDBDB2Core).TraceInfo);
 
-            if (QualifedViewName == null || QualifedViewName.Trim().Length == 0) return;
+            if (xml == null || xml.Trim().Length == 0) return;
 
-            InternalDeserializeAndSetXml(QualifedViewName, Core.DesignerOpenMode.DESIGNER_OPEN_FOR_VIEW_DATA);
+            InternalDeserializeAndSetXml(xml, Core.DesignerOpenMode.DESIGNER_OPEN_FOR_VIEW_DATA);
             VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.VSDBDB2Core).TraceInfo);
         }
 
@@ -302,15 +302,15 @@ namespace IBM.Data.Tools.BravoZa
 				UIUtilities.CleanupSpecialChars(ref _XmlSource);
 			}
 		}
-		public override int Create(string pStr)
+		public override int Create(string script)
         {
             return 0;
         }
-        public override int Alter(IServerCore aserverconn, string pStr)
+        public override int Alter(IServerCore original, string script)
         {
             return 0;
         }
-        public override int Drop(string pStr)
+        public override int Drop(string script)
         {
             return 0;
         }
