@@ -588,24 +588,23 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public override string GetAdditionalDeclaration()
         {
-            string str = null;
-            string sQLBody = "";
+            string statement = null;
+            string body = "";
             // A parent that is not a DataConn falls back to the built-in default RETURN statement.
             DataConn parent = Parent as DataConn;
             if (parent == null)
             {
-                str = GetDefaultReturnStatement();
+                statement = GetDefaultReturnStatement();
             }
             else
             {
                 if (parent.VsConnInst.ListOfFeatures.IsFeatureSupported(BeginEndBlockFeature))
                 {
-                    sQLBody = GetFullSource();
-                    return sQLBody;
+                    return GetFullSource();
                 }
                 if ((parent.DbPlatformName == null) || (parent.DbPlatformName.Trim().Length == 0))
                 {
-                    str = GetDefaultReturnStatement();
+                    statement = GetDefaultReturnStatement();
                 }
                 else
                 {
@@ -621,15 +620,15 @@ namespace IBM.Data.Tools.BravoZa
                     {
                         platformName = ThirdPlatformName;
                     }
-                    // The builder fills str with the platform's default expression, which gets
+                    // The builder fills statement with the platform's default expression, which gets
                     // "RETURN " in front. If it fails, the default RETURN statement is used.
-                    if (!ObjectNameBuilder.a(platformName, FunctionObjectType, out str))
+                    if (!ObjectNameBuilder.a(platformName, FunctionObjectType, out statement))
                     {
-                        str = GetDefaultReturnStatement();
+                        statement = GetDefaultReturnStatement();
                     }
                     else
                     {
-                        str = "RETURN " + str;
+                        statement = "RETURN " + statement;
                     }
                 }
             }
@@ -642,20 +641,20 @@ namespace IBM.Data.Tools.BravoZa
                 // header + "RETURN x;".
                 if (!parent.DbPlatformVersion.Equals("DB_VERSION_7"))
                 {
-                    sQLBody = FunctionHeader + str + ";";
+                    body = FunctionHeader + statement + ";";
                 }
                 else
                 {
-                    sQLBody = str + ";";
+                    body = statement + ";";
                 }
             }
             else
             {
                 // Every other platform wraps the statement in a labelled atomic block: header,
                 // "F1: BEGIN ATOMIC", a "--" line, the statement with ";", then "END".
-                sQLBody = FunctionHeader + "F1: BEGIN ATOMIC\r\n--\r\n" + str + ";\r\nEND";
+                body = FunctionHeader + "F1: BEGIN ATOMIC\r\n--\r\n" + statement + ";\r\nEND";
             }
-            return sQLBody;
+            return body;
         }
 
         /// <summary>
