@@ -170,8 +170,8 @@ namespace IBM.Data.Tools.BravoZa
         {
             UserFunction other;
             DataConn dataConn;
-            string str;
-            bool flag;
+            string grantRevokeSql;
+            bool result;
             try
             {
                 // A true result from the base check counts as modified and ends the checks at
@@ -208,12 +208,12 @@ namespace IBM.Data.Tools.BravoZa
                 // Privileges count as changed only when the provider builds a non-blank grant or
                 // revoke statement between the other object's list and this one. A null or
                 // whitespace-only statement means no change.
-                str = dataConn.VsConnInst.PrivilegeRoutineObjectProvider.GetGrantRevokeStatement(((ServerObject)other).ListOfPrivileges, base.ListOfPrivileges, other);
-                if (str == null)
+                grantRevokeSql = dataConn.VsConnInst.PrivilegeRoutineObjectProvider.GetGrantRevokeStatement(other.ListOfPrivileges, base.ListOfPrivileges, other);
+                if (grantRevokeSql == null)
                 {
                     return false;
                 }
-                if (str.Trim().Length == 0)
+                if (grantRevokeSql.Trim().Length == 0)
                 {
                     return false;
                 }
@@ -223,15 +223,15 @@ namespace IBM.Data.Tools.BravoZa
             {
                 VSTrace.WriteLineIf(VSTrace.GetTraceSwitch(TraceComponent).TraceError, vSCreateDDLException.StackTrace);
                 VsaiDB2Trace.FncData(0x185, 1, vSCreateDDLException.StackTrace);
-                flag = true;
+                result = true;
             }
             catch (Exception exception)
             {
                 VSTrace.WriteLineIf(VSTrace.GetTraceSwitch(TraceComponent).TraceError, string.Concat("Error in isDirtyMethod:", exception.Message));
                 VsaiDB2Trace.FncData(0x185, 2, string.Concat("Error in isDirtyMethod: ", exception.Message));
-                flag = false;
+                result = false;
             }
-            return flag;
+            return result;
         }
 
         /// <summary>
@@ -244,8 +244,8 @@ namespace IBM.Data.Tools.BravoZa
         {
             UserFunction other;
             DataConn dataConn;
-            string str;
-            bool flag;
+            string grantRevokeSql;
+            bool result;
             try
             {
                 if (base.IsSameObject(target))
@@ -280,12 +280,12 @@ namespace IBM.Data.Tools.BravoZa
                 {
                     return false;
                 }
-                str = dataConn.VsConnInst.PrivilegeRoutineObjectProvider.GetGrantRevokeStatement(((ServerObject)other).ListOfPrivileges, base.ListOfPrivileges, other);
-                if (str == null)
+                grantRevokeSql = dataConn.VsConnInst.PrivilegeRoutineObjectProvider.GetGrantRevokeStatement(other.ListOfPrivileges, base.ListOfPrivileges, other);
+                if (grantRevokeSql == null)
                 {
                     return false;
                 }
-                if (str.Trim().Length == 0)
+                if (grantRevokeSql.Trim().Length == 0)
                 {
                     return false;
                 }
@@ -295,15 +295,15 @@ namespace IBM.Data.Tools.BravoZa
             {
                 VSTrace.WriteLineIf(VSTrace.GetTraceSwitch(TraceComponent).TraceError, vSCreateDDLException.StackTrace);
                 VsaiDB2Trace.FncData(0x184, 1, vSCreateDDLException.StackTrace);
-                flag = true;
+                result = true;
             }
             catch (Exception exception)
             {
                 VSTrace.WriteLineIf(VSTrace.GetTraceSwitch(TraceComponent).TraceError, string.Concat("Error in isDirtyMethod:", exception.Message));
                 VsaiDB2Trace.FncData(0x184, 2, string.Concat("Error in isDirtyMethod: ", exception.Message));
-                flag = false;
+                result = false;
             }
-            return flag;
+            return result;
         }
 
         /// <summary>
