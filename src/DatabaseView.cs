@@ -487,7 +487,7 @@ namespace IBM.Data.Tools.BravoZa
                     ownernode = privilegenode.SelectSingleNode("GRANTEETYPE");
                     if (ownernode != null)
                     {
-                        granteetype = ownernode.InnerXml.ToString();
+                        granteetype = ownernode.InnerXml;
                     }
 
                     // An empty or missing GRANTEETYPE is treated as a user, as is U; any other

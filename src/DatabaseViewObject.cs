@@ -272,7 +272,7 @@ namespace IBM.Data.Tools.BravoZa
 
                     node = privilegeNode.SelectSingleNode("GRANTEETYPE");
                     if (node != null)
-                        granteeType = node.InnerXml.ToString();
+                        granteeType = node.InnerXml;
 
                     // A missing or blank GRANTEETYPE counts as a user grantee. Every code other
                     // than "U" marks the grantee as not a user.

@@ -759,7 +759,7 @@ namespace IBM.Data.Tools.BravoZa
                     node = privilegeNode.SelectSingleNode("GRANTEETYPE");
                     if (node != null)
                     {
-                        granteeType = node.InnerXml.ToString();
+                        granteeType = node.InnerXml;
                     }
                     // A missing or empty GRANTEETYPE counts as a user, the same as "U". Any other
                     // value marks a group or role.

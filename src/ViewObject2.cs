@@ -217,7 +217,7 @@ namespace IBM.Data.Tools.BravoZa
                         aNode = PrivilegeViewNode.SelectSingleNode("GRANTEETYPE");
                         if (aNode != null)
                         {
-                            AuthID_TYPE = aNode.InnerXml.ToString();
+                            AuthID_TYPE = aNode.InnerXml;
                         }
                         // A missing or empty grantee type counts as a user; any other code is
                         // treated as a group or role.
