@@ -1270,14 +1270,14 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public void MakeUniqueName()
         {
-            int num = NameCounter++;
+            int suffix = NameCounter++;
             if (Name != null)
             {
-                Name = Name.Replace("\"", "") + num;
+                Name = Name.Replace("\"", "") + suffix;
             }
             if (SpecificName != null)
             {
-                SpecificName = SpecificName.Replace("\"", "") + num;
+                SpecificName = SpecificName.Replace("\"", "") + suffix;
             }
             Name = SQLIdentifierFormatter.FormatModelIdentifier(Name);
             SpecificName = SQLIdentifierFormatter.FormatModelIdentifier(SpecificName);
