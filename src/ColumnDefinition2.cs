@@ -274,12 +274,12 @@ namespace IBM.Data.Tools.BravoZa
 			errors = "";
 			// An invalid name or type is cleared, and its message is added, but the clause is
 			// still built so that every error is reported in one pass.
-			if (!IdentifierValidator.b(Name))
+			if (!IdentifierValidator.IsValidIdentifier(Name))
 			{
 				errors = errors + CNLS.loadString("USER_ERROR_COLUMN_NAME") + "\r\n";
 				Name = "";
 			}
-			if (!IdentifierValidator.b(DataType))
+			if (!IdentifierValidator.IsValidIdentifier(DataType))
 			{
 				errors = errors + CNLS.loadString("USER_ERROR_COLUMN_DATATYPE") + "\r\n";
 				DataType = "";
@@ -303,14 +303,14 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			// A data type that failed earlier is now empty and fails again, so the
 			// datetime/interval check is skipped.
-			if (!IdentifierValidator.b(DataType))
+			if (!IdentifierValidator.IsValidIdentifier(DataType))
 			{
 				return text;
 			}
 			if (DataType.Trim().ToUpper().Equals(VSDataType.SQL_TYPE_INTERVAL)
 				|| DataType.Trim().ToUpper().Equals(VSDataType.SQL_TYPE_DATETIME))
 			{
-				if (!IdentifierValidator.b(TimeQualifier))
+				if (!IdentifierValidator.IsValidIdentifier(TimeQualifier))
 				{
 					errors = errors + CNLS.loadString("USER_ERROR_COLUMN_DATATYPE_DATETIME_INTERVAL") + "\r\n";
 				}

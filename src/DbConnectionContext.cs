@@ -96,12 +96,12 @@ namespace IBM.Data.Tools.BravoZa
                 return DbPlatformVersion.VERSION8;
             }
 
-            TaskContext taskRec = TaskContext.a();
+            TaskContext taskRec = TaskContext.Create();
 
             DbOperationFactory odbcInstance2 = new DbOperationFactory();
-            odbcInstance = odbcInstance2.a("", "", taskRec, connODBCinstance);
+            odbcInstance = odbcInstance2.CreatePlatformProbe("", "", taskRec, connODBCinstance);
 
-            tmpPlatformName = ((PlatformProbe)odbcInstance).a();
+            tmpPlatformName = ((PlatformProbe)odbcInstance).GetPlatformName();
 
             // Exactly one flag ends up true; any name not listed, including an unrecognised one,
             // counts as SQL.
@@ -124,7 +124,7 @@ namespace IBM.Data.Tools.BravoZa
             }
             // The version is a second question to the probe, apart from the platform name the
             // flags come from.
-            return ((PlatformProbe)odbcInstance).b();
+            return ((PlatformProbe)odbcInstance).GetPlatformVersion();
         }
 
 
@@ -185,7 +185,7 @@ namespace IBM.Data.Tools.BravoZa
                     // When a schema name is given, the passed connection is discarded, and
                     // platform detection runs only on this path. Otherwise the flags stay false
                     // and the version stays at 8 even if a connection was given.
-                    m_modelConnInstance = ConnectionFactory.a(modelSchemaName);
+                    m_modelConnInstance = ConnectionFactory.GetModelConnection(modelSchemaName);
                     if (m_modelConnInstance == null)
                     {
                         // A null connection leaves the defaults set above, with the schema name
@@ -193,11 +193,11 @@ namespace IBM.Data.Tools.BravoZa
                         return;
                     }
 
-                    m_ModelSchemaName = m_modelConnInstance.f;
+                    m_ModelSchemaName = m_modelConnInstance.SchemaName;
                     // Falls back to the connection's other name when the first is null or blank.
                     if ((m_ModelSchemaName == null) || (m_ModelSchemaName.Trim().Length == 0))
                     {
-                        m_ModelSchemaName = m_modelConnInstance.a();
+                        m_ModelSchemaName = m_modelConnInstance.GetConnectionName();
                     }
 
                     m_PlatformVersion = DetectPlatformVersion(m_modelConnInstance, out isOS390, out isAS400,
@@ -296,22 +296,22 @@ namespace IBM.Data.Tools.BravoZa
             ArrayList routines;
 
             CommandDescriptor request = new CommandDescriptor(null, null, parameters, DbCommitRollback.Commit);
-            TaskContext execRec = TaskContext.a();
+            TaskContext execRec = TaskContext.Create();
             DbOperationFactory db2VdbTkAccess = new DbOperationFactory();
-            IBM.Data.Tools.db2vdbtk.r getRecord = null;
-            getRecord = db2VdbTkAccess.a(schema, IBM.Data.Tools.db2vcxml.ObjectType.Routine, request, (ITaskCallback)null, execRec, m_modelConnInstance);
+            IBM.Data.Tools.db2vdbtk.RoutineListRequest getRecord = null;
+            getRecord = db2VdbTkAccess.CreateCatalogRequest(schema, IBM.Data.Tools.db2vcxml.ObjectType.Routine, request, (ITaskCallback)null, execRec, m_modelConnInstance);
             if (getRecord == null)
             {
                 return null;
             }
 
             // Called with false before reading the data set result.
-            getRecord.a(false);
+            getRecord.Execute(false);
 
             ArrayList retVal = null;
             string sqlCommand;
 
-            retVal = ((IDataSetProvider)getRecord).a(out sqlCommand);
+            retVal = ((IDataSetProvider)getRecord).GetDataSets(out sqlCommand);
             // An empty result gives null, while a result with no routine name table gives an empty
             // list; callers must handle both.
             if (retVal.Count == 0)
@@ -456,7 +456,7 @@ namespace IBM.Data.Tools.BravoZa
             }
         }
 
-        public delegate ColumnTypeMapper ModelEventHandler(object sender, IBM.Data.Tools.db2vcmui.eventargs.a e);
+        public delegate ColumnTypeMapper ModelEventHandler(object sender, IBM.Data.Tools.db2vcmui.eventargs.ModelEventArgs e);
 
         public enum VendorKind : int
         {

@@ -60,12 +60,12 @@ namespace IBM.Data.Tools.BravoZa
 
 		/// <summary>
 		/// Static, so it changes the default SQL of every statement created afterwards. A query
-		/// from ObjectNameBuilder.a takes precedence over the platform checks.
+		/// from ObjectNameBuilder.TryGetDefaultStatement takes precedence over the platform checks.
 		/// </summary>
 		public static void ChooseLookupQuery(DbPlatformName dbPlat)
 		{
 			string query;
-			if(ObjectNameBuilder.a(dbPlat, ObjectType.DB2ProcedureDef, out query))
+			if(ObjectNameBuilder.TryGetDefaultStatement(dbPlat, ObjectType.DB2ProcedureDef, out query))
 				m_querySQL = query;
 			else if(dbPlat.Equals(DbPlatformName.DB2UDB))
 				m_querySQL = RoutineNameQuery;

@@ -1046,7 +1046,7 @@ namespace IBM.Data.Tools.BravoZa
 
                     // When no platform-specific query is available, the generic catalog query is
                     // used.
-                    if (!ObjectNameBuilder.a(platform, ObjectTypeId5, out query))
+                    if (!ObjectNameBuilder.TryGetDefaultStatement(platform, ObjectTypeId5, out query))
                     {
                         query = GetCatalogQuery();
                     }//eif
@@ -1204,8 +1204,8 @@ namespace IBM.Data.Tools.BravoZa
             try
             {
                 string dbConnName               = TextUtilities.GetVariable( connNode, ".", "DBCONNNAME" );
-                ConnectionResolver resolver     = ConnectionResolver.a( (IBM.Data.Tools.db2vmdlx.b)null );
-                string options                  = resolver.a( dbConnName );
+                ConnectionResolver resolver     = ConnectionResolver.GetResolver( (IBM.Data.Tools.db2vmdlx.ConnectionModel)null );
+                string options                  = resolver.GetOs390Options( dbConnName );
 
                 if (options == null)
                 {

@@ -622,7 +622,7 @@ namespace IBM.Data.Tools.BravoZa
                     }
                     // The builder fills statement with the platform's default expression, which gets
                     // "RETURN " in front. If it fails, the default RETURN statement is used.
-                    if (!ObjectNameBuilder.a(platformName, FunctionObjectType, out statement))
+                    if (!ObjectNameBuilder.TryGetDefaultStatement(platformName, FunctionObjectType, out statement))
                     {
                         statement = GetDefaultReturnStatement();
                     }

@@ -26,7 +26,7 @@ namespace IBM.Data.Tools.BravoZa
 
 			// A nickname found for the platform takes precedence over the platform-specific
 			// defaults below.
-			if(ObjectNameBuilder.FindDefaultNickName(pPlatform, ObjectType.UDFTABLE, out defIdName))
+			if(ObjectNameBuilder.TryGetDefaultStatement(pPlatform, ObjectType.UDFTABLE, out defIdName))
 			{
 				defaultSqlStatement = defIdName;
 			}

@@ -192,7 +192,7 @@ namespace IBM.Data.Tools.BravoZa
 
 			// An invalid name is reported through message but still appended, so the caller must
 			// check message.
-			if (!IdentifierValidator.b(Name))
+			if (!IdentifierValidator.IsValidIdentifier(Name))
 				message = message + CNLS.loadString("USER_ERROR_PARAM_NAME") + "\r\n";
 
 			ret = ret + Name;
@@ -247,7 +247,7 @@ namespace IBM.Data.Tools.BravoZa
 					ret = ret + " ";
 			}
 
-			if (!IdentifierValidator.b(Name))
+			if (!IdentifierValidator.IsValidIdentifier(Name))
 				message = message + CNLS.loadString("USER_ERROR_PARAM_NAME") + "\r\n";
 
 			ret = ret + Name;

@@ -8,7 +8,7 @@ namespace IBM.Data.Tools.db2vcxml
 		/// (a letter, _, $, # or @, then those or digits), one or more separated by single spaces as
 		/// in LONG VARCHAR; false for null or blank.
 		/// </summary>
-		public static bool b(string identifier)
+		public static bool IsValidIdentifier(string identifier)
 		{
 			if (identifier == null || identifier.Trim().Length == 0)
 			{

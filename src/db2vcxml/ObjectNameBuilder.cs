@@ -11,14 +11,9 @@ namespace IBM.Data.Tools.db2vcxml
 	public static class ObjectNameBuilder
 	{
 		/// <summary>The saved default statement for new objects of the type on the platform.</summary>
-		public static bool a(DbPlatformName platform, ObjectType objectType, out string statement)
+		public static bool TryGetDefaultStatement(DbPlatformName platform, ObjectType objectType, out string statement)
 		{
 			return TryGetSetting("DEFAULTSTATEMENTS/" + platform + "/" + objectType, out statement);
-		}
-
-		public static bool FindDefaultNickName(DbPlatformName platform, ObjectType objectType, out string statement)
-		{
-			return a(platform, objectType, out statement);
 		}
 
 		public static bool TryGetBuildUtility(out string value)

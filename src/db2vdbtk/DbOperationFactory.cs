@@ -8,19 +8,19 @@ namespace IBM.Data.Tools.db2vdbtk
 	public class DbOperationFactory
 	{
 		/// <summary>The probe of the server's platform; it needs no schema or object name.</summary>
-		public DbOperation a(string schema, string name, TaskContext context, ModelConnection connection)
+		public DbOperation CreatePlatformProbe(string schema, string name, TaskContext context, ModelConnection connection)
 		{
 			return new PlatformProbe(context, connection);
 		}
 
 		/// <summary>The catalog request for the objects of the type in the schema; null for a type without one.</summary>
-		public r a(string schema, ObjectType objectType, CommandDescriptor request, ITaskCallback callback, TaskContext context, ModelConnection connection)
+		public RoutineListRequest CreateCatalogRequest(string schema, ObjectType objectType, CommandDescriptor request, ITaskCallback callback, TaskContext context, ModelConnection connection)
 		{
 			if (objectType != ObjectType.Routine)
 			{
 				return null;
 			}
-			return new r(schema, request, context, connection);
+			return new RoutineListRequest(schema, request, context, connection);
 		}
 	}
 }

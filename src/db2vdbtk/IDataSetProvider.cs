@@ -6,6 +6,6 @@ namespace IBM.Data.Tools.db2vdbtk
 	public interface IDataSetProvider
 	{
 		/// <summary>The data sets read, and the SQL that read them.</summary>
-		ArrayList a(out string sql);
+		ArrayList GetDataSets(out string sql);
 	}
 }

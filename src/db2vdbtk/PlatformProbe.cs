@@ -16,7 +16,7 @@ namespace IBM.Data.Tools.db2vdbtk
 		/// The platform from the operating system the server names: z/OS or OS/390, OS/400, Linux,
 		/// any other system (AIX, Windows, ...) is LUW; a server that names none is IDS.
 		/// </summary>
-		public DbPlatformName a()
+		public DbPlatformName GetPlatformName()
 		{
 			string system = Read("SELECT OS_NAME FROM SYSIBMADM.ENV_SYS_INFO").ToUpper();
 			if (system.StartsWith("Z/OS") || system.StartsWith("OS/390"))
@@ -29,7 +29,7 @@ namespace IBM.Data.Tools.db2vdbtk
 		}
 
 		/// <summary>The version from the service level the server names, e.g. "DB2 v7.2.0.7"; 8 for any but 7.</summary>
-		public DbPlatformVersion b()
+		public DbPlatformVersion GetPlatformVersion()
 		{
 			string level = Read("SELECT SERVICE_LEVEL FROM SYSIBMADM.ENV_INST_INFO").ToUpper();
 			return level.StartsWith("DB2 V7.") ? DbPlatformVersion.VERSION7 : DbPlatformVersion.VERSION8;

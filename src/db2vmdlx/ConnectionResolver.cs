@@ -11,13 +11,13 @@ namespace IBM.Data.Tools.db2vmdlx
 	{
 		private static readonly ConnectionResolver saved = new ConnectionResolver();
 
-		public static ConnectionResolver a(b model)
+		public static ConnectionResolver GetResolver(ConnectionModel model)
 		{
 			return saved;
 		}
 
 		/// <summary>The OS390OPTIONS XML saved for the named connection, or null.</summary>
-		public string a(string dbConnName)
+		public string GetOs390Options(string dbConnName)
 		{
 			string xml;
 			if (dbConnName == null || !Model.getToolsSetting("CONNECTIONS", out xml))

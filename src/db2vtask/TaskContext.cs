@@ -3,7 +3,7 @@ namespace IBM.Data.Tools.db2vtask
 	/// <summary>The task a server request runs for.</summary>
 	public class TaskContext
 	{
-		public static TaskContext a()
+		public static TaskContext Create()
 		{
 			return new TaskContext();
 		}

@@ -17,7 +17,7 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 		}
 
 		/// <summary>The connection of the model schema; null when its connection was not added.</summary>
-		public static ModelConnection a(string modelSchemaName)
+		public static ModelConnection GetModelConnection(string modelSchemaName)
 		{
 			int dot = modelSchemaName.IndexOf('.');
 			DataConn dataConn = (DataConn)connections[dot < 0 ? modelSchemaName : modelSchemaName.Substring(0, dot)];

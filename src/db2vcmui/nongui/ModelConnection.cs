@@ -10,18 +10,18 @@ namespace IBM.Data.Tools.db2vcmui.nongui
 	public class ModelConnection
 	{
 		/// <summary>The model schema's name; null when the model names only the connection.</summary>
-		public string f;
+		public string SchemaName;
 
 		private readonly DataConn dataConn;
 
 		public ModelConnection(DataConn dataConn, string schemaName)
 		{
 			this.dataConn = dataConn;
-			f = schemaName;
+			SchemaName = schemaName;
 		}
 
 		/// <summary>The connection's name.</summary>
-		public string a()
+		public string GetConnectionName()
 		{
 			return dataConn.Name;
 		}

@@ -1,7 +1,7 @@
 namespace IBM.Data.Tools.db2vcmui.eventargs
 {
 	/// <summary>What a model event tells its handlers.</summary>
-	public class a : System.EventArgs
+	public class ModelEventArgs : System.EventArgs
 	{
 	}
 }

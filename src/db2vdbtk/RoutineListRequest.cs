@@ -7,7 +7,7 @@ using IBM.Data.Tools.db2vtask;
 namespace IBM.Data.Tools.db2vdbtk
 {
 	/// <summary>The catalog request for the routines of a schema.</summary>
-	public class r : DbOperation, IDataSetProvider
+	public class RoutineListRequest : DbOperation, IDataSetProvider
 	{
 		private readonly string schema;
 
@@ -17,7 +17,7 @@ namespace IBM.Data.Tools.db2vdbtk
 
 		private string commandText;
 
-		public r(string schema, CommandDescriptor request, TaskContext context, ModelConnection connection) : base(context, connection)
+		public RoutineListRequest(string schema, CommandDescriptor request, TaskContext context, ModelConnection connection) : base(context, connection)
 		{
 			this.schema = schema;
 			this.request = request;
@@ -27,7 +27,7 @@ namespace IBM.Data.Tools.db2vdbtk
 		/// Reads the names of the schema's routines, of the request's routine types when it lists
 		/// any, into the table ROUTINENAME of a data set. Nothing here waits for a window.
 		/// </summary>
-		public void a(bool waitForWindow)
+		public void Execute(bool waitForWindow)
 		{
 			ArrayList values = new ArrayList();
 			values.Add(schema == null ? null : schema.Trim().Trim('"'));
@@ -49,7 +49,7 @@ namespace IBM.Data.Tools.db2vdbtk
 			dataSets.Add(data);
 		}
 
-		public ArrayList a(out string sql)
+		public ArrayList GetDataSets(out string sql)
 		{
 			sql = commandText;
 			return dataSets;
