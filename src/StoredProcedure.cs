@@ -59,10 +59,6 @@ namespace IBM.Data.Tools.BravoZa
         private const VSComponent TraceComponent       = (VSComponent)13;
         private const ProviderFeature FeatureId68      = (ProviderFeature)68;
         private const ProviderFeature FeatureId47      = (ProviderFeature)47;
-        private const DbPlatformName PlatformId2       = (DbPlatformName)2;
-        private const DbPlatformName PlatformId3       = (DbPlatformName)3;
-        private const DbPlatformName PlatformId7       = (DbPlatformName)7;
-        private const ObjectType ObjectTypeId5         = (ObjectType)5;
 
         public bool                       supportsFeature;
         public bool                       isLoaded;
@@ -1031,22 +1027,22 @@ namespace IBM.Data.Tools.BravoZa
                 }
                 else
                 {
-                    // The platform defaults to PlatformId7 unless the connection's platform name
-                    // matches PlatformId2 or PlatformId3 by enum name.
-                    DbPlatformName platform = PlatformId7;
+                    // The platform defaults to LUW unless the connection's platform name
+                    // matches OS390 or AS400 by enum name.
+                    DbPlatformName platform = DbPlatformName.LUW;
 
-                    if (dataConn.DbPlatformName.Trim().Equals(PlatformId2.ToString()))
+                    if (dataConn.DbPlatformName.Trim().Equals(DbPlatformName.OS390.ToString()))
                     {
-                        platform = PlatformId2;
+                        platform = DbPlatformName.OS390;
                     }
-                    else if (dataConn.DbPlatformName.Trim().Equals(PlatformId3.ToString()))
+                    else if (dataConn.DbPlatformName.Trim().Equals(DbPlatformName.AS400.ToString()))
                     {
-                        platform = PlatformId3;
+                        platform = DbPlatformName.AS400;
                     }//eif
 
                     // When no platform-specific query is available, the generic catalog query is
                     // used.
-                    if (!ObjectNameBuilder.TryGetDefaultStatement(platform, ObjectTypeId5, out query))
+                    if (!ObjectNameBuilder.TryGetDefaultStatement(platform, ObjectType.Procedure, out query))
                     {
                         query = GetCatalogQuery();
                     }//eif

@@ -23,9 +23,9 @@ namespace IBM.Data.Tools.BravoZa
         private const IBM.Data.Tools.db2vcxml.DbPlatformName DefaultPlatformName = (IBM.Data.Tools.db2vcxml.DbPlatformName)7;
         private const IBM.Data.Tools.db2vcxml.DbPlatformName SecondPlatformName = (IBM.Data.Tools.db2vcxml.DbPlatformName)2;
         private const IBM.Data.Tools.db2vcxml.DbPlatformName ThirdPlatformName = (IBM.Data.Tools.db2vcxml.DbPlatformName)3;
-        private const IBM.Data.Tools.db2vcxml.ObjectType FunctionObjectType = (IBM.Data.Tools.db2vcxml.ObjectType)6;
-        private const Core.DesignerOpenMode DefaultOpenMode = (Core.DesignerOpenMode)0;
-        private const Core.DesignerOpenMode UniqueNameOpenMode = (Core.DesignerOpenMode)1;
+        private const IBM.Data.Tools.db2vcxml.ObjectType FunctionObjectType = IBM.Data.Tools.db2vcxml.ObjectType.Function;
+        private const Core.DesignerOpenMode DefaultOpenMode = Core.DesignerOpenMode.Edit;
+        private const Core.DesignerOpenMode UniqueNameOpenMode = Core.DesignerOpenMode.Create;
 
         /// <summary>
         /// The banner heads each default body, except the DB_VERSION_7 short form on OS390/AS400.
