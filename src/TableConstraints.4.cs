@@ -62,9 +62,9 @@ namespace IBM.Data.Tools.BravoZa
 							continue;
 						}
 						column = new ColumnDefinition2(dataConn.VsConnInst);
-						// isDirty is set from a provider feature for every column. When it is
+						// isInformixConnection is set from a provider feature for every column. When it is
 						// true, ApplyColumnTypeDetails adjusts each column before it is added.
-						isDirty = dataConn.VsConnInst.ListOfFeatures.IsFeatureSupported((ProviderFeature)68);
+						isInformixConnection = dataConn.VsConnInst.ListOfFeatures.IsFeatureSupported((ProviderFeature)68);
 						if (openMode == Core.DesignerOpenMode.Normal)
 						{
 							column.ActionFlag = ACTION_FLAG.NONE.ToString();
@@ -355,7 +355,7 @@ namespace IBM.Data.Tools.BravoZa
 						{
 							column.Precision = ((ColumnDefinition)column).Length;
 						}
-						if (isDirty)
+						if (isInformixConnection)
 						{
 							ApplyColumnTypeDetails(ref column);
 						}

@@ -161,9 +161,9 @@ namespace IBM.Data.Tools.BravoZa
 					if(meDesignerOpenMode == Core.DesignerOpenMode.CreateLike)
 					{
 						// When copying a table, the key is given a new default name if the table
-						// is already dirty or the platform is AS400 or OS390. The counter advances
+						// is on an Informix connection or the platform is AS400 or OS390. The counter advances
 						// for every new key, so generated names stay distinct.
-						if(isDirty || objParent.DbPlatformName.Trim().Equals("AS400") || objParent.DbPlatformName.Trim().Equals("OS390"))
+						if(isInformixConnection || objParent.DbPlatformName.Trim().Equals("AS400") || objParent.DbPlatformName.Trim().Equals("OS390"))
 						{
 							lsConstName = UIUtilities.GetANewName(CNLS.loadString("DEFAULT_FKEY_NAME")) + defaultKeyCounter;
 						}

@@ -365,7 +365,7 @@ namespace IBM.Data.Tools.BravoZa
                             node = null;
                             // On this path only SELECT is read, through AddPrivilegeEntries. A
                             // PRIVILEGETABLE without a SELECT element adds no entries.
-                            if (isDirty)
+                            if (isInformixConnection)
                             {
                                 node = xmlNode.SelectSingleNode("SELECT");
                                 if (node != null)

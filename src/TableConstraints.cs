@@ -18,7 +18,7 @@ namespace IBM.Data.Tools.BravoZa
     {
         public static int CopyCounter;
         public PrimaryKeyObject PrimaryKey;
-        private bool isDirty;
+        private bool isInformixConnection;
 		public SortedList UniqueKeys;
 		public SortedList ForeignKeys;
 		public SortedList Constraints;
