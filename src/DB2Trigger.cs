@@ -296,8 +296,8 @@ namespace IBM.Data.Tools.BravoZa
         /// the trigger event, the trigger frequency, etc..
         /// </summary>
         /// <param name="xmlNode"></param>
-        /// <param name="enu"></param>
-        public void LoadFromXml(XmlNode xmlNode, Core.DesignerOpenMode enu)
+        /// <param name="openMode"></param>
+        public void LoadFromXml(XmlNode xmlNode, Core.DesignerOpenMode openMode)
         {
             // A null node leaves every property as it was and also skips the trace exit call at
             // the end of the method.
@@ -477,7 +477,7 @@ namespace IBM.Data.Tools.BravoZa
                 // When the object is loaded for editing, its action flag is reset so that loading
                 // alone does not queue a create, alter or drop. In other modes the flag is left as
                 // it was.
-                if (enu.Equals(Core.DesignerOpenMode.Edit))
+                if (openMode.Equals(Core.DesignerOpenMode.Edit))
                     ActionFlag = ACTION_FLAG.NONE.ToString();
             }
             catch (Exception er)
