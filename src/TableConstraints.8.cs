@@ -237,7 +237,7 @@ namespace IBM.Data.Tools.BravoZa
 					}
 
 					// Keys are numbered from 1 in the order their first row appears.
-					ForeignKeys.Add(iKeyPtr++,(object)tmpKey);
+					ForeignKeys.Add(iKeyPtr++,tmpKey);
 				}
 			}
 			catch(Exception Exc)
@@ -363,9 +363,9 @@ namespace IBM.Data.Tools.BravoZa
 						{
                             // InnerXml keeps entity escapes such as &lt;, so the text is passed
                             // through CleanupSpecialChars before it is stored.
-                            string Text1 = node.InnerXml;
-                            UIUtilities.CleanupSpecialChars(ref Text1);
-                            ccModel.Expression = Text1;
+                            string expression = node.InnerXml;
+                            UIUtilities.CleanupSpecialChars(ref expression);
+                            ccModel.Expression = expression;
 						}
 						node = null;
 						node = constraint.SelectSingleNode("REMARKS");
@@ -373,9 +373,9 @@ namespace IBM.Data.Tools.BravoZa
 						// whitespace.
 						if(node != null && node.InnerXml.Trim().Length != 0)
 						{
-                            string Text1 = node.InnerXml;
-                            UIUtilities.CleanupSpecialChars(ref Text1);
-                            ccModel.Comment = Text1;
+                            string remarks = node.InnerXml;
+                            UIUtilities.CleanupSpecialChars(ref remarks);
+                            ccModel.Comment = remarks;
 						}	
 
 						if(mode == Core.DesignerOpenMode.CreateLike)
@@ -406,9 +406,9 @@ namespace IBM.Data.Tools.BravoZa
 		/// The match is case-insensitive: "y" and "Y" return true, and anything else, including
 		/// null, returns false.
 		/// </summary>
-		public bool IsYesValue(string Distinct)
+		public bool IsYesValue(string value)
 		{
-			if(string.Compare(Distinct,"Y",true)==0) 
+			if(string.Compare(value,"Y",true)==0) 
 				return true;
 			else 
 				return false;
