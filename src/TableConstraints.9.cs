@@ -62,22 +62,22 @@ namespace IBM.Data.Tools.BravoZa
 		/// </summary>
 		public void MakeNameUnique()
 		{
-			DataConn id = (DataConn)Parent;
-			if (id == null)
+			DataConn dataConn = (DataConn)Parent;
+			if (dataConn == null)
 			{
 				// With no parent connection the class-level CopyCounter supplies the suffix. Its
 				// current value is appended, then it is post-incremented.
 				Name += (CopyCounter++);
 				return;
 			}
-			if (id.VsConnInst == null)
+			if (dataConn.VsConnInst == null)
 			{
 				Name += (CopyCounter++);
 				return;
 			}
 			// The counter key combines the object type id with the connection's GUID, so each
 			// connection keeps its own numbering for table copies.
-			string tkey = ServerObject.ObjectTypeId1 + id.VsConnInst.GetConnGuid();
+			string tkey = ServerObject.ObjectTypeId1 + dataConn.VsConnInst.GetConnGuid();
 			// AddCounter runs before IncrementCounter so that the counter exists for this key on
 			// first use.
 			MExtensionFactory.AddCounter(tkey);
@@ -120,11 +120,11 @@ namespace IBM.Data.Tools.BravoZa
 					// The "as" cast yields null for an entry that is not a Core. The next line
 					// then throws, and the catch ends copying of the remaining children.
 					Core coreObj = UniqueKeys[myEnum.Current] as Core;
-					Core newColCore = coreObj.Clone() as Core;
-					newColCore.Parent = null;
+					Core uniqueKeyCopy = coreObj.Clone();
+					uniqueKeyCopy.Parent = null;
 					// The key is reused unchanged, so the sorted order of the copy matches the
 					// source.
-					newObj.UniqueKeys.Add(myEnum.Current,newColCore);
+					newObj.UniqueKeys.Add(myEnum.Current,uniqueKeyCopy);
 
 				}
 
@@ -133,9 +133,9 @@ namespace IBM.Data.Tools.BravoZa
 				while(myEnum1.MoveNext())
 				{
 					Core coreObj = ForeignKeys[myEnum1.Current] as Core;
-					Core newIndexCore = coreObj.Clone() as Core;
-					newIndexCore.Parent = null;
-					newObj.ForeignKeys.Add(myEnum1.Current,newIndexCore);
+					Core foreignKeyCopy = coreObj.Clone();
+					foreignKeyCopy.Parent = null;
+					newObj.ForeignKeys.Add(myEnum1.Current,foreignKeyCopy);
 
 				}
 
@@ -144,9 +144,9 @@ namespace IBM.Data.Tools.BravoZa
 				while( myEnum2.MoveNext())
 				{
 					Core coreObj = Constraints[myEnum2.Current] as Core;
-					Core newRefConstCore = coreObj.Clone() as Core;
-					newRefConstCore.Parent = null;
-					newObj.Constraints.Add(myEnum2.Current,newRefConstCore);
+					Core indexCopy = coreObj.Clone();
+					indexCopy.Parent = null;
+					newObj.Constraints.Add(myEnum2.Current,indexCopy);
 				}
 
 				//clone check constraints
@@ -154,9 +154,9 @@ namespace IBM.Data.Tools.BravoZa
 				while( myEnum3.MoveNext())
 				{
 					Core coreObj = CheckConstraints[myEnum3.Current] as Core;
-					Core newPrimaryKeyCore = coreObj.Clone() as Core;
-					newPrimaryKeyCore.Parent = null;
-					newObj.CheckConstraints.Add(myEnum3.Current,newPrimaryKeyCore);
+					Core checkConstraintCopy = coreObj.Clone();
+					checkConstraintCopy.Parent = null;
+					newObj.CheckConstraints.Add(myEnum3.Current,checkConstraintCopy);
 				}
 
 				//clone Privileges
@@ -444,7 +444,7 @@ namespace IBM.Data.Tools.BravoZa
                             node = xmlNode.SelectSingleNode("GRANTEETYPE");
                             if (node != null)
                             {
-                                grantee = node.InnerXml.ToString();
+                                grantee = node.InnerXml;
                             }
                             if (grantee.Trim().ToUpper().Equals("U"))
                             {
