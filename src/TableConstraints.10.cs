@@ -141,12 +141,12 @@ namespace IBM.Data.Tools.BravoZa
 
           if (oTgttable != null)
           {
-            string srcPrivileges, tgtPrivileges;
-            srcPrivileges = oTgttable.GetXML();
-            tgtPrivileges = GetXML();
+            string otherXml, thisXml;
+            otherXml = oTgttable.GetXML();
+            thisXml = GetXML();
             // The comparison is ordinal and case-sensitive. If the serialized forms differ, the
             // table counts as changed, and the index, trigger and privilege checks are skipped.
-            if (string.Compare(srcPrivileges, tgtPrivileges, false) == 0)
+            if (string.Compare(otherXml, thisXml, false) == 0)
             {
               DataConn dbConn = (DataConn)Parent;
 
@@ -168,7 +168,7 @@ namespace IBM.Data.Tools.BravoZa
               {
                 // The table counts as changed only when the provider produces a non-blank
                 // GRANT/REVOKE statement for the two privilege lists.
-                string grantRevoke = ((VSProviderObjectBase<IPrivilege>)dbConn.VsConnInst.PrivilegeTableObjectProvider).GetGrantRevokeStatement(oTgttable.ListOfPrivileges, ListOfPrivileges, oTgttable);
+                string grantRevoke = dbConn.VsConnInst.PrivilegeTableObjectProvider.GetGrantRevokeStatement(oTgttable.ListOfPrivileges, ListOfPrivileges, oTgttable);
                 retVal = grantRevoke != null && grantRevoke.Trim().Length != 0;
               }
             }
@@ -194,11 +194,11 @@ namespace IBM.Data.Tools.BravoZa
       return retVal;
     }
     /// <summary>
-    /// Like IsSameObject, but only the aspects flagged in propNames are compared. propNames must
+    /// Like IsSameObject, but only the aspects flagged in compareFlags are compared. compareFlags must
     /// have at least seven entries, because indexes 2, 3, 5 and 6 are read. An argument that is not
     /// a TableConstraints returns false.
     /// </summary>
-    public bool IsDirty(Core scObj, bool[] propNames)
+    public bool IsDirty(Core scObj, bool[] compareFlags)
     {
       bool retVal = false;
       try
@@ -209,30 +209,30 @@ namespace IBM.Data.Tools.BravoZa
 
           if (oTgttable != null)
           {
-            string srcPrivileges, tgtPrivileges;
-            srcPrivileges = oTgttable.GetXmlFiltered(propNames);
-            tgtPrivileges = GetXmlFiltered(propNames);
-            if (string.Compare(srcPrivileges, tgtPrivileges, false) == 0)
+            string otherXml, thisXml;
+            otherXml = oTgttable.GetXmlFiltered(compareFlags);
+            thisXml = GetXmlFiltered(compareFlags);
+            if (string.Compare(otherXml, thisXml, false) == 0)
             {
               DataConn dbConn = (DataConn)Parent;
 
               // Index changes are considered only when flag 2 or flag 3 is set. Trigger changes
               // need flag 5, and privilege changes need flag 6.
-              if ((propNames[2] || propNames[3]) && base.HasIndexChanges(scObj, dbConn))
+              if ((compareFlags[2] || compareFlags[3]) && base.HasIndexChanges(scObj, dbConn))
               {
                 retVal = true;
               }
-              else if (propNames[5] && base.HasTriggerChanges(scObj, dbConn))
+              else if (compareFlags[5] && base.HasTriggerChanges(scObj, dbConn))
               {
                 retVal = true;
               }
-              else if (!propNames[6] || dbConn == null || dbConn.VsConnInst == null)
+              else if (!compareFlags[6] || dbConn == null || dbConn.VsConnInst == null)
               {
                 retVal = false;
               }
               else
               {
-                string grantRevoke = ((VSProviderObjectBase<IPrivilege>)dbConn.VsConnInst.PrivilegeTableObjectProvider).GetGrantRevokeStatement(oTgttable.ListOfPrivileges, ListOfPrivileges, oTgttable);
+                string grantRevoke = dbConn.VsConnInst.PrivilegeTableObjectProvider.GetGrantRevokeStatement(oTgttable.ListOfPrivileges, ListOfPrivileges, oTgttable);
                 retVal = grantRevoke != null && grantRevoke.Trim().Length != 0;
               }
             }
