@@ -24,15 +24,15 @@ namespace IBM.Data.Tools.BravoZa
         public void LoadUniqueKeys( string xmlString , Core.DesignerOpenMode openMode)
         {
             int count;
-            XmlNodeList primaryKeysNodes;
+            XmlNodeList uniqueKeyNodes;
             IEnumerator enumerator=null;
             DataConn dataConn;
             XmlNode xmlNode;
             int uk_count=1;
             string keyName="";
 
-            ArrayList pks = new ArrayList();
-            bool isPks = false;
+            ArrayList keyNames = new ArrayList();
+            bool newKey = false;
 
             try
             {
@@ -73,15 +73,15 @@ namespace IBM.Data.Tools.BravoZa
 
                 modelDocument.SelectSingleNode("UNIQUEKEYS");
                 // <UNIQUEKEYS>
-                primaryKeysNodes=modelDocument.SelectNodes("UNIQUEKEYS/UNIQUEKEY");
+                uniqueKeyNodes=modelDocument.SelectNodes("UNIQUEKEYS/UNIQUEKEY");
 
-                if(primaryKeysNodes == null)
+                if(uniqueKeyNodes == null)
                 {
                     return;
                 }
 
                 // <UNIQUEKEYS/UNIQUEKEY>
-                enumerator = primaryKeysNodes.GetEnumerator();
+                enumerator = uniqueKeyNodes.GetEnumerator();
 
                 // Parent must be a DataConn; any other type throws an InvalidCastException that is
                 // caught below.
@@ -152,22 +152,22 @@ namespace IBM.Data.Tools.BravoZa
                     // Each UNIQUEKEY element describes one column; elements sharing a CONSTNAME
                     // belong to the same key. The first element seen for a name creates the key,
                     // and later ones only add their column to it.
-                    if(pks.Count > 0)
+                    if(keyNames.Count > 0)
                     {
-                        if(!pks.Contains(keyName))
+                        if(!keyNames.Contains(keyName))
                         {
-                            isPks = true;
-                            pks.Add(keyName);
+                            newKey = true;
+                            keyNames.Add(keyName);
                         }
                         else
                         {
-                            isPks = false;
+                            newKey = false;
                         }
                     }
                     else
                     {
-                        pks.Add(keyName);
-                        isPks = true;
+                        keyNames.Add(keyName);
+                        newKey = true;
                     }
 
                     colName = "";
@@ -189,7 +189,7 @@ namespace IBM.Data.Tools.BravoZa
                     // non-numeric one throws.
                     if(isSupportedVersion)
                     {
-                        colPosition = isPks ? (count = 1) : ++count;
+                        colPosition = newKey ? (count = 1) : ++count;
                     }
                     else
                     {
@@ -234,7 +234,7 @@ namespace IBM.Data.Tools.BravoZa
                     column.Order = ORDER_TYPES.Ascending.ToString();
                     uk = null;
 
-                    if(isPks)
+                    if(newKey)
                     {
                         uk = new UniqueKeyObject();
 
@@ -273,9 +273,9 @@ namespace IBM.Data.Tools.BravoZa
                     }
                     else
                     {
-                        // The keys are numbered in the order of pks, so the key is found by the
+                        // The keys are numbered in the order of keyNames, so the key is found by the
                         // name it was read under, even when CreateLikeMode renamed it.
-                        uk = UniqueKeys[pks.IndexOf(keyName) + 1] as UniqueKeyObject;
+                        uk = UniqueKeys[keyNames.IndexOf(keyName) + 1] as UniqueKeyObject;
 
                         if(uk != null)
                         {
