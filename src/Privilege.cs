@@ -328,22 +328,22 @@ namespace IBM.Data.Tools.BravoZa
 			IBM.Data.Tools.Utilities.Common.VSTrace.EnterIf(IBM.Data.Tools.Utilities.Common.VSTrace.GetTraceSwitch(IBM.Data.Tools.Utilities.Common.VSComponent.CLIImp_Syntax_Validation).TraceInfo);
 			IBM.Data.Tools.Utilities.Common.VsaiDB2Trace.FncEntry((int)IBM.Data.Tools.Utilities.Common.VsaiDB2Trace.FunctionDefinition.Privileges_Clone_);
 
-			Privilege p_ = base.Clone() as Privilege;
+			Privilege copy = base.Clone() as Privilege;
 			try
 			{
 				// Replaces the map rather than sharing it, so changes to the copy do not touch
 				// this object's rights.
-				p_.PrivilegeList = new SortedList();
+				copy.PrivilegeList = new SortedList();
 			
 				System.Collections.IEnumerator item = this.PrivilegeList.Keys.GetEnumerator();
 				while(item.MoveNext())
 				{
 					// Values are cast to string, so a non-string value throws, is traced, and
 					// leaves the copy with only the entries added before it.
-					string aa =(string) this.PrivilegeList[item.Current];
+					string value =(string) this.PrivilegeList[item.Current];
 					// Entries with null values are dropped from the copy.
-					if(aa != null)
-						p_.PrivilegeList.Add(item.Current,aa);
+					if(value != null)
+						copy.PrivilegeList.Add(item.Current,value);
 
 				}
 			}
@@ -355,7 +355,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 
 			IBM.Data.Tools.Utilities.Common.VSTrace.ExitIf(IBM.Data.Tools.Utilities.Common.VSTrace.GetTraceSwitch(IBM.Data.Tools.Utilities.Common.VSComponent.CLIImp_Syntax_Validation).TraceInfo);
-			return p_;
+			return copy;
 		}
 
 	}
