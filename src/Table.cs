@@ -223,7 +223,7 @@ namespace IBM.Data.Tools.BravoZa
 							// column, so the column table is rebuilt from all rows each time the
 							// name recurs.
 							string columnsxml = "//INDEX[INDNAME=concat('" + (Ind.Name ?? "").Replace("'", "',\"'\",'") + "','')]";
-							XmlNodeList colsNode = indexDoc.SelectNodes(@columnsxml);
+							XmlNodeList colsNode = indexDoc.SelectNodes(columnsxml);
 
 							if (colsNode == null || colsNode.Count == 0)
 							{
@@ -514,9 +514,9 @@ namespace IBM.Data.Tools.BravoZa
 					// differs.
 					if (tableObject.ListOfTriggers.Count == ListOfTriggers.Count)
 					{
-						string skdText = null;
-						skdText = dataConn.VsConnInst.TriggerObjectProvider.GenerateAlterStatement(tableObject.ListOfTriggers, ListOfTriggers);
-						if (skdText != null && skdText.Trim().Length > 0) // actuall comparision of trigger text
+						string alterStatement = null;
+						alterStatement = dataConn.VsConnInst.TriggerObjectProvider.GenerateAlterStatement(tableObject.ListOfTriggers, ListOfTriggers);
+						if (alterStatement != null && alterStatement.Trim().Length > 0) // actuall comparision of trigger text
 							returnValue = true;
 					}
 					else
@@ -654,9 +654,9 @@ namespace IBM.Data.Tools.BravoZa
 				for (int i = 0; i < originalList.Count; i++)
 				{
 					DB2Trigger triggerOriginal = originalList[i] as DB2Trigger;
-					DB2Trigger t2 = (DB2Trigger)triggerOriginal.Clone();
+					DB2Trigger triggerCopy = (DB2Trigger)triggerOriginal.Clone();
 
-					triggers.Add(t2);
+					triggers.Add(triggerCopy);
 				}
 			}
 			catch (Exception ex)
@@ -686,7 +686,7 @@ namespace IBM.Data.Tools.BravoZa
 					Core columnValue = originalList[key] as Core;
 					if (columnValue != null)
 					{
-						Core columnValueCopy = (Core)columnValue.Clone();
+						Core columnValueCopy = columnValue.Clone();
 						columns.Add(key, columnValueCopy);
 					}
 					else
