@@ -29,9 +29,9 @@ namespace IBM.Data.Tools.BravoZa
 			set { this.isUnique = value;  }
 		}
 
-		public override int Create(string strAlterClause)
+		public override int Create(string strCreateClause)
 		{
-			return ((DataConn)this.Parent).VsConnInst.UniqueKeysObjectProvider.ExecuteCreateObject(this,strAlterClause);
+			return ((DataConn)this.Parent).VsConnInst.UniqueKeysObjectProvider.ExecuteCreateObject(this,strCreateClause);
 		}
 
 		public override int Alter(IServerCore otherObj, string strAlterClause)
