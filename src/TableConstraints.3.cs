@@ -246,17 +246,17 @@ namespace IBM.Data.Tools.BravoZa {
             index.Comment = nd.SelectSingleNode("REMARKS").InnerXml;
 
           String quote = "\"";
-          XmlNodeList nodeList1 = null;
+          XmlNodeList indexRows = null;
           // The name has already been through FormatModelIdentifier, so any double quotes are
           // stripped before it is put inside the quoted XPath literal. A name that still held a
           // quote would break the query.
           if( index.Name.IndexOf( "\"") < 0 )
-            nodeList1 = xmlDocument.SelectNodes("INDEXS/INDEX[INDNAME=" + quote + index.Name + quote + "]" );
+            indexRows = xmlDocument.SelectNodes("INDEXS/INDEX[INDNAME=" + quote + index.Name + quote + "]" );
           else 
-            nodeList1 = xmlDocument.SelectNodes("INDEXS/INDEX[INDNAME=" + quote + index.Name.Replace("\"","") + quote + "]" );
+            indexRows = xmlDocument.SelectNodes("INDEXS/INDEX[INDNAME=" + quote + index.Name.Replace("\"","") + quote + "]" );
           // Fallback for lowercase element names.
-          if( nodeList1 == null || nodeList1.Count == 0 )
-            nodeList1 = xmlDocument.SelectNodes("INDEXS/INDEX[indname=" + quote + index.Name.Replace("\"","") + quote + "]" );
+          if( indexRows == null || indexRows.Count == 0 )
+            indexRows = xmlDocument.SelectNodes("INDEXS/INDEX[indname=" + quote + index.Name.Replace("\"","") + quote + "]" );
 
           if( index.IndexType != null ) {
             if( index.IndexType.ToUpper() == "XML INDEX" ) {
@@ -268,7 +268,7 @@ namespace IBM.Data.Tools.BravoZa {
               if (colname != null)
                 index.Column = colname.InnerXml;
             } else {
-              IEnumerator ndEnum = nodeList1.GetEnumerator();
+              IEnumerator ndEnum = indexRows.GetEnumerator();
               DataTable indexColumns = new DataTable();
               indexColumns.Columns.Add(CNLS.loadString("COL_SEL_WGT_NAME"), typeof(String) );
               indexColumns.Columns.Add(CNLS.loadString("COL_SEL_WGT_DATATYPE"), typeof(String) );
@@ -292,23 +292,23 @@ namespace IBM.Data.Tools.BravoZa {
               {
                 while (enumerator.MoveNext())
                 {
-                    KeyValuePair<int, XmlNode> node11 = enumerator.Current;
+                    KeyValuePair<int, XmlNode> entry = enumerator.Current;
                     object[] dataRow = new object[3];
-                    XmlNode nd1 = node11.Value;
-                    XmlNode colname = nd1.SelectSingleNode("COLNAME");
+                    XmlNode columnRow = entry.Value;
+                    XmlNode colname = columnRow.SelectSingleNode("COLNAME");
                     if (colname == null)
                     {
-                        colname = nd1.SelectSingleNode("colname");
+                        colname = columnRow.SelectSingleNode("colname");
                     }
                     if (colname != null)
                     {
                         dataRow[0] = SQLIdentifierFormatter.FormatModelIdentifier(colname.InnerXml);
                     }
                     String sortOrder = null;
-                    XmlNode colorder = nd1.SelectSingleNode("COLORDER");
+                    XmlNode colorder = columnRow.SelectSingleNode("COLORDER");
                     if (colorder == null)
                     {
-                        colorder = nd1.SelectSingleNode("colorder");
+                        colorder = columnRow.SelectSingleNode("colorder");
                     }
                     if (colorder != null)
                     {
@@ -322,10 +322,10 @@ namespace IBM.Data.Tools.BravoZa {
                             dataRow[2] = "Desc";
                         }
                     }
-                    XmlNode typename = nd1.SelectSingleNode("TYPENAME");
+                    XmlNode typename = columnRow.SelectSingleNode("TYPENAME");
                     if (typename == null)
                     {
-                        typename = nd1.SelectSingleNode("typename");
+                        typename = columnRow.SelectSingleNode("typename");
                     }
                     if (typename != null)
                     {
