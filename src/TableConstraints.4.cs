@@ -161,7 +161,7 @@ namespace IBM.Data.Tools.BravoZa
 								// DECFLOAT storage bytes become digits: 8 gives 16 and 16 gives
 								// 34. Any other value leaves Length unset. This reads TYPENAME
 								// again and would throw if that element were absent.
-								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == VSDataType.SQL_TYPE_DECFLOAT)
+								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_DECFLOAT)
 								{
 									int storageLength = Convert.ToInt32(node.InnerXml);
 									switch (storageLength)
@@ -282,7 +282,7 @@ namespace IBM.Data.Tools.BravoZa
 							column.IsBinaryData = IsCharTypeWithLength(column.DataType, node.InnerXml);
 							// A BINARY type name forces IsBinaryData to true even when
 							// IsCharTypeWithLength returns false.
-							if (!((ColumnDefinition)column).IsBinaryData && columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == VSDataType.SQL_TYPE_BINARY)
+							if (!((ColumnDefinition)column).IsBinaryData && columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_BINARY)
 							{
 								column.IsBinaryData = true;
 							}
@@ -319,7 +319,7 @@ namespace IBM.Data.Tools.BravoZa
 								// fractional-second digits in SCALE. They are moved to Precision
 								// and Scale is reset to 0, so SCALE 6 gives Precision 6, Scale 0.
 								// The empty catch ignores a missing TYPENAME here.
-								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == "TIMESTAMP" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == "TIMESTMP")
+								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTAMP" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTMP")
 								{
 									if (((ColumnDefinition)column).Scale > 0)
 									{
@@ -328,7 +328,7 @@ namespace IBM.Data.Tools.BravoZa
 										column.Scale = 0;
 									}
 								}
-								else if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == VSDataType.SQL_TYPE_TIMESTAMP_WITH_TIMEZONE || columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == "TIMESTAMPWITHTIMEZONE" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == "TIMESTZ")
+								else if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_TIMESTAMP_WITH_TIMEZONE || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTAMPWITHTIMEZONE" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTZ")
 								{
 									if (((ColumnDefinition)column).Scale > 0)
 									{
@@ -359,7 +359,7 @@ namespace IBM.Data.Tools.BravoZa
 						{
 							ApplyColumnTypeDetails(ref column);
 						}
-						ListOfColumns.Add((object)columnIndex++, (object)column);
+						ListOfColumns.Add(columnIndex++, column);
 					}
 				}
 			}

@@ -148,7 +148,7 @@ namespace IBM.Data.Tools.BravoZa
 						keyModel = PrimaryKey;
 						if (keyModel != null)
 						{
-							keyModel.ListOfColumns.Add((object) colseq, (object) col);
+							keyModel.ListOfColumns.Add(colseq, col);
 						}
 						continue;
 					}
@@ -178,7 +178,7 @@ namespace IBM.Data.Tools.BravoZa
 					{
 						keyModel.SchemaName = node.InnerXml;
 					}
-					keyModel.ListOfColumns.Add((object) colseq, (object) col);
+					keyModel.ListOfColumns.Add(colseq, col);
 					PrimaryKey = keyModel;
 				}
 			}
