@@ -218,7 +218,7 @@ namespace IBM.Data.Tools.BravoZa
 						node = columnNode.SelectSingleNode("DEFAULT");
 						if (node != null)
 						{
-							((ColumnDefinition)column).DefaultValue = node.InnerXml;
+							column.DefaultValue = node.InnerXml;
 						}
 						generated = "";
 						node = null;
@@ -230,21 +230,21 @@ namespace IBM.Data.Tools.BravoZa
 						// When GENERATED is "1", a non-empty default is reformatted with single
 						// quotes. This must run before the empty-default check below so that S and
 						// U only fill in when no catalog default exists.
-						if (string.Compare(generated, "1", true) == 0 && ((ColumnDefinition)column).DefaultValue != null && ((ColumnDefinition)column).DefaultValue.Length != 0)
+						if (string.Compare(generated, "1", true) == 0 && column.DefaultValue != null && column.DefaultValue.Length != 0)
 						{
-							((ColumnDefinition)column).DefaultValue = SQLIdentifierFormatter.FormatModelIdentifierWithSingleQuote(((ColumnDefinition)column).DefaultValue);
+							column.DefaultValue = SQLIdentifierFormatter.FormatModelIdentifierWithSingleQuote(column.DefaultValue);
 						}
-						if (((ColumnDefinition)column).DefaultValue == null || ((ColumnDefinition)column).DefaultValue.Length == 0)
+						if (column.DefaultValue == null || column.DefaultValue.Length == 0)
 						{
 							// GENERATED "S" and "U" supply CURRENT SQLID or USER only when DEFAULT
 							// was absent or empty.
 							if (string.Compare(generated, "S", true) == 0)
 							{
-								((ColumnDefinition)column).DefaultValue = "CURRENT SQLID";
+								column.DefaultValue = "CURRENT SQLID";
 							}
 							if (string.Compare(generated, "U", true) == 0)
 							{
-								((ColumnDefinition)column).DefaultValue = "USER";
+								column.DefaultValue = "USER";
 							}
 						}
 						node = null;
@@ -282,7 +282,7 @@ namespace IBM.Data.Tools.BravoZa
 							column.IsBinaryData = IsCharTypeWithLength(column.DataType, node.InnerXml);
 							// A BINARY type name forces IsBinaryData to true even when
 							// IsCharTypeWithLength returns false.
-							if (!((ColumnDefinition)column).IsBinaryData && columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_BINARY)
+							if (!column.IsBinaryData && columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_BINARY)
 							{
 								column.IsBinaryData = true;
 							}
@@ -321,18 +321,18 @@ namespace IBM.Data.Tools.BravoZa
 								// The empty catch ignores a missing TYPENAME here.
 								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTAMP" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTMP")
 								{
-									if (((ColumnDefinition)column).Scale > 0)
+									if (column.Scale > 0)
 									{
-										column.Precision = ((ColumnDefinition)column).Scale;
+										column.Precision = column.Scale;
 										precisionSet = true;
 										column.Scale = 0;
 									}
 								}
 								else if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_TIMESTAMP_WITH_TIMEZONE || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTAMPWITHTIMEZONE" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTZ")
 								{
-									if (((ColumnDefinition)column).Scale > 0)
+									if (column.Scale > 0)
 									{
-										column.Precision = ((ColumnDefinition)column).Scale;
+										column.Precision = column.Scale;
 										precisionSet = true;
 										column.Scale = 0;
 									}
@@ -353,7 +353,7 @@ namespace IBM.Data.Tools.BravoZa
 						// 34.
 						if (!precisionSet && (column.DataType.Equals(VSDataType.SQL_TYPE_DECIMAL) || column.DataType.Equals(VSDataType.SQL_TYPE_FLOAT) || column.DataType.Equals(VSDataType.SQL_TYPE_NUMERIC) || column.DataType.Equals(VSDataType.SQL_TYPE_DECFLOAT)))
 						{
-							column.Precision = ((ColumnDefinition)column).Length;
+							column.Precision = column.Length;
 						}
 						if (isInformixConnection)
 						{

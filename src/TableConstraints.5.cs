@@ -19,7 +19,7 @@ namespace IBM.Data.Tools.BravoZa
 				// Length packs both qualifier codes: bits 4-7 hold the start code, bits 0-3 the
 				// end code. For example, 0x4A (74) gives start 4 and end 10, so the qualifier is
 				// "DAY TO SECOND".
-				int encoded = Convert.ToInt32( ((ColumnDefinition)column).Length );
+				int encoded = Convert.ToInt32( column.Length );
 				int startCode = encoded >> 4 & 15;
 				int endCode = encoded & 15;
 				string startQualifier = "";
@@ -100,13 +100,13 @@ namespace IBM.Data.Tools.BravoZa
 			{
 				// Length holds a 16-bit packed value. A negative reading is the same bits taken as
 				// signed, so adding 65536 restores the unsigned value, e.g. -32513 becomes 33023.
-				int length = Convert.ToInt32( ((ColumnDefinition)column).Length );
+				int length = Convert.ToInt32( column.Length );
 				if ( length < 0 )
 				{
 					length += 65536;
 				}
 
-				((ColumnDefinition)column).Reserve = length / 256;
+				column.Reserve = length / 256;
 				// The high byte goes to Reserve and the low byte stays in Length. For 33023
 				// (0x80FF), Reserve is 128 and Length is 255.
 				column.Length = length - length / 256 * 256;
@@ -114,10 +114,10 @@ namespace IBM.Data.Tools.BravoZa
 
 			// With no default, nothing below applies. Time qualifier and length changes above are
 			// already stored on the column.
-			if ( ((ColumnDefinition)column).DefaultValue == null )
+			if ( column.DefaultValue == null )
 				return;
 
-			string defaultValue = ((ColumnDefinition)column).DefaultValue.Trim();
+			string defaultValue = column.DefaultValue.Trim();
 
 			if ( column.DataType.Trim().Equals( VSDataType.SQL_TYPE_CHAR ) ||
 				column.DataType.Trim().Equals( VSDataType.SQL_TYPE_NCHAR ) ||
@@ -147,7 +147,7 @@ namespace IBM.Data.Tools.BravoZa
 				}
 			}
 
-			((ColumnDefinition)column).DefaultValue = defaultValue;
+			column.DefaultValue = defaultValue;
 		}
 
 		private void AppendPrimaryKeysXml ( XmlDocument in_xml_doc, XmlNode in_parent ) 

@@ -346,24 +346,21 @@ namespace IBM.Data.Tools.BravoZa
                         tempNode = createAndAppendNode(doc, "LENGTH", columnNode);
                         if (tempNode != null)
                         {
-                            // Length, Scale, AllowNulls, DefaultValue, IsBinaryData and Precision
-                            // are read through the ColumnDefinition type. The other fields are
-                            // read from ColumnDefinition2 directly.
-                            tempNode.InnerText = ((ColumnDefinition)c).Length.ToString();
+                            tempNode.InnerText = c.Length.ToString();
                         }
 
                         tempNode = null;
                         tempNode = createAndAppendNode(doc, "SCALE", columnNode);
                         if (tempNode != null)
                         {
-                            tempNode.InnerText = ((ColumnDefinition)c).Scale.ToString();
+                            tempNode.InnerText = c.Scale.ToString();
                         }
 
                         tempNode = null;
                         tempNode = createAndAppendNode(doc, "NULLS", columnNode);
                         if (tempNode != null)
                         {
-                            tempNode.InnerText = ((ColumnDefinition)c).AllowNulls.ToString();
+                            tempNode.InnerText = c.AllowNulls.ToString();
                         }
 
                         tempNode = null;
@@ -394,7 +391,7 @@ namespace IBM.Data.Tools.BravoZa
                         tempNode = createAndAppendNode(doc, "DEFAULTVALUE", columnNode);
                         if (tempNode != null)
                         {
-                            tempNode.InnerText = ((ColumnDefinition)c).DefaultValue;
+                            tempNode.InnerText = c.DefaultValue;
                         }
 
                         tempNode = null;
@@ -422,7 +419,7 @@ namespace IBM.Data.Tools.BravoZa
                         tempNode = createAndAppendNode(doc, "ISBINARYDATA", columnNode);
                         if (tempNode != null)
                         {
-                            tempNode.InnerText = ((ColumnDefinition)c).IsBinaryData.ToString();
+                            tempNode.InnerText = c.IsBinaryData.ToString();
                         }
 
                         tempNode = null;
@@ -443,7 +440,7 @@ namespace IBM.Data.Tools.BravoZa
                         tempNode = createAndAppendNode(doc, "PRECISION", columnNode);
                         if (tempNode != null)
                         {
-                            tempNode.InnerText = ((ColumnDefinition)c).Precision.ToString();
+                            tempNode.InnerText = c.Precision.ToString();
                         }
 
                         tempNode = null;
