@@ -529,7 +529,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <returns>>=0 if the Execution was successful, <0 if something goes wrong</returns>
         override public int Create(string syntax)
         {
-            return ((VSProviderObjectBase<ITrigger>)((DataConn)Parent).VsConnInst.TriggerObjectProvider).ExecuteCreateObject(this, syntax);
+            return ((DataConn)Parent).VsConnInst.TriggerObjectProvider.ExecuteCreateObject(this, syntax);
         } // Create
 
 
@@ -542,7 +542,7 @@ namespace IBM.Data.Tools.BravoZa
         {
             // The provider's return value is passed straight through: zero or more means success,
             // negative means failure.
-            return ((VSProviderObjectBase<ITrigger>)((DataConn)Parent).VsConnInst.TriggerObjectProvider).ExecuteAlterObject(this, (ITrigger)newTrigger, syntax);
+            return ((DataConn)Parent).VsConnInst.TriggerObjectProvider.ExecuteAlterObject(this, (ITrigger)newTrigger, syntax);
         }//Alter  
 
 
@@ -552,7 +552,7 @@ namespace IBM.Data.Tools.BravoZa
         /// <returns>>=0 if the drop was successful, <0 if something goes wrong</returns>
         override public int Drop(string syntax)
         {
-            return ((VSProviderObjectBase<ITrigger>)((DataConn)Parent).VsConnInst.TriggerObjectProvider).ExecuteDropObject(this, syntax);
+            return ((DataConn)Parent).VsConnInst.TriggerObjectProvider.ExecuteDropObject(this, syntax);
         } //Drop
 
         /// <summary>
@@ -560,7 +560,7 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         override public UIPropertyClass GetUIParamProperties()
         {
-            return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.TriggerObjectProvider).UIParamPropertiesInst;
+            return ((DataConn)this.Parent).VsConnInst.TriggerObjectProvider.UIParamPropertiesInst;
         }
 
         /// <summary>
@@ -570,10 +570,10 @@ namespace IBM.Data.Tools.BravoZa
         /// <returns></returns>
         public override UIPropertyClass CreateUIParamPropertyInst()
         {
-            ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.TriggerObjectProvider).CreateUIParamPropertyInst();
+            ((DataConn)this.Parent).VsConnInst.TriggerObjectProvider.CreateUIParamPropertyInst();
             // CreateUIParamPropertyInst is called first so the detail pane reads a freshly built
             // instance, not one left from an earlier edit.
-            return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.TriggerObjectProvider).UIParamPropertiesInst;
+            return ((DataConn)this.Parent).VsConnInst.TriggerObjectProvider.UIParamPropertiesInst;
         }
 
         /// <summary>
@@ -583,11 +583,11 @@ namespace IBM.Data.Tools.BravoZa
         public override UIPropertyClass InitializeUIParamProperties()
         {
             // Initialize the param property instance with data from this trigger
-            ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.TriggerObjectProvider).
+            ((DataConn)this.Parent).VsConnInst.TriggerObjectProvider.
                                      InitializeUIParamPropertyInst(this);
             // The instance returned is shared by the connection's trigger provider, so it holds
             // data from whichever trigger was initialized last.
-            return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.TriggerObjectProvider).UIParamPropertiesInst;
+            return ((DataConn)this.Parent).VsConnInst.TriggerObjectProvider.UIParamPropertiesInst;
         }
     } // DB2Trigger
     // --------------------------------------------------------------------------

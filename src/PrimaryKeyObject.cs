@@ -39,19 +39,19 @@ namespace IBM.Data.Tools.BravoZa
 
         public override int Create(string pSQL)
         {
-            return ((VSProviderObjectBase<IPrimaryKey>)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).ExecuteCreateObject(this, pSQL);
+            return ((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider.ExecuteCreateObject(this, pSQL);
         }
 
         public override int Alter(IServerCore OriginalObj, string pSQL)
         {
             // OriginalObj must implement IPrimaryKey, so the provider can compare old and new
             // definitions.
-            return ((VSProviderObjectBase<IPrimaryKey>)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).ExecuteAlterObject(this, (IPrimaryKey)OriginalObj, pSQL);
+            return ((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider.ExecuteAlterObject(this, (IPrimaryKey)OriginalObj, pSQL);
         }
 
         public override int Drop(string pSQL)
         {
-            return ((VSProviderObjectBase<IPrimaryKey>)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).ExecuteDropObject(this, pSQL);
+            return ((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider.ExecuteDropObject(this, pSQL);
         }
         #endregion
 
@@ -62,7 +62,7 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public override UIPropertyClass GetUIParamProperties()
         {
-            return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).UIParamPropertiesInst;
+            return ((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider.UIParamPropertiesInst;
         }
 
         /// <summary>
@@ -71,8 +71,8 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public override UIPropertyClass CreateUIParamPropertyInst()
         {
-            ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).CreateUIParamPropertyInst();
-            return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).UIParamPropertiesInst;
+            ((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider.CreateUIParamPropertyInst();
+            return ((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider.UIParamPropertiesInst;
         }
 
         /// <summary>
@@ -80,8 +80,8 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public override UIPropertyClass InitializeUIParamProperties()
         {
-            ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).InitializeUIParamPropertyInst(this);
-            return ((VSDbProviderObjectBase)((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider).UIParamPropertiesInst;
+            ((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider.InitializeUIParamPropertyInst(this);
+            return ((DataConn)this.Parent).VsConnInst.PrimaryKeysObjectProvider.UIParamPropertiesInst;
         }
         #endregion
     }
