@@ -114,7 +114,7 @@ namespace IBM.Data.Tools.BravoZa
 
 		public override UIPropertyClass InitializeUIParamProperties()
 		{
-			((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.InitializeUIParamPropertyInst(this as IServerCore);
+			((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.InitializeUIParamPropertyInst(this);
 			return ((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.UIParamPropertiesInst;
 		}
 

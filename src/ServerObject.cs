@@ -159,7 +159,7 @@ namespace IBM.Data.Tools.BravoZa
 		
 			try {
 				// Walking backwards keeps the remaining indexes valid while items are removed.
-				List<IPrivilege> privilegeList = (List<IPrivilege>)this.ListOfPrivileges;
+				List<IPrivilege> privilegeList = this.ListOfPrivileges;
 				if (privilegeList != null) {
 					for (int index = privilegeList.Count - 1; index >= 0; index--) {
 						Privilege privilege = (Privilege)privilegeList[index];
