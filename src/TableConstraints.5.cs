@@ -152,7 +152,7 @@ namespace IBM.Data.Tools.BravoZa
 
 		private void AppendPrimaryKeysXml ( XmlDocument in_xml_doc, XmlNode in_parent ) 
 		{
-			XmlNode tabaltNode = null, childNode = null, colc;
+			XmlNode primaryKeysNode = null, childNode = null, colc;
 			IEnumerator iterator;
 			ColumnDefinition2 dbCol;
 			
@@ -167,11 +167,11 @@ namespace IBM.Data.Tools.BravoZa
 					( this.PrimaryKey.ListOfColumns.Count == 0 ) ) 
 					return;
 
-				tabaltNode = createAndAppendNode ( in_xml_doc, "PRIMARYKEYS", in_parent );
+				primaryKeysNode = createAndAppendNode ( in_xml_doc, "PRIMARYKEYS", in_parent );
 
-				if ( tabaltNode != null ) 
+				if ( primaryKeysNode != null ) 
 				{
-					childNode = createAndAppendNode ( in_xml_doc, "PRIMARYKEY", tabaltNode );
+					childNode = createAndAppendNode ( in_xml_doc, "PRIMARYKEY", primaryKeysNode );
 
 					if ( childNode == null )
 						return;
