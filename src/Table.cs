@@ -69,10 +69,8 @@ namespace IBM.Data.Tools.BravoZa
 					XmlNodeList indNodes = null;
 					if (inputXML_indexes.Trim().Length != 0)
 					{
-						object parent = base.Parent;
 						indexDoc = new XmlDocument();
 						indexDoc.LoadXml(inputXML_indexes);
-						XmlNode newDS = indexDoc.SelectSingleNode("NewDataSet");
 						indNodes = indexDoc.SelectNodes("//INDEX");
 					}
 

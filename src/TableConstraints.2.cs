@@ -36,7 +36,6 @@ namespace IBM.Data.Tools.BravoZa
 
 				doc = new System.Xml.XmlDocument (); 
 				doc.LoadXml (xml);
-				System.Xml.XmlNode descendant = doc.SelectSingleNode ("NewDataSet"); 
 
 				// The name and schema fall back to lowercase element names because XPath matching
 				// is case-sensitive; other elements are matched in uppercase only.

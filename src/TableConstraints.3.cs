@@ -20,7 +20,6 @@ namespace IBM.Data.Tools.BravoZa {
         }
         XmlDocument xmlDocument = new XmlDocument();
         xmlDocument.LoadXml(indexXml);
-        XmlNode doc = xmlDocument.SelectSingleNode("NewDataSet");
         XmlNodeList list = xmlDocument.SelectNodes("INDEXS/INDEX");
         if( list == null || list.Count == 0 )
           return;
