@@ -169,11 +169,11 @@ namespace IBM.Data.Tools.BravoZa
 		
 	
 		/// <summary>
-		/// Overload taking a document and parent node; it never reads either argument. It only
+		/// Index part of the table XML; it never reads the document or the parent node. It only
 		/// traces entry and returns early when ListOfIndexes is null or empty, and any exception is
 		/// traced under id 421 and not rethrown.
 		/// </summary>
-		private void  LoadIndexes(System.Xml.XmlDocument doc,System.Xml.XmlNode parentNode)
+		private void  AppendIndexesXml(System.Xml.XmlDocument doc,System.Xml.XmlNode parentNode)
 		{
 			try
 			{
