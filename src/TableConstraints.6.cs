@@ -45,7 +45,7 @@ namespace IBM.Data.Tools.BravoZa
 				{
 					return;
 				}
-				IEnumerator ienem = primaryKeycols.GetEnumerator();
+				IEnumerator primaryKeyEnum = primaryKeycols.GetEnumerator();
 				DataConn dc = (DataConn) Parent;
 
 				if (dc == null || dc.VsConnInst == null)
@@ -60,9 +60,9 @@ namespace IBM.Data.Tools.BravoZa
 				// The CONSTNAME the current key was read under, before NEW mode renames it.
 				string keyConstName = null;
 				bool newKey = false;
-				while (ienem.MoveNext())
+				while (primaryKeyEnum.MoveNext())
 				{
-					nd = ienem.Current as XmlNode;
+					nd = primaryKeyEnum.Current as XmlNode;
 					if (nd == null)
 					{
 						continue;
