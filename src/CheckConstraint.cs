@@ -121,8 +121,7 @@ namespace IBM.Data.Tools.BravoZa
 		public override Core Copy()
 		{
 			// The shallow copy shares the privilege and role lists with the source object.
-			Core copy = this.MemberwiseClone() as Core;
-			return copy;
+			return this.MemberwiseClone() as Core;
 		}
 		#endregion
 	}
