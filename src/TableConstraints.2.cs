@@ -152,7 +152,7 @@ namespace IBM.Data.Tools.BravoZa
 				if (privilegesNode!=null )
 				{
 					privilegesXml = privilegesNode.OuterXml; 
-					((ServerObject)this).OpenDesigner(privilegesXml,mode);
+					OpenDesigner(privilegesXml,mode);
 				}
 			}
 
