@@ -114,15 +114,14 @@ namespace IBM.Data.Tools.BravoZa
 
 		public override UIPropertyClass InitializeUIParamProperties()
 		{
-			((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.InitializeUIParamPropertyInst(this as IServerCore);
+			((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.InitializeUIParamPropertyInst(this);
 			return ((DataConn)Parent).VsConnInst.ConstraintsObjectProvider.UIParamPropertiesInst;
 		}
 
 		public override Core Copy()
 		{
 			// The shallow copy shares the privilege and role lists with the source object.
-			Core copy = this.MemberwiseClone() as Core;
-			return copy;
+			return this.MemberwiseClone() as Core;
 		}
 		#endregion
 	}

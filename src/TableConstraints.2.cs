@@ -36,7 +36,6 @@ namespace IBM.Data.Tools.BravoZa
 
 				doc = new System.Xml.XmlDocument (); 
 				doc.LoadXml (xml);
-				System.Xml.XmlNode descendant = doc.SelectSingleNode ("NewDataSet"); 
 
 				// The name and schema fall back to lowercase element names because XPath matching
 				// is case-sensitive; other elements are matched in uppercase only.
@@ -153,7 +152,7 @@ namespace IBM.Data.Tools.BravoZa
 				if (privilegesNode!=null )
 				{
 					privilegesXml = privilegesNode.OuterXml; 
-					((ServerObject)this).OpenDesigner(privilegesXml,mode);
+					OpenDesigner(privilegesXml,mode);
 				}
 			}
 
@@ -170,11 +169,11 @@ namespace IBM.Data.Tools.BravoZa
 		
 	
 		/// <summary>
-		/// Overload taking a document and parent node; it never reads either argument. It only
+		/// Index part of the table XML; it never reads the document or the parent node. It only
 		/// traces entry and returns early when ListOfIndexes is null or empty, and any exception is
 		/// traced under id 421 and not rethrown.
 		/// </summary>
-		private void  LoadIndexes(System.Xml.XmlDocument doc,System.Xml.XmlNode parentNode)
+		private void  AppendIndexesXml(System.Xml.XmlDocument doc,System.Xml.XmlNode parentNode)
 		{
 			try
 			{

@@ -62,9 +62,9 @@ namespace IBM.Data.Tools.BravoZa
 							continue;
 						}
 						column = new ColumnDefinition2(dataConn.VsConnInst);
-						// isDirty is set from a provider feature for every column. When it is
+						// isInformixConnection is set from a provider feature for every column. When it is
 						// true, ApplyColumnTypeDetails adjusts each column before it is added.
-						isDirty = dataConn.VsConnInst.ListOfFeatures.IsFeatureSupported((ProviderFeature)68);
+						isInformixConnection = dataConn.VsConnInst.ListOfFeatures.IsFeatureSupported((ProviderFeature)68);
 						if (openMode == Core.DesignerOpenMode.Normal)
 						{
 							column.ActionFlag = ACTION_FLAG.NONE.ToString();
@@ -161,7 +161,7 @@ namespace IBM.Data.Tools.BravoZa
 								// DECFLOAT storage bytes become digits: 8 gives 16 and 16 gives
 								// 34. Any other value leaves Length unset. This reads TYPENAME
 								// again and would throw if that element were absent.
-								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == VSDataType.SQL_TYPE_DECFLOAT)
+								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_DECFLOAT)
 								{
 									int storageLength = Convert.ToInt32(node.InnerXml);
 									switch (storageLength)
@@ -218,7 +218,7 @@ namespace IBM.Data.Tools.BravoZa
 						node = columnNode.SelectSingleNode("DEFAULT");
 						if (node != null)
 						{
-							((ColumnDefinition)column).DefaultValue = node.InnerXml;
+							column.DefaultValue = node.InnerXml;
 						}
 						generated = "";
 						node = null;
@@ -230,21 +230,21 @@ namespace IBM.Data.Tools.BravoZa
 						// When GENERATED is "1", a non-empty default is reformatted with single
 						// quotes. This must run before the empty-default check below so that S and
 						// U only fill in when no catalog default exists.
-						if (string.Compare(generated, "1", true) == 0 && ((ColumnDefinition)column).DefaultValue != null && ((ColumnDefinition)column).DefaultValue.Length != 0)
+						if (string.Compare(generated, "1", true) == 0 && column.DefaultValue != null && column.DefaultValue.Length != 0)
 						{
-							((ColumnDefinition)column).DefaultValue = SQLIdentifierFormatter.FormatModelIdentifierWithSingleQuote(((ColumnDefinition)column).DefaultValue);
+							column.DefaultValue = SQLIdentifierFormatter.FormatModelIdentifierWithSingleQuote(column.DefaultValue);
 						}
-						if (((ColumnDefinition)column).DefaultValue == null || ((ColumnDefinition)column).DefaultValue.Length == 0)
+						if (column.DefaultValue == null || column.DefaultValue.Length == 0)
 						{
 							// GENERATED "S" and "U" supply CURRENT SQLID or USER only when DEFAULT
 							// was absent or empty.
 							if (string.Compare(generated, "S", true) == 0)
 							{
-								((ColumnDefinition)column).DefaultValue = "CURRENT SQLID";
+								column.DefaultValue = "CURRENT SQLID";
 							}
 							if (string.Compare(generated, "U", true) == 0)
 							{
-								((ColumnDefinition)column).DefaultValue = "USER";
+								column.DefaultValue = "USER";
 							}
 						}
 						node = null;
@@ -282,7 +282,7 @@ namespace IBM.Data.Tools.BravoZa
 							column.IsBinaryData = IsCharTypeWithLength(column.DataType, node.InnerXml);
 							// A BINARY type name forces IsBinaryData to true even when
 							// IsCharTypeWithLength returns false.
-							if (!((ColumnDefinition)column).IsBinaryData && columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == VSDataType.SQL_TYPE_BINARY)
+							if (!column.IsBinaryData && columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_BINARY)
 							{
 								column.IsBinaryData = true;
 							}
@@ -319,20 +319,20 @@ namespace IBM.Data.Tools.BravoZa
 								// fractional-second digits in SCALE. They are moved to Precision
 								// and Scale is reset to 0, so SCALE 6 gives Precision 6, Scale 0.
 								// The empty catch ignores a missing TYPENAME here.
-								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == "TIMESTAMP" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == "TIMESTMP")
+								if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTAMP" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTMP")
 								{
-									if (((ColumnDefinition)column).Scale > 0)
+									if (column.Scale > 0)
 									{
-										column.Precision = ((ColumnDefinition)column).Scale;
+										column.Precision = column.Scale;
 										precisionSet = true;
 										column.Scale = 0;
 									}
 								}
-								else if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == VSDataType.SQL_TYPE_TIMESTAMP_WITH_TIMEZONE || columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == "TIMESTAMPWITHTIMEZONE" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToString().ToUpper() == "TIMESTZ")
+								else if (columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == VSDataType.SQL_TYPE_TIMESTAMP_WITH_TIMEZONE || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTAMPWITHTIMEZONE" || columnNode.SelectSingleNode("TYPENAME").InnerText.ToUpper() == "TIMESTZ")
 								{
-									if (((ColumnDefinition)column).Scale > 0)
+									if (column.Scale > 0)
 									{
-										column.Precision = ((ColumnDefinition)column).Scale;
+										column.Precision = column.Scale;
 										precisionSet = true;
 										column.Scale = 0;
 									}
@@ -353,13 +353,13 @@ namespace IBM.Data.Tools.BravoZa
 						// 34.
 						if (!precisionSet && (column.DataType.Equals(VSDataType.SQL_TYPE_DECIMAL) || column.DataType.Equals(VSDataType.SQL_TYPE_FLOAT) || column.DataType.Equals(VSDataType.SQL_TYPE_NUMERIC) || column.DataType.Equals(VSDataType.SQL_TYPE_DECFLOAT)))
 						{
-							column.Precision = ((ColumnDefinition)column).Length;
+							column.Precision = column.Length;
 						}
-						if (isDirty)
+						if (isInformixConnection)
 						{
 							ApplyColumnTypeDetails(ref column);
 						}
-						ListOfColumns.Add((object)columnIndex++, (object)column);
+						ListOfColumns.Add(columnIndex++, column);
 					}
 				}
 			}

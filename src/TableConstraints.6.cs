@@ -45,7 +45,7 @@ namespace IBM.Data.Tools.BravoZa
 				{
 					return;
 				}
-				IEnumerator ienem = primaryKeycols.GetEnumerator();
+				IEnumerator primaryKeyEnum = primaryKeycols.GetEnumerator();
 				DataConn dc = (DataConn) Parent;
 
 				if (dc == null || dc.VsConnInst == null)
@@ -60,9 +60,9 @@ namespace IBM.Data.Tools.BravoZa
 				// The CONSTNAME the current key was read under, before NEW mode renames it.
 				string keyConstName = null;
 				bool newKey = false;
-				while (ienem.MoveNext())
+				while (primaryKeyEnum.MoveNext())
 				{
-					nd = ienem.Current as XmlNode;
+					nd = primaryKeyEnum.Current as XmlNode;
 					if (nd == null)
 					{
 						continue;
@@ -148,7 +148,7 @@ namespace IBM.Data.Tools.BravoZa
 						keyModel = PrimaryKey;
 						if (keyModel != null)
 						{
-							keyModel.ListOfColumns.Add((object) colseq, (object) col);
+							keyModel.ListOfColumns.Add(colseq, col);
 						}
 						continue;
 					}
@@ -178,7 +178,7 @@ namespace IBM.Data.Tools.BravoZa
 					{
 						keyModel.SchemaName = node.InnerXml;
 					}
-					keyModel.ListOfColumns.Add((object) colseq, (object) col);
+					keyModel.ListOfColumns.Add(colseq, col);
 					PrimaryKey = keyModel;
 				}
 			}
