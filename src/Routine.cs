@@ -375,9 +375,9 @@ public class Routine : ServerObject
     // Build return type declaration 
     public void BuildReturnTypeDecl(VSConnection connection, out string names)
     {
-        IEnumerator _pps = null ;
-        string _rps = null ;
-        RoutineParameter2 _rttype = null;
+        IEnumerator keys = null ;
+        string message = null ;
+        RoutineParameter2 returnType = null;
         names = "";
 
         if (returnTypeMap == null || returnTypeMap.Count == 0)
@@ -386,22 +386,22 @@ public class Routine : ServerObject
             return;
         }
 
-        _pps = returnTypeMap.Keys.GetEnumerator();
-        _rps = "";
+        keys = returnTypeMap.Keys.GetEnumerator();
+        message = "";
         this.RtnTypeDecl = null ; 
 
-        while (_pps.MoveNext())
+        while (keys.MoveNext())
         {
-            _rps = "";
-            _rttype = (RoutineParameter2) returnTypeMap[_pps.Current];
-            ((ColumnDefinition) _rttype).DefaultValue = null ;
+            message = "";
+            returnType = (RoutineParameter2) returnTypeMap[keys.Current];
+            returnType.DefaultValue = null ;
             if (connection.ListOfFeatures.IsFeatureSupported(ProviderFeature.DB2AddLengthSemantics))
-                this.RtnTypeDecl = this.RtnTypeDecl + _rttype.BuildFullDefinition(connection, out _rps) + " , ";
+                this.RtnTypeDecl = this.RtnTypeDecl + returnType.BuildFullDefinition(connection, out message) + " , ";
             else
-                this.RtnTypeDecl = this.RtnTypeDecl + _rttype.BuildDefinition(connection, out _rps) + " , ";
+                this.RtnTypeDecl = this.RtnTypeDecl + returnType.BuildDefinition(connection, out message) + " , ";
 
-            if (_rps != null && _rps.Length != 0)
-                names = names + _rps;
+            if (message != null && message.Length != 0)
+                names = names + message;
         }
 
         // Trims the " , " tail down to a trailing space, as for the parameter declaration; only
@@ -467,13 +467,13 @@ public class Routine : ServerObject
             // Keys are reused as they are; only the parameter values are cloned.
             newObj.paramMap = new SortedList() ;
             IEnumerator iter = paramMap.Keys.GetEnumerator();
-            RoutineParameter2 buff = null;
-            RoutineParameter2 nb = null;
+            RoutineParameter2 parameter = null;
+            RoutineParameter2 parameterCopy = null;
             while (iter.MoveNext())
             {
-                buff = paramMap[iter.Current] as RoutineParameter2;
-                nb = buff.Clone() as RoutineParameter2;
-                newObj.paramMap.Add(iter.Current, nb);
+                parameter = paramMap[iter.Current] as RoutineParameter2;
+                parameterCopy = parameter.Clone() as RoutineParameter2;
+                newObj.paramMap.Add(iter.Current, parameterCopy);
             }
 
             newObj.ListOfPrivileges = new System.Collections.Generic.List<IPrivilege>();
@@ -485,8 +485,7 @@ public class Routine : ServerObject
                     // throws into the catch below.
                     Privilege buffPriv = ListOfPrivileges[i] as Privilege;
                     Privilege newPriv = (Privilege) buffPriv.Clone();
-                    IPrivilege cloned = newPriv as IPrivilege;
-                    newObj.ListOfPrivileges.Add(cloned);
+                    newObj.ListOfPrivileges.Add(newPriv);
                 }
             }
         } 
