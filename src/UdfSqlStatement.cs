@@ -22,13 +22,13 @@ namespace IBM.Data.Tools.BravoZa
 
         public static void ChooseLookupQuery(DbPlatformName pPlatform)
 		{
-			string defIdName;
+			string query;
 
 			// A nickname found for the platform takes precedence over the platform-specific
 			// defaults below.
-			if(ObjectNameBuilder.TryGetDefaultStatement(pPlatform, ObjectType.UDFTABLE, out defIdName))
+			if(ObjectNameBuilder.TryGetDefaultStatement(pPlatform, ObjectType.UDFTABLE, out query))
 			{
-				defaultSqlStatement = defIdName;
+				defaultSqlStatement = query;
 			}
 			else if(pPlatform.Equals(DbPlatformName.DB2LUW) || pPlatform.Equals(DbPlatformName.DB2ZOS))
 				defaultSqlStatement = CountStatement;
@@ -80,21 +80,21 @@ namespace IBM.Data.Tools.BravoZa
 		{
 			// The cursor declaration is cleared on every generation, even when no body results.
 			SQLCursorDecl = null;
-			string sjd = SQLStmntBody;
+			string body = SQLStmntBody;
 
 
 			// A null or blank body returns null and leaves SQLStmntBody untouched.
-			if(sjd == null || sjd.Trim().Length == 0)
+			if(body == null || body.Trim().Length == 0)
 			{
 				return null;
 			}
 			else
 			{
-				sjd = sjd.Trim();
+				body = body.Trim();
 				// Every colon becomes a space, so "x:y" yields "x y".
-				sjd = sjd.Replace(":"," ");
-				SQLStmntBody = sjd;	
-				return sjd;
+				body = body.Replace(":"," ");
+				SQLStmntBody = body;	
+				return body;
 			}
 		}//GenerateStatementBody
 
@@ -145,9 +145,7 @@ namespace IBM.Data.Tools.BravoZa
 			AlternateStatement = "ABS(-10)";
             // Until ChooseLookupQuery runs, the default statement is CountStatement for every
             // platform.
-            string SQLSBodyCopy = CountStatement;
-
-            defaultSqlStatement = SQLSBodyCopy;
+            defaultSqlStatement = CountStatement;
         }//UdfSqlStatement
 
 		public enum ValidationScope : int
@@ -256,7 +254,7 @@ namespace IBM.Data.Tools.BravoZa
 				RoutineParameter2 parameter = new RoutineParameter2(m_mdlUtils.VsConnInst);
 				parameter.LoadFromXml(xmlNode);
 				ParamList.Add(++argCount, parameter);
-                ((IOrdinalPosition)sparam).SetOrdinalPosition(argCount);
+                sparam.SetOrdinalPosition(argCount);
                 //Populate ParamDecl
                 ParamDecl += (sparam.GetSQL(true,false)) + " , ";                
             }
