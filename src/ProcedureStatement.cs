@@ -177,7 +177,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 		#endregion DetermineCallType
 
-		public virtual string LookupStatement(Enum dbPlatform) 
+		public virtual string ValidateStatement(Enum scope) 
 		{
 			return null;
 		}

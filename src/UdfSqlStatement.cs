@@ -98,7 +98,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 		}//GenerateStatementBody
 
-		public override string LookupStatement(System.Enum pPlatform)
+		public override string ValidateStatement(System.Enum scope)
 		{
 			string errMsg = null;
 			DetectCommandType();
@@ -117,7 +117,7 @@ namespace IBM.Data.Tools.BravoZa
 				// Delete, Insert and Update are always rejected, with a message chosen by scope.
 				// Other non-select kinds are rejected only for TableFunction. Empty and Select
 				// always pass.
-				if(pPlatform.Equals(ValidationScope.TableFunction))
+				if(scope.Equals(ValidationScope.TableFunction))
 				{
 					errMsg = CNLS.loadString("ERR_ONLY_SELECT_ALLOWED_FOR_UDF_TBLS");
 				}
@@ -128,13 +128,13 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			else
 			{
-				if(pPlatform.Equals(ValidationScope.TableFunction))
+				if(scope.Equals(ValidationScope.TableFunction))
 				{
 					errMsg = CNLS.loadString("ERR_INVALID_SQL_FOR_TBL_UDF");
 				}
 			}//if	
 			return errMsg;
-		}//LookupStatement
+		}//ValidateStatement
 
 		static UdfSqlStatement()
 		{

@@ -269,7 +269,7 @@ namespace BravoZa.Tests
 		{
 			UdfSqlStatement statement = new UdfSqlStatement();
 			statement.SQLStatement = sql;
-			Assert.Equal(message == null ? null : CNLS.loadString(message), statement.LookupStatement(scope));
+			Assert.Equal(message == null ? null : CNLS.loadString(message), statement.ValidateStatement(scope));
 		}
 
 		[Fact]
