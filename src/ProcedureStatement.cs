@@ -359,7 +359,7 @@ namespace IBM.Data.Tools.BravoZa
 			// Registers this statement under its Name on every returned parameter.
 			foreach (ParameterDefinition myParameter in requestedData)
 			{
-				((IOrdinalPosition)myParameter).BoundStatements.Add(Name, this);
+				myParameter.BoundStatements.Add(Name, this);
 			}
 
 			return requestedData;
@@ -375,7 +375,7 @@ namespace IBM.Data.Tools.BravoZa
 		{
 			string replacement;
 			int paramIndex;
-			string b;
+			string body;
 			string stmtSQL;
 			string markerKind;
 			UniqueNameParameter myHostVariable;
@@ -402,7 +402,7 @@ namespace IBM.Data.Tools.BravoZa
 				cursor = stmtSQL.IndexOf(":", cursor + 1);
 			}
 
-			b = null;
+			body = null;
 			paramIndex = 0;
 			IEnumerator anEnum = myTable.Keys.GetEnumerator();
 			i = 0;
@@ -425,7 +425,7 @@ namespace IBM.Data.Tools.BravoZa
 
 				// Copies the text between the previous marker and this one. i always points just
 				// past the last marker handled.
-				b += this.SQLStatement.Substring(i, cursor - i);
+				body += this.SQLStatement.Substring(i, cursor - i);
 
 				if (!markerKind.Equals("Q"))
 				{
@@ -434,7 +434,7 @@ namespace IBM.Data.Tools.BravoZa
 					paramIndex++;
 				}
 
-				b += replacement;
+				body += replacement;
 				i = cursor + 1;
 				paramIndex++;
 			}
@@ -448,9 +448,9 @@ namespace IBM.Data.Tools.BravoZa
 
 			// Appends whatever follows the last marker.
 			if (i <= this.SQLStatement.Length)
-				b += this.SQLStatement.Substring(i);
+				body += this.SQLStatement.Substring(i);
 
-			SQLStmntBody = b.Trim();
+			SQLStmntBody = body.Trim();
 			return;
 		}
 
