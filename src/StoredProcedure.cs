@@ -1480,19 +1480,19 @@ namespace IBM.Data.Tools.BravoZa
             return retVal.ToUpper();
         }//eof ComputeDefaultVersion()
 
-        public override int Create( string aTargetVS )
+        public override int Create( string script )
         {
-            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteCreateObject(this, aTargetVS);
+            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteCreateObject(this, script);
         }//eof CreateObject()
 
-        public override int Alter( IServerCore aTargetVS, string aDefText )
+        public override int Alter( IServerCore original, string script )
         {
-            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteAlterObject( this, (IProcedure)aTargetVS, aDefText );
+            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteAlterObject( this, (IProcedure)original, script );
         }//eof AlterObject()
 
-        public override int Drop( string aTargetVS )
+        public override int Drop( string script )
         {
-            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteDropObject( this, aTargetVS );
+            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteDropObject( this, script );
         }//eof DropObject()
 
         public override UIPropertyClass GetUIParamProperties()
@@ -1645,10 +1645,10 @@ namespace IBM.Data.Tools.BravoZa
                 return false;
             }//eif
 
-            string xmlAsSrc    = aTarget.GetXmlWithFlags( openAdvanced );
-            string xmlAsTgt    = GetXmlWithFlags( openAdvanced );
+            string xmlAsTgt    = aTarget.GetXmlWithFlags( openAdvanced );
+            string xmlAsSrc    = GetXmlWithFlags( openAdvanced );
 
-            if (string.Compare(xmlAsSrc, xmlAsTgt, false) != 0)
+            if (string.Compare(xmlAsTgt, xmlAsSrc, false) != 0)
             {
                 return true;
             }//eif
