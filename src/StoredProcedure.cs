@@ -903,7 +903,7 @@ namespace IBM.Data.Tools.BravoZa
                     node = privilegeNode.SelectSingleNode("GRANTEETYPE");
                     if (node != null)
                     {
-                        granteeType         = node.InnerXml.ToString();
+                        granteeType         = node.InnerXml;
                     }//eif
 
                     string type             = granteeType.Trim().ToUpper();
@@ -1077,8 +1077,7 @@ namespace IBM.Data.Tools.BravoZa
 
         private string GetTestProcedureDDL()
         {
-            string retStr = "DEFINE x int;\r\nselect tabid into x from systables where tabname = 'systables';\r\n";
-            return retStr;
+            return "DEFINE x int;\r\nselect tabid into x from systables where tabname = 'systables';\r\n";
         }//eof GetTestProcedureDDL()
 
         public string GetBodyHeader()
@@ -1200,7 +1199,7 @@ namespace IBM.Data.Tools.BravoZa
             try
             {
                 string dbConnName               = TextUtilities.GetVariable( connNode, ".", "DBCONNNAME" );
-                ConnectionResolver resolver     = ConnectionResolver.GetResolver( (IBM.Data.Tools.db2vmdlx.ConnectionModel)null );
+                ConnectionResolver resolver     = ConnectionResolver.GetResolver( null );
                 string options                  = resolver.GetOs390Options( dbConnName );
 
                 if (options == null)
@@ -1965,11 +1964,11 @@ namespace IBM.Data.Tools.BravoZa
                     AppendTextNode( xmldocument, columnNode, "ORDINAL", keyEnum.Current.ToString() );
                     AppendTextNode( xmldocument, columnNode, "UDSCHEMA", parameter.DataTypeSchema );
                     AppendTextNode( xmldocument, columnNode, "TYPENAME", parameter.DataType );
-                    AppendTextNode( xmldocument, columnNode, "LENGTH", ((ColumnDefinition)parameter).Length.ToString() );
-                    AppendTextNode( xmldocument, columnNode, "SCALE", ((ColumnDefinition)parameter).Scale.ToString() );
+                    AppendTextNode( xmldocument, columnNode, "LENGTH", parameter.Length.ToString() );
+                    AppendTextNode( xmldocument, columnNode, "SCALE", parameter.Scale.ToString() );
                     AppendTextNode( xmldocument, columnNode, "PARM_MODE", parameter.Mode.ToString() );
                     AppendTextNode( xmldocument, columnNode, "COMMENT", parameter.Comment );
-                    AppendTextNode( xmldocument, columnNode, "PRECISION", ((ColumnDefinition)parameter).Precision.ToString() );
+                    AppendTextNode( xmldocument, columnNode, "PRECISION", parameter.Precision.ToString() );
 
                     XmlNode unitsNode = createAndAppendNode( xmldocument, "UNITS", columnNode );
                     if (unitsNode != null && parameter.Units != null)
@@ -1988,7 +1987,7 @@ namespace IBM.Data.Tools.BravoZa
                         }
                         else
                         {
-                            binaryNode.InnerText = ((ColumnDefinition)parameter).IsBinaryData.ToString();
+                            binaryNode.InnerText = parameter.IsBinaryData.ToString();
                         }//eif
                     }//eif
                 }//eof while
@@ -2103,7 +2102,7 @@ namespace IBM.Data.Tools.BravoZa
             {
                 parameter = (RoutineParameter2)paramList[index];
 
-                if (((ColumnDefinition)parameter).VsConnInst.DataConn.DbPlatformName.Equals("IDS"))
+                if (parameter.VsConnInst.DataConn.DbPlatformName.Equals("IDS"))
                 {
                     string mode = parameter.Mode.ToString().ToLower();
 
@@ -2115,7 +2114,7 @@ namespace IBM.Data.Tools.BravoZa
                     }//eif
                 }//eif
 
-                procedureName += parameter.DataType.ToString().ToLower() + ",";
+                procedureName += parameter.DataType.ToLower() + ",";
                 index++;
             }//eof while
 
