@@ -165,7 +165,7 @@ namespace IBM.Data.Tools.BravoZa
 		///////<summary>
 		/// Decrements the sequence counter for web service objects.
 		///</summary>
-		public virtual void  GetRoleList()
+		public virtual void  DecrementSequence()
 		{
 			// The counter is static, so this affects every web service object.
 			sequence--;
@@ -174,20 +174,19 @@ namespace IBM.Data.Tools.BravoZa
 		///////<summary>
 		/// create the web service object in the database
 		///</summary>
-		///////<param name="driver">driver to use to create the object</param>
-		public override int  Create(string driver)
+		///////<param name="script">script that creates the object</param>
+		public override int  Create(string script)
 		{
-			// Parent must be a DataConn, and its WebServiceFolderProvider must be a
-			// VSProviderObjectBase of IWebSerivice; otherwise the casts throw.
-			return ((VSProviderObjectBase<BravoZa.IWebSerivice>)((DataConn) ((Core) Parent)).VsConnInst.WebServiceFolderProvider).ExecuteCreateObject(this, driver);
+			// Parent must be a DataConn; otherwise the cast throws.
+			return ((DataConn) Parent).VsConnInst.WebServiceFolderProvider.ExecuteCreateObject(this, script);
 		}
 
 
-		public override int  Alter(IServerCore server, string driver)
+		public override int  Alter(IServerCore original, string script)
 		{
 			return 0;
 		}
-		public override int  Drop(string driver)
+		public override int  Drop(string script)
 		{
 			return 0;
 		}
