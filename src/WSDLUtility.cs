@@ -99,7 +99,7 @@ namespace IBM.Data.Tools.BravoZa
         public override IBM.Data.Tools.Property.UIPropertyClass CreateUIParamPropertyInst()
         {
             ((DataConn)base.Parent).VsConnInst.FuncFolderProvider.CreateUIColumnPropertyInst();
-            return ((VSDbProviderObjectBase)((DataConn)base.Parent).VsConnInst.FuncFolderProvider).UIParamPropertiesInst;
+            return ((DataConn)base.Parent).VsConnInst.FuncFolderProvider.UIParamPropertiesInst;
         }
 
 
@@ -191,7 +191,7 @@ namespace IBM.Data.Tools.BravoZa
 
                 node = null;
                 // OuterXml has the form <NewDataSet><Function>...</Function></NewDataSet>.
-                ret = doc.OuterXml.ToString();
+                ret = doc.OuterXml;
             }
             catch (Exception e)
             {
@@ -206,17 +206,17 @@ namespace IBM.Data.Tools.BravoZa
             return ret;
         }
 
-        public override void SetXml(string xmlNode)
+        public override void SetXml(string xml)
         {
             // Creation is a load in Create mode; the mode is passed on to the privileges designer.
-            SetXmlWithMode(xmlNode, Core.DesignerOpenMode.Create);
+            SetXmlWithMode(xml, Core.DesignerOpenMode.Create);
         }
 
         /// <summary>
         /// Expects a NewDataSet/UDF document. Parent must be a DataConn with a connection for
         /// parameters, source and privileges to be loaded.
         /// </summary>
-        public void SetXmlWithMode(string xmlNode, Core.DesignerOpenMode DesignerOpenMode)
+        public void SetXmlWithMode(string xml, Core.DesignerOpenMode openMode)
         {
             VSFunc funcProvider;
             try
@@ -225,14 +225,14 @@ namespace IBM.Data.Tools.BravoZa
                 VSTrace.EnterIf(VSTrace.GetTraceSwitch(VSComponent.DB2Function).TraceInfo);
                 VsaiDB2Trace.FncEntry(381);
 #pragma warning restore 219
-                if (xmlNode != null && xmlNode.Trim().Length != 0)
+                if (xml != null && xml.Trim().Length != 0)
                 {
                     // SQLBody is cleared before parsing, so a function whose server source comes
                     // back empty, or whose load fails part way, does not keep source text from an
                     // earlier load.
                     this.SQLBody = "";
                     XmlDocument doc = new XmlDocument();
-                    doc.LoadXml(xmlNode);
+                    doc.LoadXml(xml);
 
                     XmlNode node;
                     string lenscale;
@@ -361,7 +361,7 @@ namespace IBM.Data.Tools.BravoZa
                         if (privilegesNode != null)
                         {
                             xmlText = privilegesNode.OuterXml;
-                            OpenDesigner(xmlText, DesignerOpenMode);
+                            OpenDesigner(xmlText, openMode);
                         }
                     }
                     else
