@@ -49,11 +49,11 @@ namespace IBM.Data.Tools.BravoZa
 			}
 			for (int i = 0; i < first.Parameters.Count; i++)
 			{
-				FunctionReturn param0 = (FunctionReturn)first.Parameters[i];
-				FunctionReturn param1 = (FunctionReturn)second.Parameters[i];
+				FunctionReturn firstParam = (FunctionReturn)first.Parameters[i];
+				FunctionReturn secondParam = (FunctionReturn)second.Parameters[i];
 				// Parameters are compared by position, so the same types in a different order do
 				// not match.
-				if (!ColumnTypeMapper.AreEqual(((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)param0).DataType, ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)param1).DataType))
+				if (!ColumnTypeMapper.AreEqual(firstParam.DataType, secondParam.DataType))
 				{
 					return false;
 				}
@@ -165,10 +165,10 @@ namespace IBM.Data.Tools.BravoZa
 			objectCopy.Kind = this.Kind;
 
 			objectCopy.Parameters = new ArrayList();
-			foreach (FunctionReturn arrow in this.Parameters)
+			foreach (FunctionReturn param in this.Parameters)
 			{
-				FunctionReturn ams = arrow.CloneFor(objectCopy);
-				objectCopy.Parameters.Add(ams);
+				FunctionReturn paramCopy = param.CloneFor(objectCopy);
+				objectCopy.Parameters.Add(paramCopy);
 			}
 			objectCopy.ResultColumns = new ArrayList();
 			if (this.Columns != null)
@@ -244,7 +244,7 @@ namespace IBM.Data.Tools.BravoZa
                     {
                         if (this.IsTableFunction)
                         {
-                            this.Statement = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)schemaColumn).DataType;
+                            this.Statement = schemaColumn.DataType;
                         }
                         else
                         {
