@@ -28,15 +28,15 @@ namespace IBM.Data.Tools.BravoZa
 		private static Boolean s_defaultStayResident = false;
 		private static String s_defaultCompileOptions = "";
 		public static int defaultAsuTimeLimit = 0;
-		public static String defaultExternalSecurity = "USER";
-		public static String defaultBuildOwner = "DEFINER";
-		public static String defaultCollectionId = "DB2";
+		public static String externalSecurityUser = "USER";
+		public static String externalSecurityDefiner = "DEFINER";
+		public static String externalSecurityDb2 = "DB2";
 		/// <summary>
-		/// Initialised from the collection id default, but the constructor replaces it with the
+		/// Initialised to the DB2 external security, but the constructor replaces it with the
 		/// saved external security preference when one exists, and it then seeds
 		/// OS390ExternalUtility (EXTERNAL_SECURITY).
 		/// </summary>
-		private static String s_defaultExternalUtility = defaultCollectionId;
+		private static String s_defaultExternalUtility = externalSecurityDb2;
 
 		private String m_sOS390RunTimeOptions = null;
 		private String m_sOS390WLMEnv ;

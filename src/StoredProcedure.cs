@@ -684,15 +684,15 @@ namespace IBM.Data.Tools.BravoZa
                 // setting unchanged.
                 if (string.Compare(security, "D", true) == 0)
                 {
-                    OS290SetupObject.OS390ExternalUtility = Os390Options.defaultCollectionId;
+                    OS290SetupObject.OS390ExternalUtility = Os390Options.externalSecurityDb2;
                 }
                 else if (string.Compare(security, "U", true) == 0)
                 {
-                    OS290SetupObject.OS390ExternalUtility = Os390Options.defaultExternalSecurity;
+                    OS290SetupObject.OS390ExternalUtility = Os390Options.externalSecurityUser;
                 }
                 else if (string.Compare(security, "C", true) == 0)
                 {
-                    OS290SetupObject.OS390ExternalUtility = Os390Options.defaultBuildOwner;
+                    OS290SetupObject.OS390ExternalUtility = Os390Options.externalSecurityDefiner;
                 }//eif
             }//eif
 
