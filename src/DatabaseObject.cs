@@ -62,18 +62,18 @@ namespace IBM.Data.Tools.BravoZa
         // </summary>
         protected static Int32 NameCounter;
 
-        protected bool NameChangeAllowed;
+        protected bool NameLocked;
 
 
         public virtual bool NoNameChangedAllowed
 		{
 			get 
 			{ 
-                return NameChangeAllowed;
+                return NameLocked;
 			}
 			set 
 			{ 
-                NameChangeAllowed = value;
+                NameLocked = value;
 			}
 		}
 

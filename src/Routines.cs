@@ -366,7 +366,7 @@ namespace IBM.Data.Tools.BravoZa
         protected override void _initToEmpty_()
         {
             Name = null;
-            NameChangeAllowed = false;
+            NameLocked = false;
             SourceName = null;
             IsNullable = true;
             Kind = DatabaseObject.ObjectKind.Alias;
@@ -389,9 +389,9 @@ namespace IBM.Data.Tools.BravoZa
         public void CopyFromColumn(TableColumn column)
         {
             // The name is replaced by the column name plus _Param when it carries a host-variable
-            // prefix or renaming is not allowed; _initToEmpty_ sets NameChangeAllowed to false, so by
+            // prefix or is not locked; _initToEmpty_ sets NameLocked to false, so by
             // default the name is always replaced.
-            if ( Name.StartsWith(":") || Name.StartsWith("@") || !NameChangeAllowed )
+            if ( Name.StartsWith(":") || Name.StartsWith("@") || !NameLocked )
                 Name = column.Name + "_Param";
 
             // Every flag is taken from the column field shown here, one to one, and the statement
