@@ -263,7 +263,7 @@ namespace IBM.Data.Tools.BravoZa
         public ParameterDefinition Clone()
         {
             ParameterDefinition copy = new ParameterDefinition();
-            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).DataType = DataType.Clone();
+            copy.DataType = DataType.Clone();
             copy.SetParamName(GetName());
 
             copy.SetOrdinalPosition(GetOrdinalPosition());
@@ -352,7 +352,7 @@ namespace IBM.Data.Tools.BravoZa
             ParameterDefinition parameter = new ParameterDefinition();
             parameter.SetParamName(column.Name);
 
-            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)parameter).DataType = column.Statement;
+            parameter.DataType = column.Statement;
             parameter.SetSize(column.Statement.GetSize());
             // AllowNameChange is taken from NoNameChangedAllowed exactly as stored.
             parameter.AllowNameChange = column.NoNameChangedAllowed;
@@ -552,7 +552,7 @@ namespace IBM.Data.Tools.BravoZa
         }
 
         /// <summary>
-        /// Sets the localized input mode and a value of 254 through base.d. This runs after the
+        /// Sets the localized input mode and a size of 254 through base.SetSize. This runs after the
         /// base constructor, so it overrides what Reset set.
         /// </summary>
         private void Initialize()
