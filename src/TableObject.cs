@@ -176,8 +176,8 @@ namespace IBM.Data.Tools.BravoZa
 		{
 			TableColumn newColumn;
             string theColumnPos;
-            SortedList newlist = new SortedList();
-            SortedList newlist2 = new SortedList();
+            SortedList columnsByKeySequence = new SortedList();
+            SortedList columnsByPosition = new SortedList();
 
             int pos = -1;
             foreach( XmlNode column in tablecolumns )
@@ -194,25 +194,25 @@ namespace IBM.Data.Tools.BravoZa
 
 				// SortedList throws on duplicate keys, so two columns with the same position, or a
 				// repeated name in ColumnsByName, stop the load.
-				newlist2.Add( newColumn.OrdinalPosition, newColumn );
+				columnsByPosition.Add( newColumn.OrdinalPosition, newColumn );
 				ColumnsByName.Add( newColumn.Name, newColumn );
 
 				// A key sequence of 0 means the column is not part of the key. Sequences are
 				// one-based and are stored from 0 so they can be read back by index.
 				if( newColumn.KeySequence != 0 )
-					newlist.Add( newColumn.KeySequence - 1, newColumn );
+					columnsByKeySequence.Add( newColumn.KeySequence - 1, newColumn );
 			}
 			
-			foreach( object somekey in newlist2.Keys )
+			foreach( object somekey in columnsByPosition.Keys )
 			{
-				Columns.Add( newlist2[somekey] );
+				Columns.Add( columnsByPosition[somekey] );
 			}
 
 			// Looks up by key 0 through Count-1, so the key sequences must be 1..n with no gaps; a
 			// gap makes that index return null.
-			for(int i = 0; i < newlist.Count; i++ )
+			for(int i = 0; i < columnsByKeySequence.Count; i++ )
 			{
-				OrderedColumns.Add( newlist[ i ] );
+				OrderedColumns.Add( columnsByKeySequence[ i ] );
 			}
 		}
 	}
