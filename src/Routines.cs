@@ -169,8 +169,8 @@ namespace IBM.Data.Tools.BravoZa
             // The qualified name comes from the column definition first, then from the stored base
             // name, and only as a last resort is built as the parent's full name, a dot and the
             // short name.
-            if ( ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).DataType != null )
-                return ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).DataType.GetTypeText(true, false);
+            if ( DataType != null )
+                return DataType.GetTypeText(true, false);
 
             if ( base.GetFullName() != null )
                 return base.GetFullName();
@@ -188,7 +188,7 @@ namespace IBM.Data.Tools.BravoZa
             else
                 copy = new FunctionReturn(returnNode, parent);
 
-            ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)copy).DataType = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).DataType.Clone();
+            copy.DataType = DataType.Clone();
             copy.ReturnsRow = ReturnsRow;
             return copy;
         }
@@ -201,7 +201,7 @@ namespace IBM.Data.Tools.BravoZa
             column.Name = base.GetName();
             column.IsNullable = this.TakesNulls;
             // The column gets its own copy of the type definition, not a shared reference.
-            column.Statement = ((IBM.Data.Tools.db2vcmui.nongui.ColumnDefinition)this).DataType.Clone();
+            column.Statement = DataType.Clone();
 
             // The column is added to all three table lists; ColumnsByName.Add throws on a
             // duplicate name, and in that case the column has already been placed in
@@ -598,27 +598,27 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public override int Create(string sqlText)
         {
-            return ((VSProviderObjectBase<IForeignKey>)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider).ExecuteCreateObject(this, sqlText);
+            return ((DataConn)Parent).VsConnInst.ForeignKeysObjectProvider.ExecuteCreateObject(this, sqlText);
         }
 
         public override int Alter(IServerCore original, string sqlText)
         {
-            return ((VSProviderObjectBase<IForeignKey>)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider).ExecuteAlterObject(this, (IForeignKey)original, sqlText);
+            return ((DataConn)Parent).VsConnInst.ForeignKeysObjectProvider.ExecuteAlterObject(this, (IForeignKey)original, sqlText);
         }
 
         public override int Drop(string sqlText)
         {
-            return ((VSProviderObjectBase<IForeignKey>)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider).ExecuteDropObject(this, sqlText);
+            return ((DataConn)Parent).VsConnInst.ForeignKeysObjectProvider.ExecuteDropObject(this, sqlText);
         }
 
         public override UIPropertyClass GetUIParamProperties()
         {
-            return ((VSDbProviderObjectBase)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider).UIParamPropertiesInst;
+            return ((DataConn)Parent).VsConnInst.ForeignKeysObjectProvider.UIParamPropertiesInst;
         }
 
         public override UIPropertyClass CreateUIParamPropertyInst()
         {
-            VSDbProviderObjectBase provider = (VSDbProviderObjectBase)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider;
+            VSDbProviderObjectBase provider = ((DataConn)Parent).VsConnInst.ForeignKeysObjectProvider;
             // The property set is created new before it is returned, unlike ResolveTriggerText,
             // which returns whatever instance the provider already holds.
             provider.CreateUIParamPropertyInst();
@@ -627,7 +627,7 @@ namespace IBM.Data.Tools.BravoZa
 
         public override UIPropertyClass InitializeUIParamProperties()
         {
-            VSDbProviderObjectBase provider = (VSDbProviderObjectBase)((DataConn)(object)Parent).VsConnInst.ForeignKeysObjectProvider;
+            VSDbProviderObjectBase provider = ((DataConn)Parent).VsConnInst.ForeignKeysObjectProvider;
             provider.InitializeUIParamPropertyInst(this);
             return provider.UIParamPropertiesInst;
         }
