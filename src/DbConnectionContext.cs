@@ -81,7 +81,7 @@ namespace IBM.Data.Tools.BravoZa
             out bool isLUW, out bool isSQL)
         {
             DbPlatformName tmpPlatformName;
-            DbOperation odbcInstance;
+            DbOperation platformProbe;
 
             isOS390 = false;
             isAS400 = false;
@@ -98,10 +98,10 @@ namespace IBM.Data.Tools.BravoZa
 
             TaskContext taskRec = TaskContext.Create();
 
-            DbOperationFactory odbcInstance2 = new DbOperationFactory();
-            odbcInstance = odbcInstance2.CreatePlatformProbe("", "", taskRec, connODBCinstance);
+            DbOperationFactory operationFactory = new DbOperationFactory();
+            platformProbe = operationFactory.CreatePlatformProbe("", "", taskRec, connODBCinstance);
 
-            tmpPlatformName = ((PlatformProbe)odbcInstance).GetPlatformName();
+            tmpPlatformName = ((PlatformProbe)platformProbe).GetPlatformName();
 
             // Exactly one flag ends up true; any name not listed, including an unrecognised one,
             // counts as SQL.
@@ -124,7 +124,7 @@ namespace IBM.Data.Tools.BravoZa
             }
             // The version is a second question to the probe, apart from the platform name the
             // flags come from.
-            return ((PlatformProbe)odbcInstance).GetPlatformVersion();
+            return ((PlatformProbe)platformProbe).GetPlatformVersion();
         }
 
 
@@ -299,7 +299,7 @@ namespace IBM.Data.Tools.BravoZa
             TaskContext execRec = TaskContext.Create();
             DbOperationFactory db2VdbTkAccess = new DbOperationFactory();
             IBM.Data.Tools.db2vdbtk.RoutineListRequest getRecord = null;
-            getRecord = db2VdbTkAccess.CreateCatalogRequest(schema, IBM.Data.Tools.db2vcxml.ObjectType.Routine, request, (ITaskCallback)null, execRec, m_modelConnInstance);
+            getRecord = db2VdbTkAccess.CreateCatalogRequest(schema, IBM.Data.Tools.db2vcxml.ObjectType.Routine, request, null, execRec, m_modelConnInstance);
             if (getRecord == null)
             {
                 return null;
@@ -311,7 +311,7 @@ namespace IBM.Data.Tools.BravoZa
             ArrayList retVal = null;
             string sqlCommand;
 
-            retVal = ((IDataSetProvider)getRecord).GetDataSets(out sqlCommand);
+            retVal = getRecord.GetDataSets(out sqlCommand);
             // An empty result gives null, while a result with no routine name table gives an empty
             // list; callers must handle both.
             if (retVal.Count == 0)
@@ -377,7 +377,7 @@ namespace IBM.Data.Tools.BravoZa
 
                 // Any object whose kind is Unknown is treated as a collection; the cast throws
                 // when such an object is not an ObjectCollection.
-                ObjectCollection collection = (ObjectCollection)(object)dbObject;
+                ObjectCollection collection = (ObjectCollection)dbObject;
                 // Children are added before their owner, so a caller reading name and statement
                 // pairs sees the owner last within its group.
                 foreach (DatabaseObject child in collection.ChildList)
