@@ -711,23 +711,23 @@ namespace IBM.Data.Tools.BravoZa
 
 		public void AppendXmlNode(XmlDocument dom, XmlNode parentNode)
 		{
-			XmlNode aResNSet = this.AddToDataChange(dom, "SQL_STATEMENT", parentNode);
-			XmlNode aResNMSet = AddToDataChange(dom, "SQLNAME", aResNSet);
-			aResNMSet.InnerText = Name;
-			aResNMSet = AddToDataChange(dom, "RETURNTYPE", aResNSet);
-			aResNMSet.InnerText = SQLReturnType;
-			aResNMSet = AddToDataChange(dom, "SQL", aResNSet);
-			aResNMSet.InnerText = rawStatement;
-			aResNMSet = AddToDataChange(dom, "ORDER", aResNSet);
-			aResNMSet.InnerText = this.SQLOrder.ToString();
+			XmlNode statementNode = this.AppendElement(dom, "SQL_STATEMENT", parentNode);
+			XmlNode fieldNode = AppendElement(dom, "SQLNAME", statementNode);
+			fieldNode.InnerText = Name;
+			fieldNode = AppendElement(dom, "RETURNTYPE", statementNode);
+			fieldNode.InnerText = SQLReturnType;
+			fieldNode = AppendElement(dom, "SQL", statementNode);
+			fieldNode.InnerText = rawStatement;
+			fieldNode = AppendElement(dom, "ORDER", statementNode);
+			fieldNode.InnerText = this.SQLOrder.ToString();
 		}
 
 		/// <summary>
 		/// With no parent, the node goes under the document element, which must already exist.
 		/// </summary>
-		private XmlNode AddToDataChange(XmlDocument dom, string value, XmlNode includedIn)
+		private XmlNode AppendElement(XmlDocument dom, string elementName, XmlNode includedIn)
 		{
-			XmlNode result = dom.CreateNode(XmlNodeType.Element, value, "");
+			XmlNode result = dom.CreateNode(XmlNodeType.Element, elementName, "");
 			if (includedIn != null)
 			{
 				includedIn.AppendChild(result);
