@@ -177,7 +177,7 @@ namespace IBM.Data.Tools.BravoZa
 		}
 		#endregion DetermineCallType
 
-		public virtual string LookupStatement(Enum dbPlatform) 
+		public virtual string ValidateStatement(Enum scope) 
 		{
 			return null;
 		}
@@ -359,7 +359,7 @@ namespace IBM.Data.Tools.BravoZa
 			// Registers this statement under its Name on every returned parameter.
 			foreach (ParameterDefinition myParameter in requestedData)
 			{
-				((IOrdinalPosition)myParameter).BoundStatements.Add(Name, this);
+				myParameter.BoundStatements.Add(Name, this);
 			}
 
 			return requestedData;
@@ -375,7 +375,7 @@ namespace IBM.Data.Tools.BravoZa
 		{
 			string replacement;
 			int paramIndex;
-			string b;
+			string body;
 			string stmtSQL;
 			string markerKind;
 			UniqueNameParameter myHostVariable;
@@ -402,7 +402,7 @@ namespace IBM.Data.Tools.BravoZa
 				cursor = stmtSQL.IndexOf(":", cursor + 1);
 			}
 
-			b = null;
+			body = null;
 			paramIndex = 0;
 			IEnumerator anEnum = myTable.Keys.GetEnumerator();
 			i = 0;
@@ -425,7 +425,7 @@ namespace IBM.Data.Tools.BravoZa
 
 				// Copies the text between the previous marker and this one. i always points just
 				// past the last marker handled.
-				b += this.SQLStatement.Substring(i, cursor - i);
+				body += this.SQLStatement.Substring(i, cursor - i);
 
 				if (!markerKind.Equals("Q"))
 				{
@@ -434,7 +434,7 @@ namespace IBM.Data.Tools.BravoZa
 					paramIndex++;
 				}
 
-				b += replacement;
+				body += replacement;
 				i = cursor + 1;
 				paramIndex++;
 			}
@@ -448,9 +448,9 @@ namespace IBM.Data.Tools.BravoZa
 
 			// Appends whatever follows the last marker.
 			if (i <= this.SQLStatement.Length)
-				b += this.SQLStatement.Substring(i);
+				body += this.SQLStatement.Substring(i);
 
-			SQLStmntBody = b.Trim();
+			SQLStmntBody = body.Trim();
 			return;
 		}
 
@@ -711,23 +711,23 @@ namespace IBM.Data.Tools.BravoZa
 
 		public void AppendXmlNode(XmlDocument dom, XmlNode parentNode)
 		{
-			XmlNode aResNSet = this.AddToDataChange(dom, "SQL_STATEMENT", parentNode);
-			XmlNode aResNMSet = AddToDataChange(dom, "SQLNAME", aResNSet);
-			aResNMSet.InnerText = Name;
-			aResNMSet = AddToDataChange(dom, "RETURNTYPE", aResNSet);
-			aResNMSet.InnerText = SQLReturnType;
-			aResNMSet = AddToDataChange(dom, "SQL", aResNSet);
-			aResNMSet.InnerText = rawStatement;
-			aResNMSet = AddToDataChange(dom, "ORDER", aResNSet);
-			aResNMSet.InnerText = this.SQLOrder.ToString();
+			XmlNode statementNode = this.AppendElement(dom, "SQL_STATEMENT", parentNode);
+			XmlNode fieldNode = AppendElement(dom, "SQLNAME", statementNode);
+			fieldNode.InnerText = Name;
+			fieldNode = AppendElement(dom, "RETURNTYPE", statementNode);
+			fieldNode.InnerText = SQLReturnType;
+			fieldNode = AppendElement(dom, "SQL", statementNode);
+			fieldNode.InnerText = rawStatement;
+			fieldNode = AppendElement(dom, "ORDER", statementNode);
+			fieldNode.InnerText = this.SQLOrder.ToString();
 		}
 
 		/// <summary>
 		/// With no parent, the node goes under the document element, which must already exist.
 		/// </summary>
-		private XmlNode AddToDataChange(XmlDocument dom, string value, XmlNode includedIn)
+		private XmlNode AppendElement(XmlDocument dom, string elementName, XmlNode includedIn)
 		{
-			XmlNode result = dom.CreateNode(XmlNodeType.Element, value, "");
+			XmlNode result = dom.CreateNode(XmlNodeType.Element, elementName, "");
 			if (includedIn != null)
 			{
 				includedIn.AppendChild(result);

@@ -684,15 +684,15 @@ namespace IBM.Data.Tools.BravoZa
                 // setting unchanged.
                 if (string.Compare(security, "D", true) == 0)
                 {
-                    OS290SetupObject.OS390ExternalUtility = Os390Options.defaultCollectionId;
+                    OS290SetupObject.OS390ExternalUtility = Os390Options.externalSecurityDb2;
                 }
                 else if (string.Compare(security, "U", true) == 0)
                 {
-                    OS290SetupObject.OS390ExternalUtility = Os390Options.defaultExternalSecurity;
+                    OS290SetupObject.OS390ExternalUtility = Os390Options.externalSecurityUser;
                 }
                 else if (string.Compare(security, "C", true) == 0)
                 {
-                    OS290SetupObject.OS390ExternalUtility = Os390Options.defaultBuildOwner;
+                    OS290SetupObject.OS390ExternalUtility = Os390Options.externalSecurityDefiner;
                 }//eif
             }//eif
 
@@ -903,7 +903,7 @@ namespace IBM.Data.Tools.BravoZa
                     node = privilegeNode.SelectSingleNode("GRANTEETYPE");
                     if (node != null)
                     {
-                        granteeType         = node.InnerXml.ToString();
+                        granteeType         = node.InnerXml;
                     }//eif
 
                     string type             = granteeType.Trim().ToUpper();
@@ -1077,8 +1077,7 @@ namespace IBM.Data.Tools.BravoZa
 
         private string GetTestProcedureDDL()
         {
-            string retStr = "DEFINE x int;\r\nselect tabid into x from systables where tabname = 'systables';\r\n";
-            return retStr;
+            return "DEFINE x int;\r\nselect tabid into x from systables where tabname = 'systables';\r\n";
         }//eof GetTestProcedureDDL()
 
         public string GetBodyHeader()
@@ -1200,7 +1199,7 @@ namespace IBM.Data.Tools.BravoZa
             try
             {
                 string dbConnName               = TextUtilities.GetVariable( connNode, ".", "DBCONNNAME" );
-                ConnectionResolver resolver     = ConnectionResolver.GetResolver( (IBM.Data.Tools.db2vmdlx.ConnectionModel)null );
+                ConnectionResolver resolver     = ConnectionResolver.GetResolver( null );
                 string options                  = resolver.GetOs390Options( dbConnName );
 
                 if (options == null)
@@ -1480,19 +1479,19 @@ namespace IBM.Data.Tools.BravoZa
             return retVal.ToUpper();
         }//eof ComputeDefaultVersion()
 
-        public override int Create( string aTargetVS )
+        public override int Create( string script )
         {
-            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteCreateObject(this, aTargetVS);
+            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteCreateObject(this, script);
         }//eof CreateObject()
 
-        public override int Alter( IServerCore aTargetVS, string aDefText )
+        public override int Alter( IServerCore original, string script )
         {
-            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteAlterObject( this, (IProcedure)aTargetVS, aDefText );
+            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteAlterObject( this, (IProcedure)original, script );
         }//eof AlterObject()
 
-        public override int Drop( string aTargetVS )
+        public override int Drop( string script )
         {
-            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteDropObject( this, aTargetVS );
+            return ((DataConn)Parent).VsConnInst.ProceduresFolderProvider.ExecuteDropObject( this, script );
         }//eof DropObject()
 
         public override UIPropertyClass GetUIParamProperties()
@@ -1645,10 +1644,10 @@ namespace IBM.Data.Tools.BravoZa
                 return false;
             }//eif
 
-            string xmlAsSrc    = aTarget.GetXmlWithFlags( openAdvanced );
-            string xmlAsTgt    = GetXmlWithFlags( openAdvanced );
+            string xmlAsTgt    = aTarget.GetXmlWithFlags( openAdvanced );
+            string xmlAsSrc    = GetXmlWithFlags( openAdvanced );
 
-            if (string.Compare(xmlAsSrc, xmlAsTgt, false) != 0)
+            if (string.Compare(xmlAsTgt, xmlAsSrc, false) != 0)
             {
                 return true;
             }//eif
@@ -1965,11 +1964,11 @@ namespace IBM.Data.Tools.BravoZa
                     AppendTextNode( xmldocument, columnNode, "ORDINAL", keyEnum.Current.ToString() );
                     AppendTextNode( xmldocument, columnNode, "UDSCHEMA", parameter.DataTypeSchema );
                     AppendTextNode( xmldocument, columnNode, "TYPENAME", parameter.DataType );
-                    AppendTextNode( xmldocument, columnNode, "LENGTH", ((ColumnDefinition)parameter).Length.ToString() );
-                    AppendTextNode( xmldocument, columnNode, "SCALE", ((ColumnDefinition)parameter).Scale.ToString() );
+                    AppendTextNode( xmldocument, columnNode, "LENGTH", parameter.Length.ToString() );
+                    AppendTextNode( xmldocument, columnNode, "SCALE", parameter.Scale.ToString() );
                     AppendTextNode( xmldocument, columnNode, "PARM_MODE", parameter.Mode.ToString() );
                     AppendTextNode( xmldocument, columnNode, "COMMENT", parameter.Comment );
-                    AppendTextNode( xmldocument, columnNode, "PRECISION", ((ColumnDefinition)parameter).Precision.ToString() );
+                    AppendTextNode( xmldocument, columnNode, "PRECISION", parameter.Precision.ToString() );
 
                     XmlNode unitsNode = createAndAppendNode( xmldocument, "UNITS", columnNode );
                     if (unitsNode != null && parameter.Units != null)
@@ -1988,7 +1987,7 @@ namespace IBM.Data.Tools.BravoZa
                         }
                         else
                         {
-                            binaryNode.InnerText = ((ColumnDefinition)parameter).IsBinaryData.ToString();
+                            binaryNode.InnerText = parameter.IsBinaryData.ToString();
                         }//eif
                     }//eif
                 }//eof while
@@ -2103,7 +2102,7 @@ namespace IBM.Data.Tools.BravoZa
             {
                 parameter = (RoutineParameter2)paramList[index];
 
-                if (((ColumnDefinition)parameter).VsConnInst.DataConn.DbPlatformName.Equals("IDS"))
+                if (parameter.VsConnInst.DataConn.DbPlatformName.Equals("IDS"))
                 {
                     string mode = parameter.Mode.ToString().ToLower();
 
@@ -2115,7 +2114,7 @@ namespace IBM.Data.Tools.BravoZa
                     }//eif
                 }//eif
 
-                procedureName += parameter.DataType.ToString().ToLower() + ",";
+                procedureName += parameter.DataType.ToLower() + ",";
                 index++;
             }//eof while
 
