@@ -10,15 +10,13 @@ namespace IBM.Data.Tools.BravoZa
 	public class Core
 	{
 		/// <summary>
-		/// 0 opens an existing object (what is loaded is flagged NONE); 1 opens it as a new copy
-		/// (names are made unique). Every other name is an alias of one of the two.
+		/// Edit opens an existing object (what is loaded is flagged NONE); CreateLike opens it as
+		/// a new copy (names are made unique).
 		/// </summary>
 		public enum DesignerOpenMode
 		{
-			Edit = 0, EDIT = 0, Normal = 0, ALTER = 0, Alter = 0, EditMode = 0, MODEL_ONLY = 0,
-			CREATE_MODE = 0, VIEW = 0, DESIGNER_OPEN_FOR_VIEW_DATA = 0,
-			Create = 1, New = 1, NEW = 1, CreateLike = 1, CreateLikeMode = 1, Copy = 1, OPEN_MODE = 1,
-			VIEWCREATENEW = 1, DESIGNER_OPEN_FOR_NEW_VIEW = 1
+			Edit = 0,
+			CreateLike = 1
 		}
 
 		private Core parent;

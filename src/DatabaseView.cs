@@ -180,7 +180,7 @@ namespace IBM.Data.Tools.BravoZa
         public override void SetXml(string xml)
         {
             if (xml != null)
-                LoadFromXml(xml, Core.DesignerOpenMode.VIEW);
+                LoadFromXml(xml, Core.DesignerOpenMode.Edit);
         }
         //
 		private string NormalizeSql(string statement)
@@ -305,7 +305,7 @@ namespace IBM.Data.Tools.BravoZa
 
             // New views get a unique suffix from the shared counter. For example, "V" becomes "V1"
             // and the next new view "V2".
-            if (mode == Core.DesignerOpenMode.VIEWCREATENEW)
+            if (mode == Core.DesignerOpenMode.CreateLike)
                 AppendNameCounter();
 
             #region Comments
@@ -398,7 +398,7 @@ namespace IBM.Data.Tools.BravoZa
 			if (xml == null || xml.Trim().Length == 0)
 				return;
 			else
-			    LoadFromXml(xml, Core.DesignerOpenMode.VIEW);
+			    LoadFromXml(xml, Core.DesignerOpenMode.Edit);
 
             VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.VSCOMPONENTDATACONNECTION).TraceInfo);
         }//set xml

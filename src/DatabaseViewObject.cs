@@ -98,7 +98,7 @@ namespace IBM.Data.Tools.BravoZa
         #region preparation
         public override void SetXml(string source)
         {
-            this.ParseXmlSource(source, Core.DesignerOpenMode.Normal);
+            this.ParseXmlSource(source, Core.DesignerOpenMode.Edit);
         }
 
         /// <summary>
@@ -136,8 +136,8 @@ namespace IBM.Data.Tools.BravoZa
 
             // The rename happens after Name is read from TABNAME and before triggers and
             // privileges load. As a result, the trigger loader already sees the suffixed name in
-            // Copy mode.
-            if (editSource == Core.DesignerOpenMode.Copy)
+            // CreateLike mode.
+            if (editSource == Core.DesignerOpenMode.CreateLike)
                 RenameWithCounter();
 
             // REMARKS, TRIGGERS and PRIVILEGEVIEWS are optional and each has its own try block. A

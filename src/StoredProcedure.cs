@@ -130,7 +130,7 @@ namespace IBM.Data.Tools.BravoZa
 
         public override void SetXml( string aXml )
         {
-            ApplyXml( aXml, DesignerOpenMode.CREATE_MODE );
+            ApplyXml( aXml, DesignerOpenMode.Edit );
         }
 
         /// <summary>
@@ -578,7 +578,7 @@ namespace IBM.Data.Tools.BravoZa
 
                 // Opening an existing procedure as a template renames it, so saving does not
                 // collide with the original.
-                if (openMode == DesignerOpenMode.OPEN_MODE)
+                if (openMode == DesignerOpenMode.CreateLike)
                 {
                     RenameForCopy();
                 }//eif
@@ -911,7 +911,7 @@ namespace IBM.Data.Tools.BravoZa
                     privilege.IsUser        = type.Equals("U") || type.Equals("");
                     privilege.IsDeleted     = false;
 
-                    if (openMode == DesignerOpenMode.CREATE_MODE)
+                    if (openMode == DesignerOpenMode.Edit)
                     {
                         privilege.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();
                     }//eif
@@ -1654,7 +1654,7 @@ namespace IBM.Data.Tools.BravoZa
 
             // A procedure opened from an existing one always counts as dirty, even when its xml
             // matches.
-            return aTarget.Sp_Mode == DesignerOpenMode.OPEN_MODE;
+            return aTarget.Sp_Mode == DesignerOpenMode.CreateLike;
         }//eof IsPrivilegeDirty()
 
         public bool IsNameChanged( StoredProcedure aTarget )

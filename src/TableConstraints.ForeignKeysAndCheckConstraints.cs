@@ -155,7 +155,7 @@ namespace IBM.Data.Tools.BravoZa
 					}
 
 					tmpKey = new ForeignKey();
-					if(meDesignerOpenMode == Core.DesignerOpenMode.Alter)
+					if(meDesignerOpenMode == Core.DesignerOpenMode.Edit)
 						tmpKey.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();
 
 					if(meDesignerOpenMode == Core.DesignerOpenMode.CreateLike)
@@ -346,7 +346,7 @@ namespace IBM.Data.Tools.BravoZa
 					foreach(XmlNode constraint in nodes)
 					{
 						ccModel = new CheckConstraint();
-						if(mode == Core.DesignerOpenMode.Alter)
+						if(mode == Core.DesignerOpenMode.Edit)
 							ccModel.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();
 
 						node = null;

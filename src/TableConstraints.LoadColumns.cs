@@ -65,7 +65,7 @@ namespace IBM.Data.Tools.BravoZa
 						// isInformixConnection is set from a provider feature for every column. When it is
 						// true, ApplyColumnTypeDetails adjusts each column before it is added.
 						isInformixConnection = dataConn.VsConnInst.ListOfFeatures.IsFeatureSupported((ProviderFeature)68);
-						if (openMode == Core.DesignerOpenMode.Normal)
+						if (openMode == Core.DesignerOpenMode.Edit)
 						{
 							column.ActionFlag = ACTION_FLAG.NONE.ToString();
 						}

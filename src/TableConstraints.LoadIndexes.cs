@@ -12,7 +12,7 @@ namespace IBM.Data.Tools.BravoZa {
     public void LoadIndexes(string indexXml, DesignerOpenMode openMode) {
       try {
         // A new design has no catalog rows to read.
-        if( openMode == DesignerOpenMode.NEW ) {
+        if( openMode == DesignerOpenMode.CreateLike ) {
           return ;
         }
         if (indexXml == null || indexXml.Trim().Length == 0) {
@@ -46,7 +46,7 @@ namespace IBM.Data.Tools.BravoZa {
 
           index = new IndexDefinition();
           // In edit mode, loaded indexes are marked as needing no server action.
-          if( openMode == DesignerOpenMode.EDIT ) {
+          if( openMode == DesignerOpenMode.Edit ) {
             index.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();
           }
           node = null;

@@ -57,7 +57,7 @@ namespace IBM.Data.Tools.BravoZa
 				// Declared outside the loop on purpose so a later node can inherit the last key
 				// name.
 				string constName = "";
-				// The CONSTNAME the current key was read under, before NEW mode renames it.
+				// The CONSTNAME the current key was read under, before CreateLike mode renames it.
 				string keyConstName = null;
 				bool newKey = false;
 				while (primaryKeyEnum.MoveNext())
@@ -155,15 +155,15 @@ namespace IBM.Data.Tools.BravoZa
 
 					keyModel = new PrimaryKeyObject();
 					keyConstName = constName;
-					if (openmode == DesignerOpenMode.ALTER)
+					if (openmode == DesignerOpenMode.Edit)
 					{
 						keyModel.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();
 					}
-					if (openmode == DesignerOpenMode.NEW)
+					if (openmode == DesignerOpenMode.CreateLike)
 					{
 						// The server name is replaced by a generated default name plus
 						// defaultKeyCounter; for example a counter of 2 appends "2". The counter
-						// still advances in NEW mode when the name is kept.
+						// still advances in CreateLike mode when the name is kept.
 						if (featureSupported || dc.DbPlatformName.Trim().Equals("AS400") || dc.DbPlatformName.Trim().Equals("OS390"))
 						{
 							constName = UIUtilities.GetANewName(CNLS.loadString("DEFAULT_PKEY_NAME")) + defaultKeyCounter;

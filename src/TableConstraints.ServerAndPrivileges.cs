@@ -435,7 +435,7 @@ namespace IBM.Data.Tools.BravoZa
 
                             // In model-only mode the privilege gets the NONE action flag.
                             // Otherwise the flag keeps the value set by the Privilege constructor.
-                            if (mode == DesignerOpenMode.MODEL_ONLY)
+                            if (mode == DesignerOpenMode.Edit)
                             {
                                 privObj.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();
                             }

@@ -49,7 +49,7 @@ namespace IBM.Data.Tools.BravoZa
 					Name  = node.InnerXml;
 				}
 
-				if(mode ==DesignerOpenMode.Create)
+				if(mode ==DesignerOpenMode.CreateLike)
 				{
 					// Runs before FormatModelIdentifier, so the uniqueness step sees the raw name
 					// read from TABNAME; in other modes the loaded name is kept as is.

@@ -238,14 +238,14 @@ namespace IBM.Data.Tools.BravoZa
                     {
                         uk = new UniqueKeyObject();
 
-                        if(openMode == Core.DesignerOpenMode.EditMode)
+                        if(openMode == Core.DesignerOpenMode.Edit)
                             uk.ActionFlag = ServerObject.ACTION_FLAG.NONE.ToString();
 
-                        if(openMode == Core.DesignerOpenMode.CreateLikeMode)
+                        if(openMode == Core.DesignerOpenMode.CreateLike)
                         {
                             if(isSupportedVersion || dataConn.DbPlatformName.Trim().Equals("AS400") || dataConn.DbPlatformName.Trim().Equals("OS390"))
                             {
-                                // Every unique key loaded in CreateLikeMode gets a generated name
+                                // Every unique key loaded in CreateLike mode gets a generated name
                                 // plus the counter, and the counter advances even when the name is
                                 // kept, so suffixes reflect the key's position among all loaded
                                 // keys.
@@ -274,7 +274,7 @@ namespace IBM.Data.Tools.BravoZa
                     else
                     {
                         // The keys are numbered in the order of keyNames, so the key is found by the
-                        // name it was read under, even when CreateLikeMode renamed it.
+                        // name it was read under, even when CreateLike mode renamed it.
                         uk = UniqueKeys[keyNames.IndexOf(keyName) + 1] as UniqueKeyObject;
 
                         if(uk != null)

@@ -469,7 +469,7 @@ namespace IBM.Data.Tools.BravoZa
         /// </summary>
         public override void SetXml(string name)
         {
-            SetXml(name, Core.DesignerOpenMode.New);
+            SetXml(name, Core.DesignerOpenMode.CreateLike);
         }
     }
 }

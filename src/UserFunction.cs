@@ -25,7 +25,7 @@ namespace IBM.Data.Tools.BravoZa
         private const IBM.Data.Tools.db2vcxml.DbPlatformName ThirdPlatformName = (IBM.Data.Tools.db2vcxml.DbPlatformName)3;
         private const IBM.Data.Tools.db2vcxml.ObjectType FunctionObjectType = IBM.Data.Tools.db2vcxml.ObjectType.Function;
         private const Core.DesignerOpenMode DefaultOpenMode = Core.DesignerOpenMode.Edit;
-        private const Core.DesignerOpenMode UniqueNameOpenMode = Core.DesignerOpenMode.Create;
+        private const Core.DesignerOpenMode UniqueNameOpenMode = Core.DesignerOpenMode.CreateLike;
 
         /// <summary>
         /// The banner heads each default body, except the DB_VERSION_7 short form on OS390/AS400.

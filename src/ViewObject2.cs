@@ -45,7 +45,7 @@ namespace IBM.Data.Tools.BravoZa
         }
         public override void SetXml(string XmlStr)
         {
-            InternalDeserializeAndSetXml(XmlStr, Core.DesignerOpenMode.DESIGNER_OPEN_FOR_VIEW_DATA);
+            InternalDeserializeAndSetXml(XmlStr, Core.DesignerOpenMode.Edit);
         }
         private void InternalDeserializeAndSetXml(string XmlStr, Core.DesignerOpenMode DesignerMode)
         {
@@ -77,7 +77,7 @@ namespace IBM.Data.Tools.BravoZa
             XmlSource = xml.SelectSingleNode("XmlSchema/TEXT").InnerXml; 
             // Renaming happens after the name is read and before remarks and grants, so only new
             // objects get the counter suffix.
-            if (DesignerMode == Core.DesignerOpenMode.DESIGNER_OPEN_FOR_NEW_VIEW)
+            if (DesignerMode == Core.DesignerOpenMode.CreateLike)
             {
                 // Appends the current shared counter and increments it, so a name of "S" read
                 // twice becomes "S1", then "S2".
@@ -126,7 +126,7 @@ namespace IBM.Data.Tools.BravoZa
 
             if (xml == null || xml.Trim().Length == 0) return;
 
-            InternalDeserializeAndSetXml(xml, Core.DesignerOpenMode.DESIGNER_OPEN_FOR_VIEW_DATA);
+            InternalDeserializeAndSetXml(xml, Core.DesignerOpenMode.Edit);
             VSTrace.ExitIf(VSTrace.GetTraceSwitch(VSComponent.VSDBDB2Core).TraceInfo);
         }
 

@@ -208,8 +208,8 @@ namespace IBM.Data.Tools.BravoZa
 
         public override void SetXml(string xml)
         {
-            // Creation is a load in Create mode; the mode is passed on to the privileges designer.
-            SetXmlWithMode(xml, Core.DesignerOpenMode.Create);
+            // Creation is a load in CreateLike mode; the mode is passed on to the privileges designer.
+            SetXmlWithMode(xml, Core.DesignerOpenMode.CreateLike);
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace BravoZa.Tests
 
 				int counter = StoredProcedure.nameSuffixCounter;
 				StoredProcedure copy = new StoredProcedure(server.DataConn);
-				copy.ApplyXml(ProcXml(), Core.DesignerOpenMode.OPEN_MODE);
+				copy.ApplyXml(ProcXml(), Core.DesignerOpenMode.CreateLike);
 				Assert.Equal("\"P1" + counter + "\"", copy.Name);
 				Assert.Equal("\"SQL1" + counter + "\"", copy.SpecificName);
 				Assert.Equal(ServerObject.ACTION_FLAG.CREATE.ToString(), ((Privilege)copy.ListOfPrivileges[0]).ActionFlag);
@@ -138,7 +138,7 @@ namespace BravoZa.Tests
 
 				int counter = UserFunction.NameCounter;
 				UserFunction copy = new UserFunction(server.DataConn);
-				copy.SetProcedureXml(FuncXml, Core.DesignerOpenMode.Copy);
+				copy.SetProcedureXml(FuncXml, Core.DesignerOpenMode.CreateLike);
 				Assert.Equal("\"F1" + counter + "\"", copy.Name);
 				Assert.Equal("\"SQL2" + counter + "\"", copy.FormattedSpecificName);
 
@@ -152,7 +152,7 @@ namespace BravoZa.Tests
 
 				counter = UserFunction.NameCounter;
 				UserFunction unnamed = new UserFunction(server.DataConn);
-				unnamed.SetProcedureXml(FuncXml.Replace("<SPECIFICNAME>SQL2</SPECIFICNAME>", ""), Core.DesignerOpenMode.Copy);
+				unnamed.SetProcedureXml(FuncXml.Replace("<SPECIFICNAME>SQL2</SPECIFICNAME>", ""), Core.DesignerOpenMode.CreateLike);
 				Assert.Equal("\"F1" + counter + "\"", unnamed.Name);
 				Assert.Null(unnamed.SpecificName);
 			}
@@ -169,7 +169,7 @@ namespace BravoZa.Tests
 
 				int counter = UserFunction.NameCounter;
 				UserFunction copy = new UserFunction(server.DataConn);
-				copy.SetFunctionXml("<NewDataSet><UDF><FUNCNAME>F1</FUNCNAME><FUNCSCHEMA>S1</FUNCSCHEMA></UDF></NewDataSet>", Core.DesignerOpenMode.Copy);
+				copy.SetFunctionXml("<NewDataSet><UDF><FUNCNAME>F1</FUNCNAME><FUNCSCHEMA>S1</FUNCSCHEMA></UDF></NewDataSet>", Core.DesignerOpenMode.CreateLike);
 				Assert.Equal("\"F1" + counter + "\"", copy.Name);
 				Assert.Null(copy.SpecificName);
 			}

@@ -115,7 +115,7 @@ namespace BravoZa.Tests
 
 		[Theory]
 		[InlineData("PrivilegeManagement", Core.DesignerOpenMode.Edit, 0, null)]
-		[InlineData("PrivilegeManagement", Core.DesignerOpenMode.Create, 2, "CREATE")]
+		[InlineData("PrivilegeManagement", Core.DesignerOpenMode.CreateLike, 2, "CREATE")]
 		public void EditModeNeedsTheTriggerFeatureAndOnlyEditModeClearsTheFlag(string features, Core.DesignerOpenMode mode, int count, string flag)
 		{
 			using (TestServer server = new TestServer(features: features))
@@ -404,10 +404,10 @@ namespace BravoZa.Tests
 		{
 			using (TestServer server = new TestServer())
 			{
-				TableConstraints table = Load(server, FullXml, Core.DesignerOpenMode.Create);
+				TableConstraints table = Load(server, FullXml, Core.DesignerOpenMode.CreateLike);
 
 				Assert.Equal("\"EMP1\"", table.Name);
-				Assert.Equal("\"EMP2\"", Load(server, FullXml, Core.DesignerOpenMode.Create).Name);
+				Assert.Equal("\"EMP2\"", Load(server, FullXml, Core.DesignerOpenMode.CreateLike).Name);
 				Assert.Equal("CREATE", table.PrimaryKey.ActionFlag);
 				Assert.Equal("CREATE", ((ColumnDefinition2)table.ListOfColumns[0]).ActionFlag);
 				Assert.Equal("CREATE", ((Privilege)table.ListOfPrivileges[0]).ActionFlag);

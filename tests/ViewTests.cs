@@ -53,7 +53,7 @@ namespace BravoZa.Tests
 				Assert.Equal("\"TR1\"", ((DB2Trigger)view.ListOfTriggers[0]).Name);
 				Assert.Equal(new[] { "\"CLERK\"", "PUBLIC" }, view.ListOfPrivileges.ConvertAll(p => ((Privilege)p).AuthName).ToArray());
 
-				view.LoadFromXml(xml, Core.DesignerOpenMode.VIEWCREATENEW);
+				view.LoadFromXml(xml, Core.DesignerOpenMode.CreateLike);
 				Assert.Matches("^\"V[0-9]+\"$", view.Name);
 			}
 		}
@@ -86,8 +86,8 @@ namespace BravoZa.Tests
 				Assert.Equal(new object[] { "\"XS\"", "\"S1\"", "<xs:schema/>", "Orders", 3 },
 					new object[] { schema.Name, schema.SchemaName, schema.XmlSource, schema.Comment, schema.ListOfPrivileges.Count });
 
-				Assert.Matches("^\"XS[0-9]+\"$", new ViewObject2(schemaXml, Core.DesignerOpenMode.DESIGNER_OPEN_FOR_NEW_VIEW).Name);
-				Assert.Matches("^\"XS[0-9]+\"$", new DatabaseViewObject(ViewXml("XS", "x", "N", ""), Core.DesignerOpenMode.Copy).Name);
+				Assert.Matches("^\"XS[0-9]+\"$", new ViewObject2(schemaXml, Core.DesignerOpenMode.CreateLike).Name);
+				Assert.Matches("^\"XS[0-9]+\"$", new DatabaseViewObject(ViewXml("XS", "x", "N", ""), Core.DesignerOpenMode.CreateLike).Name);
 			}
 		}
 
