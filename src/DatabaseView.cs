@@ -70,7 +70,7 @@ namespace IBM.Data.Tools.BravoZa
                 // The provider builds the GRANT/REVOKE text needed to turn other's privileges into
                 // this view's. Any non-blank text means the privileges differ; null is treated as
                 // no change.
-                local_str = local_dataConn.VsConnInst.PrivilegeViewObjectProvider.GetGrantRevokeStatement(((ServerObject)local_view).ListOfPrivileges, ((ServerObject)this).ListOfPrivileges, local_view);
+                local_str = local_dataConn.VsConnInst.PrivilegeViewObjectProvider.GetGrantRevokeStatement(local_view.ListOfPrivileges, ListOfPrivileges, local_view);
                 if (local_str == null)
                     return false;
 
@@ -132,7 +132,7 @@ namespace IBM.Data.Tools.BravoZa
                 if (flags[1])
                 {
                     local_str = local_dataConn.VsConnInst.PrivilegeViewObjectProvider.
-                        GetGrantRevokeStatement(((ServerObject)local_view).ListOfPrivileges, ((ServerObject)this).ListOfPrivileges, local_view);
+                        GetGrantRevokeStatement(local_view.ListOfPrivileges, ListOfPrivileges, local_view);
                     if (local_str == null)
                         return false;
 
@@ -420,8 +420,8 @@ namespace IBM.Data.Tools.BravoZa
                 // This check is to make sure that we donot append the privileges
                 //every time we execute isDirty methods. The list is rebuilt from the xml
 
-                if (((ServerObject)this).ListOfPrivileges != null && ((ServerObject)this).ListOfPrivileges.Count != 0)
-                    ((ServerObject)this).ListOfPrivileges.Clear();
+                if (ListOfPrivileges != null && ListOfPrivileges.Count != 0)
+                    ListOfPrivileges.Clear();
 
                 XmlDocument local_document = new XmlDocument();
                 string local_xml = privilegesXml;
@@ -508,7 +508,7 @@ namespace IBM.Data.Tools.BravoZa
                         continue;
 
                     //Add the row to the grid
-                    ((ServerObject)this).ListOfPrivileges.Add((IPrivilege)lpriv);
+                    ListOfPrivileges.Add(lpriv);
                 }
             }
             catch (Exception e)
@@ -728,13 +728,13 @@ namespace IBM.Data.Tools.BravoZa
                 // Privilege would fail the clone, and that error is only shown in a message box,
                 // leaving a partly filled copy.
                 copiedView.ListOfPrivileges = new List<IPrivilege>();
-                if (((ServerObject)this).ListOfPrivileges != null)
+                if (ListOfPrivileges != null)
                 {
-                    for (iIndex = 0; iIndex < ((ServerObject)this).ListOfPrivileges.Count; iIndex++)
+                    for (iIndex = 0; iIndex < ListOfPrivileges.Count; iIndex++)
                     {
-                        privToCopy = ((ServerObject)this).ListOfPrivileges[iIndex] as Privilege;
+                        privToCopy = ListOfPrivileges[iIndex] as Privilege;
                         copiedPriv = (Privilege)privToCopy.Clone();
-                        ((ServerObject)copiedView).ListOfPrivileges.Add((IPrivilege)copiedPriv);
+                        copiedView.ListOfPrivileges.Add(copiedPriv);
                     }
                 }
                 #endregion
