@@ -227,7 +227,7 @@ namespace IBM.Data.Tools.BravoZa
 
 			Statement = ColumnTypeMapper.Parse( ColumnTypeMapper.DefaultTypeName );
 			Statement.SetSize( 256 );
-			_reBaseView();
+			ReadCorrelationNames();
 		}
 
         // <summary>
@@ -340,7 +340,7 @@ namespace IBM.Data.Tools.BravoZa
 		{
 		}
 
-        public virtual void _reBaseView()
+        public virtual void ReadCorrelationNames()
 		{
         }
 

@@ -282,7 +282,7 @@ namespace IBM.Data.Tools.BravoZa
 			this.AliasName = this.Name;
 			this.LoadParameters();
 		}
-        public override void _reBaseView()
+        public override void ReadCorrelationNames()
         {
             // An alias that is already set means the names have been read, so the correlation node
             // is not read again.

@@ -267,7 +267,7 @@ namespace IBM.Data.Tools.BravoZa
             Kind = DatabaseObject.ObjectKind.Function;
         }
 
-        public override void _reBaseView()
+        public override void ReadCorrelationNames()
         {
             // Details are only read when a correlation node exists; otherwise the name and type
             // keep whatever _initToEmpty_ set.
@@ -298,7 +298,7 @@ namespace IBM.Data.Tools.BravoZa
             Kind = DatabaseObject.ObjectKind.Key;
         }
 
-        public override void _reBaseView()
+        public override void ReadCorrelationNames()
         {
             if ( CorrelationNode == null )
                 return;
@@ -407,7 +407,7 @@ namespace IBM.Data.Tools.BravoZa
             Scale = column.Scale;
         }
 
-        public override void _reBaseView()
+        public override void ReadCorrelationNames()
         {
             if ( CorrelationNode == null )
                 return;

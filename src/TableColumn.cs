@@ -282,7 +282,7 @@ namespace IBM.Data.Tools.BravoZa
 			}
 		}
 
-		public override void _reBaseView()
+		public override void ReadCorrelationNames()
 		{
 			// An alias that is already set means the names have been read, so this call changes
 			// nothing.

@@ -164,7 +164,7 @@ namespace IBM.Data.Tools.BravoZa
             LoadColumns(tablecolumns);
         }
 
-        public override void _reBaseView()
+        public override void ReadCorrelationNames()
 		{
             if (CorrelationNode == null) return;
             Name = TextUtilities.NormalizeName(TextUtilities.Unescape(TextUtilities.GetNodeText(CorrelationNode, "NAME")));
